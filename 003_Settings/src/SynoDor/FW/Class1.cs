@@ -1,0 +1,6 @@
+namespace SynoDor.FW
+{
+    public class Class1
+    {
+    }
+}

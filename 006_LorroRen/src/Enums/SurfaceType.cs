@@ -1,0 +1,13 @@
+namespace LorroRen.Enums
+{
+    /// <summary>
+    /// Keep these numeric values fixed.
+    /// </summary>
+    public enum SurfaceType
+    {
+        TinSurface = 0,
+        GridSurface = 1,
+        TinVolumeSurface = 2,
+        GridVolumeSurface = 3
+    }
+}

@@ -1,0 +1,11 @@
+namespace Settings.Enums
+{
+    public enum AlignMode
+    {
+        Top,
+        Crown,
+        Centerline,
+        Invert,
+        Bottom
+    }
+}

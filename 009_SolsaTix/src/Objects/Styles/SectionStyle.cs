@@ -1,0 +1,15 @@
+using Autodesk.AutoCAD.DatabaseServices;
+using LorroRen.Interfaces.Styles;
+
+namespace SolsaTix.Objects.Styles
+{
+    /// <summary>
+    /// Derives from DBObject directly, so it has none of StyleBase's name access or equality.
+    /// </summary>
+    public class SectionStyle : DBObject, ISectionStyle
+    {
+        public SectionStyle(ObjectId objectId) : base(objectId)
+        {
+        }
+    }
+}

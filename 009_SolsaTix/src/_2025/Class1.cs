@@ -1,0 +1,13 @@
+namespace SolsaTix._2025
+{
+    /// <summary>
+    /// Has no members beyond an empty constructor.
+    /// </summary>
+    public class Class1
+    {
+        public Class1()
+        {
+
+        }
+    }
+}
