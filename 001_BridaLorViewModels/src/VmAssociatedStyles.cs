@@ -1,10 +1,9 @@
 using MELMEVEX_AppCoreResources.Core;
 using MELMEVEX_AppCoreResources.UI;
-using CalviVex.Interfaces;
 using CalviVex.Localization;
-using CalviVex.Modules.Globals;
+using CalviVex.Modules;
 using BridaLor.Views;
-using BridaLor.Settings;
+using Settings;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Windows;

@@ -2,7 +2,7 @@ using MELMEVEX_AppCoreResources.Core;
 using MELMEVEX_AppCoreResources.UI;
 using LorroRen.Interfaces;
 using CalviVex.Localization;
-using CalviVex.Modules.Globals;
+using CalviVex.Modules;
 using BridaLor.Views;
 using System.Windows;
 using System.Windows.Controls;

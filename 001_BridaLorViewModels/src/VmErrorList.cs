@@ -2,7 +2,7 @@ using MELMEVEX_AppCoreResources.Core;
 using MELMEVEX_Logger.Enums;
 using LorroRen.Interfaces;
 using CalviVex.Localization;
-using CalviVex.Modules.Globals;
+using CalviVex.Modules;
 using System;
 using System.IO;
 using System.Windows;
@@ -33,7 +33,7 @@ namespace BridaLor.ViewModels
             // Entries at any other level are neither shown here nor exported.
             foreach (ILogData data in _log.LogData)
             {
-                if (data.LogLevel == LogLevel.ERROR)
+                if (data.LogLevel == LogLevel.Error)
                 {
                     ListItem item = new ListItem();
 
@@ -114,7 +114,7 @@ namespace BridaLor.ViewModels
                                     {
                                         foreach (var data in _log.LogData)
                                         {
-                                            if (data.LogLevel == LogLevel.ERROR)
+                                            if (data.LogLevel == LogLevel.Error)
                                             {
                                                 writer.WriteLine(FormatLogData(data));
                                             }

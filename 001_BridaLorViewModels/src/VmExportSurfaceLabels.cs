@@ -3,7 +3,6 @@ using MELMEVEX_AppCoreResources.UI;
 using LorroRen.Enums;
 using LorroRen.Interfaces;
 using LorroRen.Interfaces.Labels;
-using BridaLor.Modules;
 using CalviVex.Graphics;
 using CalviVex.Localization;
 using CalviVex.Modules;
@@ -36,7 +35,7 @@ namespace BridaLor.ViewModels
         public List<ISurfaceSlopeLabel> SlopeLabelList { get; set; } = new List<ISurfaceSlopeLabel>();
         public List<ISurfaceElevationLabel> ElevationLabelList { get; set; } = new List<ISurfaceElevationLabel>();
         public List<ILabelBase> SelectedStyles { get; set; } = new List<ILabelBase>();
-        public LabelType LabelType { get; set; } = LabelType.Surface;
+        public LabelType LabelType { get; set; } = LabelType.SurfaceContourGroup;
 
         public bool IncludeXRefSurfaces
         {
@@ -146,17 +145,17 @@ namespace BridaLor.ViewModels
                 {
                     switch (surface.Type)
                     {
-                        case SurfaceType.Tin:
+                        case SurfaceType.TinSurface:
                             _surfaceNames.Add(new ListItem(surface.Name, Icons.Surface, 20, 20, ""));
                             break;
 
-                        case SurfaceType.Grid:
+                        case SurfaceType.GridSurface:
                             _surfaceNames.Add(new ListItem(surface.Name, Icons.SurfaceGrid, 20, 20, ""));
                             break;
-                        case SurfaceType.TinVolume:
+                        case SurfaceType.TinVolumeSurface:
                             _surfaceNames.Add(new ListItem(surface.Name, Icons.SurfaceTinVol, 20, 20, ""));
                             break;
-                        case SurfaceType.GridVolume:
+                        case SurfaceType.GridVolumeSurface:
                             _surfaceNames.Add(new ListItem(surface.Name, Icons.SurfaceGridVol, 20, 20, ""));
                             break;
                     }

@@ -71,16 +71,16 @@ namespace BridaLor.ViewModels
                 {
                     switch (s.Type)
                     {
-                        case SurfaceType.TIN:
+                        case SurfaceType.TinSurface:
                             items.Add(new ListItem( string.Format( UIStrings.ListItemSurfaceWithMinMaxElevations, s.Name,s.MinElevation, s.MaxElevation ) ,Icons.Surface, 20,20));
                             break;
-                        case SurfaceType.GRID:
+                        case SurfaceType.GridSurface:
                             items.Add(new ListItem( string.Format( UIStrings.ListItemSurfaceWithMinMaxElevations, s.Name,s.MinElevation, s.MaxElevation ), Icons.SurfaceGrid, 20, 20));
                             break;
-                        case SurfaceType.TINVOLUME:
+                        case SurfaceType.TinVolumeSurface:
                             items.Add(new ListItem( string.Format( UIStrings.ListItemSurfaceWithMinMaxElevations, s.Name,s.MinElevation, s.MaxElevation ), Icons.SurfaceTinVol, 20, 20));
                             break;
-                        case SurfaceType.GRIDVOLUME:
+                        case SurfaceType.GridVolumeSurface:
                             items.Add(new ListItem( string.Format( UIStrings.ListItemSurfaceWithMinMaxElevations, s.Name,s.MinElevation, s.MaxElevation ), Icons.SurfaceGridVol, 20, 20));
                             break;
                     }

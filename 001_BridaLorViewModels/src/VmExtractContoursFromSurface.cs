@@ -69,16 +69,16 @@ namespace BridaLor.ViewModels
                 {
                     switch (s.Type)
                     {
-                        case SurfaceType.TIN:
+                        case SurfaceType.TinSurface:
                             items.Add(new ListItem( string.Format( UIStrings.ListItemSurfaceWithMinMaxElevations, s.Name,s.MinElevation, s.MaxElevation ) ,Icons.Surface, 20,20));
                             break;
-                        case SurfaceType.GRID:
+                        case SurfaceType.GridSurface:
                             items.Add(new ListItem( string.Format( UIStrings.ListItemSurfaceWithMinMaxElevations, s.Name,s.MinElevation, s.MaxElevation ), Icons.SurfaceGrid, 20, 20));
                             break;
-                        case SurfaceType.TINVOLUME:
+                        case SurfaceType.TinVolumeSurface:
                             items.Add(new ListItem( string.Format( UIStrings.ListItemSurfaceWithMinMaxElevations, s.Name,s.MinElevation, s.MaxElevation ), Icons.SurfaceTinVol, 20, 20));
                             break;
-                        case SurfaceType.GRIDVOLUME:
+                        case SurfaceType.GridVolumeSurface:
                             items.Add(new ListItem( string.Format( UIStrings.ListItemSurfaceWithMinMaxElevations, s.Name,s.MinElevation, s.MaxElevation ), Icons.SurfaceGridVol, 20, 20));
                             break;
                     }
@@ -365,12 +365,10 @@ namespace BridaLor.ViewModels
                                                              return;
                                                          }
 
-                                                         if ( listBoxElevations != null )
+                                                         // When the list box shows Elevations itself, the
+                                                         // values are there already and are not added again.
+                                                         if ( listBoxElevations != null && listBoxElevations.ItemsSource != Elevations )
                                                          {
-                                                             // The list box items are appended to Elevations,
-                                                             // which is usually the collection the list box
-                                                             // shows. Each listed value therefore ends up in the
-                                                             // collection twice.
                                                              foreach ( double elDbl in listBoxElevations.Items )
                                                              {
                                                                  Elevations.Add( elDbl );

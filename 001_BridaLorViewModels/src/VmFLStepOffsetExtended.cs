@@ -17,9 +17,8 @@ using LorroRen.Interfaces.Collections;
 using CalviVex.Graphics;
 using CalviVex.Localization;
 using CalviVex.Modules;
-using CalviVex.Modules.Globals;
-using CalviVex.Modules.Settings;
-using CalviVex.Modules.Settings.Enums;
+using Settings;
+using Settings.Enums;
 using BridaLor.Views;
 
 namespace BridaLor.ViewModels
@@ -500,7 +499,7 @@ namespace BridaLor.ViewModels
                             // Any source text other than "Selected" maps to Parent.
                             item.SourceFeatureLine = itemParts[0] == "Selected"
                                 ? FLStepOffsetSourceType.Selected
-                                : FLStepOffsetSourceType.Parent;
+                                : FLStepOffsetSourceType.Previous;
 
                             // double.Parse uses the current culture, so the decimal separator must
                             // match the machine's culture.
@@ -637,7 +636,7 @@ namespace BridaLor.ViewModels
                             if (viewModel.StepOffsetRows.Count == 1)
                                 newItem.SourceFeatureLine = FLStepOffsetSourceType.Selected;
                             else
-                                newItem.SourceFeatureLine = FLStepOffsetSourceType.Parent;
+                                newItem.SourceFeatureLine = FLStepOffsetSourceType.Previous;
 
                             TrackStyleChange(nameof(CommandAdd), newItem);
                         }

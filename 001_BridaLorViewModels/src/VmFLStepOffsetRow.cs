@@ -2,19 +2,10 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using MELMEVEX_AppCoreResources.Core;
-using MELMEVEX_AppCoreResources.Framework;
 using MELMEVEX_AppCoreResources.UI;
 using LorroRen.Interfaces;
-using LorroRen.Styles;
-using BridaLor.DataResources;
-using BridaLor.Models;
-using BridaLor.Modules;
 using CalviVex.Localization;
 using CalviVex.Modules;
-using SynoDor.Connectors;
-using SynoDor.Enums;
-using SynoDor.Exceptions;
-using SynoDor.Extensions;
 
 namespace BridaLor.ViewModels
 {
@@ -34,7 +25,7 @@ namespace BridaLor.ViewModels
         {
             get
             {
-                return _settingRow != null ? _settingRow.SourceFeatureLine : Settings.Enums.FLStepOffsetSourceType.SourceEdgeOnCreation;
+                return _settingRow != null ? _settingRow.SourceFeatureLine : global::Settings.Enums.FLStepOffsetSourceType.Selected;
             }
             set
             {
@@ -64,7 +55,7 @@ namespace BridaLor.ViewModels
         {
             get
             {
-                return _settingRow != null ? _settingRow.ElevationControl : Settings.Enums.FLStepOffsetElevationControlType.ElevationDifference;
+                return _settingRow != null ? _settingRow.ElevationControl : global::Settings.Enums.FLStepOffsetElevationControlType.ElevationDifference;
             }
             set
             {
@@ -211,8 +202,8 @@ namespace BridaLor.ViewModels
             _settingRow.Site = VmItemSources.SitesWithNotAssigned[0].Text;
             _settingRow.Layer = VmItemSources.LayersWithNotAssigned[0].Text;
             _settingRow.ElevationFactor = 0.0;
-            _settingRow.ElevationControl = Settings.Enums.FLStepOffsetElevationControlType.ElevationDifference;
-            _settingRow.SourceFeatureLine = Settings.Enums.FLStepOffsetSourceType.SourceEdgeOnCreation;
+            _settingRow.ElevationControl = global::Settings.Enums.FLStepOffsetElevationControlType.ElevationDifference;
+            _settingRow.SourceFeatureLine = global::Settings.Enums.FLStepOffsetSourceType.Selected;
         }
         /// <summary>
         /// Wraps the given object without copying, so edits in the row change the caller's settings
@@ -227,7 +218,7 @@ namespace BridaLor.ViewModels
         /// Builds a new settings object; the "not assigned" entry (item 0) is saved as an empty
         /// string, so it never ends up stored as a real name.
         /// </summary>
-        public static explicit operator Settings.FLStepOffsetExtended_Offset(VmFLStepOffsetRow row)
+        public static implicit operator Settings.FLStepOffsetExtended_Offset(VmFLStepOffsetRow row)
         {
             var offset = new Settings.FLStepOffsetExtended_Offset {OffsetDistance = row.OffsetDistance, 
                                                                               SourceFeatureLine = row.SourceFeatureLine, 

@@ -4,7 +4,6 @@ using System.Linq;
 using LorroRen.Interfaces;
 using LorroRen.Interfaces.Labels;
 using LorroRen.Interfaces.Styles;
-using LorroRen.Styles;
 using BridaLor.Objects;
 using CalviVex.Localization;
 

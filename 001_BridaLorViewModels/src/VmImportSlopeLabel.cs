@@ -52,9 +52,9 @@ namespace BridaLor.ViewModels
             StyleName = bits[0];
             Type = bits[1];
             if (Type == ObjectNames.SlopeLabelOnePoint)
-                LabelType = LabelType.SlopeOnePoint;
+                LabelType = LabelType.SurfaceSlopeOnePoint;
             else
-                LabelType = LabelType.SlopeTwoPoint;
+                LabelType = LabelType.SurfaceSlopeTwoPoint;
 
             //Point 1
 

@@ -10,13 +10,10 @@ using MELMEVEX_AppCoreResources.UI;
 using LorroRen.Enums;
 using LorroRen.Interfaces;
 using LorroRen.Interfaces.Labels;
-using BridaLor.DataResources;
-using BridaLor.Modules;
 using BridaLor.Views;
 using CalviVex.Graphics;
 using CalviVex.Localization;
 using CalviVex.Modules;
-using SynoDor.Enums;
 
 namespace BridaLor.ViewModels
 {
@@ -26,7 +23,7 @@ namespace BridaLor.ViewModels
 	public class VmImportSurfaceLabels : VmSurfContainerBase
 	{
 		#region Properties
-		private LabelType _labelType = LabelType.Contour;
+		private LabelType _labelType = LabelType.SurfaceContour;
 		public LabelType LabelType
 		{
 			get
@@ -259,16 +256,16 @@ namespace BridaLor.ViewModels
                     switch (surface.Type)
                     {
 
-                        case SurfaceType.Tin:
+                        case SurfaceType.TinSurface:
                             result.Add(new ListItem(surface.Name, Icons.Surface, 20, 20));
                             break;
-                        case SurfaceType.Grid:
+                        case SurfaceType.GridSurface:
                             result.Add(new ListItem(surface.Name, Icons.SurfaceGrid, 20, 20));
                             break;
-                        case SurfaceType.TinVolume:
+                        case SurfaceType.TinVolumeSurface:
                             result.Add(new ListItem(surface.Name, Icons.SurfaceTinVol, 20, 20));
                             break;
-                        case SurfaceType.GridVolume:
+                        case SurfaceType.GridVolumeSurface:
                             result.Add(new ListItem(surface.Name, Icons.SurfaceGridVol, 20, 20));
                             break;
                     }

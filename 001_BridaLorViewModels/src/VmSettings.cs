@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Input;
 using FlexLicense;
 using MELMEVEX_AppCoreResources.Core;
-using MELMEVEX_AppCoreResources.Localization;
+using Translation = MELMEVEX_AppCoreResources.Localization.Translation;
 using MELMEVEX_AppCoreResources.UI;
 using CalviVex.Localization;
 using CalviVex.Modules;
@@ -266,7 +266,7 @@ namespace BridaLor.ViewModels
 
             if (x != null)
             {
-                // Lists every tab with pending edits and asks once; only an Ok result applies
+                // Lists every tab with pending edits and asks once; only a Yes result applies
                 // them, any other answer keeps going to save without them.
                 if (_VmSettingsCollection.Any(vm => vm.HasPendingEdits))
                 {
@@ -285,7 +285,7 @@ namespace BridaLor.ViewModels
                         pendingTabList = pendingTabList.Remove(pendingTabList.Length - 2, 2);
                     }
                     var result = UiUtility.ShowMessageBoxQuestion(UIStrings.MessageBoxTitlePendingEditSettings, string.Format(UIStrings.MessageBoxPrimaryPendingEditsListed, pendingTabList), UIStrings.MessageBoxSecondaryPromptToSaveEdits, null);
-                    if (result == MelmevexMessageBox.MelmevexMessageBoxResults.Ok)
+                    if (result == MelmevexMessageBox.MelmevexMessageBoxResults.Yes)
                     {
                         for (int i = 0; i < _VmSettingsCollection.Count; i++)
                         {

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using MELMEVEX_AppCoreResources.Core;
 using CysaVia;
-using ValvaFen.Modules;
 using IxviLia;
 using LorroRen.Interfaces;
 using LorroRen.Interfaces.Collections;
@@ -16,6 +15,7 @@ using CalviVex.Graphics;
 using CalviVex.Localization;
 using CalviVex.Modules;
 using Settings;
+using Commands = CalviVex.Localization.Commands;
 
 namespace BridaLor.ViewModels
 {
@@ -365,24 +365,24 @@ namespace BridaLor.ViewModels
         /// </summary>
         public Visibility EnableTinProperties =>
             (_currentStyle.AppliesTo == LorroRen.Enums.SurfaceSelectionType.TinOnly ||
-             _currentStyle.AppliesTo == LorroRen.Enums.SurfaceSelectionType.TinVol)
+             _currentStyle.AppliesTo == LorroRen.Enums.SurfaceSelectionType.TinVolumeOnly)
                 ? Visibility.Visible
                 : Visibility.Collapsed;
 
         public Visibility EnableGridProperties =>
             (_currentStyle.AppliesTo == LorroRen.Enums.SurfaceSelectionType.GridOnly ||
-             _currentStyle.AppliesTo == LorroRen.Enums.SurfaceSelectionType.GridVol)
+             _currentStyle.AppliesTo == LorroRen.Enums.SurfaceSelectionType.GridVolumeOnly)
                 ? Visibility.Visible
                 : Visibility.Collapsed;
 
         /// <summary>
         /// Cut, fill and comparison options apply to both volume types and to VolOnly.
         /// </summary>
-        public Visibility EnableVolProperties => (_currentStyle.AppliesTo == LorroRen.Enums.SurfaceSelectionType.TinVol
+        public Visibility EnableVolProperties => (_currentStyle.AppliesTo == LorroRen.Enums.SurfaceSelectionType.TinVolumeOnly
                                                    || _currentStyle.AppliesTo ==
-                                                   LorroRen.Enums.SurfaceSelectionType.GridVol
+                                                   LorroRen.Enums.SurfaceSelectionType.GridVolumeOnly
                                                    || _currentStyle.AppliesTo ==
-                                                   LorroRen.Enums.SurfaceSelectionType.VolOnly)
+                                                   LorroRen.Enums.SurfaceSelectionType.TinAndGridVolume)
             ? Visibility.Visible
             : Visibility.Collapsed;
 
@@ -392,7 +392,7 @@ namespace BridaLor.ViewModels
         /// not to volume surfaces.
         /// </summary>
         public Visibility EnableTinGridExtended =>
-            (_currentStyle.AppliesTo == LorroRen.Enums.SurfaceSelectionType.TinGrid ||
+            (_currentStyle.AppliesTo == LorroRen.Enums.SurfaceSelectionType.TinAndGrid ||
              _currentStyle.AppliesTo == LorroRen.Enums.SurfaceSelectionType.TinOnly ||
              _currentStyle.AppliesTo == LorroRen.Enums.SurfaceSelectionType.GridOnly)
                 ? Visibility.Visible
@@ -1373,7 +1373,7 @@ namespace BridaLor.ViewModels
                 {
                     if (_surface != null)
                     {
-                        if (((style.AppliesTo == LorroRen.Enums.SurfaceSelectionType.All) ||
+                        if (((style.AppliesTo == LorroRen.Enums.SurfaceSelectionType.AllSurfaces) ||
                              (style.AppliesTo == _currentStyle.AppliesTo)) && !runtimeStyles.Any(x => x.Text == style.Name))
                         {
                             runtimeStyles.Add(new ListItem(style.Name, Icons.StatsLabelStyle));
@@ -1411,7 +1411,7 @@ namespace BridaLor.ViewModels
             get { return _currentStyle != null ? SurfaceTypes[(int) _currentStyle.AppliesTo].Text : SurfaceTypes[0].Text; }
             set
             {
-                _currentStyle.AppliesTo = LorroRen.Enums.SurfaceSelectionType.All;
+                _currentStyle.AppliesTo = LorroRen.Enums.SurfaceSelectionType.AllSurfaces;
                 for (var i = 0; i < SurfaceTypes.Count; i++)
                 {
                     if (SurfaceTypes[i].Text != value) continue;
@@ -1816,17 +1816,17 @@ namespace BridaLor.ViewModels
         {
             switch (_surface.Type)
             {
-                case LorroRen.Enums.SurfaceType.Grid:
+                case LorroRen.Enums.SurfaceType.GridSurface:
                     _currentStyle.AppliesTo = LorroRen.Enums.SurfaceSelectionType.GridOnly;
                     break;
-                case LorroRen.Enums.SurfaceType.GridVolume:
-                    _currentStyle.AppliesTo = LorroRen.Enums.SurfaceSelectionType.GridVol;
+                case LorroRen.Enums.SurfaceType.GridVolumeSurface:
+                    _currentStyle.AppliesTo = LorroRen.Enums.SurfaceSelectionType.GridVolumeOnly;
                     break;
-                case LorroRen.Enums.SurfaceType.Tin:
+                case LorroRen.Enums.SurfaceType.TinSurface:
                     _currentStyle.AppliesTo = LorroRen.Enums.SurfaceSelectionType.TinOnly;
                     break;
-                case LorroRen.Enums.SurfaceType.TinVolume:
-                    _currentStyle.AppliesTo = LorroRen.Enums.SurfaceSelectionType.TinVol;
+                case LorroRen.Enums.SurfaceType.TinVolumeSurface:
+                    _currentStyle.AppliesTo = LorroRen.Enums.SurfaceSelectionType.TinVolumeOnly;
                     break;
                 default :
                     break;

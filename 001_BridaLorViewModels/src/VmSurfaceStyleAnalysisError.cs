@@ -1,9 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using MELMEVEX_AppCoreResources.Core;
-using LorroRen.Enums.Intelliscan;
-using LorroRen.Enums.Station;
-using LorroRen.Interfaces.Surface;
 using CalviVex.Modules;
 using CalviVex.Localization;
 

@@ -21,7 +21,7 @@ namespace BelteRix
 		public static List<KeyValuePair<string, Type>> SurfaceStyleKeys => new List<KeyValuePair<string, Type>>
 		{
 			new KeyValuePair<string, Type>("Melmevex_SurfStatLabels", typeof(SurfaceStatisticLabelStyle)),
-			new KeyValuePair<string, Type>("Melmevex_ExtendedFLOffsets", typeof(Settings.FLStepOffsetExtended_Offsets)),
+			new KeyValuePair<string, Type>("Melmevex_ExtendedFLOffsets", typeof(global::Settings.FLStepOffsetExtended_Offsets)),
 		};
 
 		protected string styleKey = string.Empty;
@@ -400,7 +400,7 @@ namespace BelteRix
 
                 case "Melmevex_ExtendedFLOffsets":
                     styles = ReadStylesFromDrawing()
-                            .Where(s => s.GetType() == typeof(Settings.FLStepOffsetExtended_Offsets)).ToList();
+                            .Where(s => s.GetType() == typeof(global::Settings.FLStepOffsetExtended_Offsets)).ToList();
                     break;
 
                 default:
@@ -500,7 +500,7 @@ namespace BelteRix
 															newStyle = new SurfaceStatisticLabelStyle(xrecList);
 															break;
 														case "Melmevex_ExtendedFLOffsets":
-															newStyle = new Settings.FLStepOffsetExtended_Offsets(xrecList);
+															newStyle = new global::Settings.FLStepOffsetExtended_Offsets(xrecList);
 															break;
 														default:
 															newStyle = new StylesBase();

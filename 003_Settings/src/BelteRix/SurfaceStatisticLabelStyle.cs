@@ -685,20 +685,20 @@ namespace BelteRix
                         {
                             // The whole value text is compared, so any surrounding whitespace
                             // prevents a match.
-                            if (kvp.Value.ToString() == SurfaceSelectionType.Adjusted.ToString())
-                                AppliesTo = SurfaceSelectionType.Adjusted;
-                            if (kvp.Value.ToString() == SurfaceSelectionType.Base.ToString())
-                                AppliesTo = SurfaceSelectionType.Base;
-                            if (kvp.Value.ToString() == SurfaceSelectionType.Comparison.ToString())
-                                AppliesTo = SurfaceSelectionType.Comparison;
-                            if (kvp.Value.ToString() == SurfaceSelectionType.FSStyle.ToString())
-                                AppliesTo = SurfaceSelectionType.FSStyle;
-                            if (kvp.Value.ToString() == SurfaceSelectionType.FSStatistic.ToString())
-                                AppliesTo = SurfaceSelectionType.FSStatistic;
-                            if (kvp.Value.ToString() == SurfaceSelectionType.PSStyle.ToString())
-                                AppliesTo = SurfaceSelectionType.PSStyle;
-                            if (kvp.Value.ToString() == SurfaceSelectionType.PSStatistic.ToString())
-                                AppliesTo = SurfaceSelectionType.PSStatistic;
+                            if (kvp.Value.ToString() == SurfaceSelectionType.AllSurfaces.ToString())
+                                AppliesTo = SurfaceSelectionType.AllSurfaces;
+                            if (kvp.Value.ToString() == SurfaceSelectionType.TinOnly.ToString())
+                                AppliesTo = SurfaceSelectionType.TinOnly;
+                            if (kvp.Value.ToString() == SurfaceSelectionType.GridOnly.ToString())
+                                AppliesTo = SurfaceSelectionType.GridOnly;
+                            if (kvp.Value.ToString() == SurfaceSelectionType.TinVolumeOnly.ToString())
+                                AppliesTo = SurfaceSelectionType.TinVolumeOnly;
+                            if (kvp.Value.ToString() == SurfaceSelectionType.GridVolumeOnly.ToString())
+                                AppliesTo = SurfaceSelectionType.GridVolumeOnly;
+                            if (kvp.Value.ToString() == SurfaceSelectionType.TinAndGrid.ToString())
+                                AppliesTo = SurfaceSelectionType.TinAndGrid;
+                            if (kvp.Value.ToString() == SurfaceSelectionType.TinAndGridVolume.ToString())
+                                AppliesTo = SurfaceSelectionType.TinAndGridVolume;
                         }
                         // Parsing uses the current culture. A value that fails to parse throws,
                         // and the catch below discards that single pair.
@@ -903,20 +903,20 @@ namespace BelteRix
                 // value that matches no member leaves AppliesTo unchanged.
                 if (appliesToAttr != null)
                 {
-                    if (appliesToAttr.Value == SurfaceSelectionType.Adjusted.ToString())
-                        AppliesTo = SurfaceSelectionType.Adjusted;
-                    if (appliesToAttr.Value == SurfaceSelectionType.Base.ToString())
-                        AppliesTo = SurfaceSelectionType.Base;
-                    if (appliesToAttr.Value == SurfaceSelectionType.Comparison.ToString())
-                        AppliesTo = SurfaceSelectionType.Comparison;
-                    if (appliesToAttr.Value == SurfaceSelectionType.FSStyle.ToString())
-                        AppliesTo = SurfaceSelectionType.FSStyle;
-                    if (appliesToAttr.Value == SurfaceSelectionType.FSStatistic.ToString())
-                        AppliesTo = SurfaceSelectionType.FSStatistic;
-                    if (appliesToAttr.Value == SurfaceSelectionType.PSStyle.ToString())
-                        AppliesTo = SurfaceSelectionType.PSStyle;
-                    if (appliesToAttr.Value == SurfaceSelectionType.PSStatistic.ToString())
-                        AppliesTo = SurfaceSelectionType.PSStatistic;
+                    if (appliesToAttr.Value == SurfaceSelectionType.AllSurfaces.ToString())
+                        AppliesTo = SurfaceSelectionType.AllSurfaces;
+                    if (appliesToAttr.Value == SurfaceSelectionType.TinOnly.ToString())
+                        AppliesTo = SurfaceSelectionType.TinOnly;
+                    if (appliesToAttr.Value == SurfaceSelectionType.GridOnly.ToString())
+                        AppliesTo = SurfaceSelectionType.GridOnly;
+                    if (appliesToAttr.Value == SurfaceSelectionType.TinVolumeOnly.ToString())
+                        AppliesTo = SurfaceSelectionType.TinVolumeOnly;
+                    if (appliesToAttr.Value == SurfaceSelectionType.GridVolumeOnly.ToString())
+                        AppliesTo = SurfaceSelectionType.GridVolumeOnly;
+                    if (appliesToAttr.Value == SurfaceSelectionType.TinAndGrid.ToString())
+                        AppliesTo = SurfaceSelectionType.TinAndGrid;
+                    if (appliesToAttr.Value == SurfaceSelectionType.TinAndGridVolume.ToString())
+                        AppliesTo = SurfaceSelectionType.TinAndGridVolume;
                 }
                 // double.Parse uses the current culture and throws FormatException on bad text.
                 // Nothing in this method catches it, unlike the list constructor.

@@ -1,21 +1,18 @@
+using System;
 using Autodesk.AutoCAD.DatabaseServices;
 using SynoDor.Styles.StyleCollections;
-using CalviVex.Enums;
 using BelteRix;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using LorroRen.Enums;
-using MELMEVEX_Settings;
 using Autodesk.AutoCAD.Geometry;
-using CalviVex.Interfaces.Collections;
 using AcCoreDb = Autodesk.AutoCAD.DatabaseServices;
 using AcCoreApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using AcCommandResult = Autodesk.AutoCAD.EditorInput.PromptStatus;
 using AcPoint = Autodesk.AutoCAD.Geometry.Point3d;
 using LorroRen.Interfaces.Collections;
-using BelteRix.AxisLabels;
 using Settings;
 namespace CysaVia
 {
@@ -98,7 +95,7 @@ namespace CysaVia
                 {
                     Name = "Mtext - All Surface Coords",
                     ID = 0,
-                    AppliesTo = SurfaceSelectionType.Any,
+                    AppliesTo = SurfaceSelectionType.AllSurfaces,
                     LabelHeight = 0.1,
                     LabelType = 0,
                     SelectedLabelLayerName = "0",
@@ -127,7 +124,7 @@ namespace CysaVia
                     ID = 1,
                     LabelType = 0,
                     LabelHeight = 0.1,
-                    AppliesTo = SurfaceSelectionType.Tins,
+                    AppliesTo = SurfaceSelectionType.TinOnly,
                     SelectedLabelLayerName = "0",
                     SelectedLabelStyleName = "Standard",
                     
@@ -151,7 +148,7 @@ namespace CysaVia
                 {
                     Name = "Mtext - Tin Volume",
                     ID = 2,
-                    AppliesTo = SurfaceSelectionType.Volumes,
+                    AppliesTo = SurfaceSelectionType.TinVolumeOnly,
                     LabelHeight = 0.1,
                     LabelType = 0,
                     SelectedLabelLayerName = "0",
@@ -244,6 +241,11 @@ namespace CysaVia
                 style.WriteXml(writer);
             }
 
+        }
+
+        protected override ICollectible ConvertXrecordToCollectible(object xrecord, KeyValuePair<string, Type> contentKeyPair)
+        {
+            return (SurfaceStatisticLabelStyle)(AcCoreDb.Xrecord)xrecord;
         }
     }
 }

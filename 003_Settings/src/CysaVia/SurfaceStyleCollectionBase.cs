@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using MELMEVEX_Settings;
 using BelteRix;
 using LorroRen.Interfaces.Collections;
 
@@ -11,9 +10,6 @@ using AcCoreDb = Autodesk.AutoCAD.DatabaseServices;
 using AcCoreApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using AcCommandResult = Autodesk.AutoCAD.EditorInput.PromptStatus;
 using AcPoint = Autodesk.AutoCAD.Geometry.Point3d;
-using SynoDor.Styles.AxisLabels;
-using CalviVex.Enums;
-using BelteRix.AxisLabels;
 using LorroRen.Interfaces;
 using Settings;
 

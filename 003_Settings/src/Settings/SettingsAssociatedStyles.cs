@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ValvaFen.Messaging;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ValvaFen.Messaging;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;

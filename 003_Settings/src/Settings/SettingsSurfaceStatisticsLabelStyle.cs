@@ -1,4 +1,3 @@
-using ValvaFen.Messaging;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using BelteRix;

@@ -9,6 +9,10 @@ namespace LorroRen.Enums
         MLeaderStyle = 2,
         TableStyle = 3,
         DimensionStyle = 4,
-        SurfaceStatisticLabelStyle = 10
+        SurfaceStatisticLabelStyle = 10,
+        Surface = 11,
+        Alignment = 12,
+        Profile = 13,
+        Section = 14
     }
 }

@@ -18,18 +18,6 @@ namespace LorroRen.Interfaces
     public interface IDrawing : IEquatable<IDrawing>, IEqualityComparer<IDrawing>
     {
         /// <summary>
-        /// The command line object associated with the drawing.
-        /// </summary>
-        ICommandLine CommandLine { get; }
-        /// <summary>
-        /// The reference object for the drawing settings.
-        /// </summary>
-        ISettingsDrawing DrawingSettings { get; }
-        /// <summary>
-        /// The reference object for the drawing display.
-        /// </summary>
-        IDisplay Display { get; }
-        /// <summary>
         /// The name of the drawing.
         /// </summary>
         string Name { get; }
@@ -66,10 +54,6 @@ namespace LorroRen.Interfaces
         /// </summary>
         List<string> SiteNames { get; }
         /// <summary>
-        /// The list of render material names in the drawing.
-        /// </summary>
-        List<string> RenderMaterials { get; }
-        /// <summary>
         /// The list of external references in the drawing.
         /// </summary>
         List<IDrawing> ExternalReferences { get; }
@@ -86,24 +70,6 @@ namespace LorroRen.Interfaces
         /// </summary>
         List<ISurface> Surfaces { get; }
         /// <summary>
-        /// Gets the Pipe Network objects in the drawing.
-        /// </summary>
-        /// <param name="includePipeNetworks">Include pipe networks in the list.</param>
-        /// <param name="includePressureNetworks">Include pressure networks in the list.</param>
-        /// <param name="includeXrefs"></param>
-        /// <returns></returns>
-        List<IPipeNetwork> PipeNetworks(bool includePipeNetworks = true, bool includePressureNetworks = true, bool includeXrefs = false);
-        /// <summary>
-        /// The LabelStyles object in the drawing.
-        /// </summary>
-        ILabelStyles LabelStyles { get; }
-        /// <summary>
-        /// Gets all of the pipe crossing labels in the drawing.
-        /// </summary>
-        /// <param name="suppressErrorMessage"></param>
-        /// <returns></returns>
-        SortedList<IPipeCrossingLabel, int> GetAllPipeCrossingLabels(bool suppressErrorMessage);
-        /// <summary>
         /// Returns the first selected polyline from the drawing.
         /// </summary>
         /// <returns></returns>
@@ -113,12 +79,6 @@ namespace LorroRen.Interfaces
         /// </summary>
         /// <returns></returns>
         string GetCurrentLayer();
-        /// <summary>
-        /// Gets the list of object rules from the drawing.
-        /// </summary>
-        /// <param name="partType"></param>
-        /// <returns></returns>
-        List<string> ObjectRules(Enums.NetworkPartType partType);
         /// <summary>
         /// Gets the list of styles from the drawing of specified type.
         /// </summary>
@@ -135,21 +95,5 @@ namespace LorroRen.Interfaces
         /// AutoCAD Styles for the given enum.
         /// </summary>
         IAutoCADStyles AutoCADStyles { get; }
-        /// <summary>
-        /// The list of crossing labels in the drawing.
-        /// </summary>
-        ICollectionBase CrossingLabelStyles { get; }
-        /// <summary>
-        /// The list of pipe crossings in the drawing.
-        /// </summary>
-        ICollectionBase PipeCrossings { get; }
-        /// <summary>
-        /// The list of expressions in the drawing.
-        /// </summary>
-        ICollectionBase ExpressionsCollection { get; }
-        /// <summary>
-        /// The list of profile parts sets in the drawing.
-        /// </summary>
-        ICollectionBase LabelProfileViewPartsSets { get;}
     }
 }

@@ -10,6 +10,12 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using OpenMode = Autodesk.AutoCAD.DatabaseServices.OpenMode;
+using DBObject = Autodesk.AutoCAD.DatabaseServices.DBObject;
+using DBDictionary = Autodesk.AutoCAD.DatabaseServices.DBDictionary;
+using MText = Autodesk.AutoCAD.DatabaseServices.MText;
+using MLeader = Autodesk.AutoCAD.DatabaseServices.MLeader;
+using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
+using Line = Autodesk.AutoCAD.DatabaseServices.Line;
 using LorroRen.Interfaces;
 using LorroRen.Interfaces.Collections;
 using SolsaTix.Objects;
@@ -1200,6 +1206,25 @@ namespace SolsaTix.Classes
                 return retVal;
             }
             
+            // Gets the id of a layer from its name, creating the layer when the drawing lacks it
+            public static ObjectId LayerId(string layerName, Database db = null)
+            {
+                if (db == null)
+                    db = AutoCAD.Active.Database;
+                ObjectId retVal = ObjectId.Null;
+                if (string.IsNullOrEmpty(layerName))
+                    return retVal;
+                UsingTransactionAbort(db, tr =>
+                {
+                    LayerTable lt = tr.GetObject(db.LayerTableId, OpenMode.ForRead) as LayerTable;
+                    if (lt.Has(layerName))
+                        retVal = lt[layerName];
+                });
+                if (retVal.IsNull)
+                    retVal = CreateLayer(layerName, db);
+                return retVal;
+            }
+
             // Changes an object to a different layer
             public static bool ChangeLayer(ObjectId entityIdToModify, ObjectId layerId, Database db = null)
             {

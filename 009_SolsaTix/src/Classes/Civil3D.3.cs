@@ -23,12 +23,12 @@ namespace SolsaTix.Classes
                                                         double startOffset, double endOffset)
             {
                 ObjectId retVal = ObjectId.Null;
-                using (Transaction tr = ACAD.AcadDB.TransactionManager.StartTransaction())
+                using (Transaction tr = AutoCAD.Active.Database.TransactionManager.StartTransaction())
                 {
                     // The as-casts give null when an id is of another type, and the first member
                     // access then throws.
                     Autodesk.Civil.DatabaseServices.Section section = tr.GetObject(sectionId, OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.Section;
-                    SectionView secio = tr.GetObject(sectionViewid, OpenMode.ForRead) as SectionView;
+                    Autodesk.Civil.DatabaseServices.SectionView secio = tr.GetObject(sectionViewid, OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.SectionView;
 
                     int  lastPointBeforeStart = -1;
                     int  firstPointAfterEnd   = 0;

@@ -4,14 +4,12 @@ using System.Windows.Controls;
 using System.Xml.XPath;
 using Autodesk.Civil;
 using Autodesk.Civil.ApplicationServices;
-using Autodesk.Civil.DataShortcuts;
 using Autodesk.Civil.Settings;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
-using Autodesk.Aec.DatabaseServices;
 
 namespace SolsaTix.Classes
 {

@@ -108,7 +108,7 @@ public static partial class Civil3D
                     catch (System.Exception)
                     {
                         // This logs the original error message when the fallback also fails.
-                        LogData ld = new(startEx.Message, Enums.LogLevel.Error, nameof(TraceProfile), "C:\\Users\\developer\\source\\repos\\VelsaBex\\SurfaceProductivityTools\\src\\SolsaTix\\SharedCore\\Classes\\Civil3D\\Civil3D.Profile.cs", 110);
+                        LogData ld = new(startEx.Message, MELMEVEX_Logger.Enums.LogLevel.Error, nameof(TraceProfile), "C:\\Users\\developer\\source\\repos\\VelsaBex\\SurfaceProductivityTools\\src\\SolsaTix\\SharedCore\\Classes\\Civil3D\\Civil3D.Profile.cs", 110);
                         Globals.Application.Logger.Current.Add(ld);
                     }
                 }
@@ -146,7 +146,7 @@ public static partial class Civil3D
                     }
                     catch (System.Exception)
                     {
-                        LogData ld = new(endEx.Message, Enums.LogLevel.Error, nameof(TraceProfile), "C:\\Users\\developer\\source\\repos\\VelsaBex\\SurfaceProductivityTools\\src\\SolsaTix\\SharedCore\\Classes\\Civil3D\\Civil3D.Profile.cs", 140);
+                        LogData ld = new(endEx.Message, MELMEVEX_Logger.Enums.LogLevel.Error, nameof(TraceProfile), "C:\\Users\\developer\\source\\repos\\VelsaBex\\SurfaceProductivityTools\\src\\SolsaTix\\SharedCore\\Classes\\Civil3D\\Civil3D.Profile.cs", 140);
                         Globals.Application.Logger.Current.Add(ld);
                     }
                 }
@@ -170,7 +170,7 @@ public static partial class Civil3D
                 }
                 catch (System.Exception ex)
                 {
-                    LogData ld = new(ex.Message, Enums.LogLevel.Error, nameof(TraceProfile), "C:\\Users\\developer\\source\\repos\\VelsaBex\\SurfaceProductivityTools\\src\\SolsaTix\\SharedCore\\Classes\\Civil3D\\Civil3D.Profile.cs", 159);
+                    LogData ld = new(ex.Message, MELMEVEX_Logger.Enums.LogLevel.Error, nameof(TraceProfile), "C:\\Users\\developer\\source\\repos\\VelsaBex\\SurfaceProductivityTools\\src\\SolsaTix\\SharedCore\\Classes\\Civil3D\\Civil3D.Profile.cs", 159);
                     Globals.Application.Logger.Current.Add(ld);
                 }
 
@@ -194,7 +194,7 @@ public static partial class Civil3D
                     }
                     catch (System.Exception ex)
                     {
-                        LogData ld = new(ex.Message, Enums.LogLevel.Error, nameof(TraceProfile), "C:\\Users\\developer\\source\\repos\\VelsaBex\\SurfaceProductivityTools\\src\\SolsaTix\\SharedCore\\Classes\\Civil3D\\Civil3D.Profile.cs", 178);
+                        LogData ld = new(ex.Message, MELMEVEX_Logger.Enums.LogLevel.Error, nameof(TraceProfile), "C:\\Users\\developer\\source\\repos\\VelsaBex\\SurfaceProductivityTools\\src\\SolsaTix\\SharedCore\\Classes\\Civil3D\\Civil3D.Profile.cs", 178);
                         Globals.Application.Logger.Current.Add(ld);
                     }          
 
@@ -216,7 +216,7 @@ public static partial class Civil3D
                 }
                 catch (System.Exception ex)
                 {
-                    LogData ld = new(ex.Message, Enums.LogLevel.Error, nameof(TraceProfile), "C:\\Users\\developer\\source\\repos\\VelsaBex\\SurfaceProductivityTools\\src\\SolsaTix\\SharedCore\\Classes\\Civil3D\\Civil3D.Profile.cs", 194);
+                    LogData ld = new(ex.Message, MELMEVEX_Logger.Enums.LogLevel.Error, nameof(TraceProfile), "C:\\Users\\developer\\source\\repos\\VelsaBex\\SurfaceProductivityTools\\src\\SolsaTix\\SharedCore\\Classes\\Civil3D\\Civil3D.Profile.cs", 194);
                     Globals.Application.Logger.Current.Add(ld);
                 }
                 

@@ -30,7 +30,7 @@ namespace SolsaTix.Classes
                     // Get a reference to the section and the section view.
                     Autodesk.Civil.DatabaseServices.Section section = tr.GetObject(sectionId, OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.Section;
                     
-                    SectionView sectionView = tr.GetObject(sectionViewid, OpenMode.ForRead) as SectionView;
+                    Autodesk.Civil.DatabaseServices.SectionView sectionView = tr.GetObject(sectionViewid, OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.SectionView;
                     // The trace needs the section view for placement; offsets bound the traced
                     // portion left and right of the section's centre.
                     retVal = section.TraceSection(sectionView, startOffset, endOffset);

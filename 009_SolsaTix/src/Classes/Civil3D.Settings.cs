@@ -3,24 +3,17 @@
 /// </summary>
 //: namespaces
 
-using Autodesk.Aec.ApplicationServices;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Civil;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
-using Autodesk.Civil.Land;
-using Autodesk.Civil.Land.CorridorElements;
 using System;
 using System.Security;
 using System.Windows.Media;
 using System.Xml.Serialization;
-using static CalviVex.Modules.Globals.Application.Enums;
-using static CalviVex.Modules.Globals.Application.Messages.ConsoleMessages.OutputWrite;
-using static CalviVex.Modules.Globals.Application.Structs;
 using static System.Math;
 using static System.Net.Mime.MediaTypeNames;
 

@@ -5,14 +5,14 @@ using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using LorroRen.Interfaces;
 using AcadApp = Autodesk.AutoCAD.ApplicationServices;
-using CalviVex.Caching;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Geometry;
 using CalviVex.Modules;
 using SolsaTix.Objects;
 using AcadDb = Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.Civil.Land;
+using FeatureLine = Autodesk.Civil.DatabaseServices.FeatureLine;
+using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 
 namespace SolsaTix.Classes
 {

@@ -6,14 +6,12 @@ using System.Linq;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.BoundaryRepresentation;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Ribbon;
 using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.GraphicsInterface;
-using static Autodesk.AutoCAD.GraphicsSystem.Manager;
 
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -27,7 +25,6 @@ using LorroRen.Interfaces;
 using CivilProduction = SolsaTix.Classes.Civil3D;
 using static SolsaTix.Classes.Civil3D;
 
-using Autodesk.AutoCAD.BoundaryRepresentation;
 
 #nullable disable
 namespace SolsaTix.Classes

@@ -22,7 +22,7 @@ namespace SolsaTix.Classes
         /// <param name="tr"></param>
         /// <param name="openMode"></param>
         /// <returns></returns>
-        public static IEnumerable<T> OfType<T>(this IEnumerable<ObjectId> enumerable, Transaction tr, OpenMode openMode) where T : DBObject
+        public static IEnumerable<T> OfType<T>(this IEnumerable<ObjectId> enumerable, Transaction tr, OpenMode openMode = OpenMode.ForRead) where T : DBObject
         {
             // The runtime class is looked up once per call, so each id test below is only a cheap
             // class-hierarchy check without opening any object.
@@ -46,7 +46,7 @@ namespace SolsaTix.Classes
         /// <param name="tr"></param>
         /// <param name="openMode"></param>
         /// <returns></returns>
-        public static IEnumerable<T> OfType<T>(this ObjectIdCollection enumerable, Transaction tr, OpenMode openMode) where T : DBObject
+        public static IEnumerable<T> OfType<T>(this ObjectIdCollection enumerable, Transaction tr, OpenMode openMode = OpenMode.ForRead) where T : DBObject
         {
             // Same filter as the enumerable overload, for collections that expose ids only through
             // the non-generic interface.
@@ -68,7 +68,7 @@ namespace SolsaTix.Classes
         /// <param name="tr"></param>
         /// <param name="openMode"></param>
         /// <returns></returns>
-        public static IEnumerable<T> OfType<T>(this LabelStyleCollection enumerable, Transaction tr, OpenMode openMode) where T : DBObject
+        public static IEnumerable<T> OfType<T>(this LabelStyleCollection enumerable, Transaction tr, OpenMode openMode = OpenMode.ForRead) where T : DBObject
         {
             // Style collections hold style ids, so T should be a style type or nothing matches.
             var rxClass = RXObject.GetClass(typeof(T));

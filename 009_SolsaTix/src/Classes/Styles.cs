@@ -5,7 +5,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices.Styles;
 
-using LorroRen.Classes;
 using LorroRen.Interfaces;
 using LorroRen.Interfaces.Styles;
 using LorroRen.Interfaces.LabelStyles;

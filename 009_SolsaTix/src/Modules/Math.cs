@@ -13,7 +13,7 @@ namespace SolsaTix.Modules
     /// <summary>
     /// Shared numeric helpers. Foot conversions follow the drawing's US survey foot setting.
     /// </summary>
-    public class Math
+    public static class Math
     {
         // Conversions
         // https://knowledge.autodesk.com/support/autocad/learn-explore/caas/sfdcarticles/sfdcarticles/The-Help-command-returns-the-incorrect-conversion-factor-For-Miles-to-Meters.html
@@ -56,7 +56,7 @@ namespace SolsaTix.Modules
         }
 
         // https://www.cadtutor.net/forum/showthread.php/62570-polar-point-calculation-help?p=3947719#post3947719
-        public static IPoint PolarPoint(IPoint startPoint, double angle, double distance)
+        public static IPoint PolarPoint(this IPoint startPoint, double angle, double distance)
         {
             // Angle in radians from the X axis; Z is kept from the start point.
             return new Point(startPoint.X + distance * System.Math.Cos(angle), startPoint.Y + (distance * System.Math.Sin(angle)), startPoint.Z);
@@ -128,7 +128,7 @@ namespace SolsaTix.Modules
             return System.Math.Sqrt(System.Math.Pow((pt1.X - pt2.X), 2) + System.Math.Pow((pt1.Y - pt2.Y), 2));
         }
 
-        public static double ConvertMeterToFoot(double meter)
+        public static double ConvertMeterToFoot(this double meter)
         {
             if (Civil3D.Settings.DrawingSettings.UnitZoneSettings.UseUSSurveyFoot())
             {
@@ -142,46 +142,41 @@ namespace SolsaTix.Modules
             }
         }
 
-        public static double ConvertFootToOther(double foot, UnitType targetUnit)
+        public static double ConvertFootToOther(this double foot, UnitType targetUnit)
         {
             double retVal = foot;
 
             switch (targetUnit)
             {
-                case UnitType.Meter:
+                case UnitType.meter:
                     if (Civil3D.Settings.DrawingSettings.UnitZoneSettings.UseUSSurveyFoot()) { retVal = foot * 0.3048006096; }
                     else { retVal = foot * 0.3048; }
                     break; // Meter
-                case UnitType.Kilometer:
-                    // Despite the case name, these factors equal feet to miles: 1 / 5280 =
-                    // 0.000189394.
+                case UnitType.mile:
+                    // 1 / 5280 = 0.000189394.
                     if (Civil3D.Settings.DrawingSettings.UnitZoneSettings.UseUSSurveyFoot()) { retVal = foot * 0.0001893943; }
                     else { retVal = foot * 0.0001893939; }
-                    break; // Kilometer
-                case UnitType.Centimeter:
-                    // The survey factor is ten times smaller than the international one, 0.003048.
+                    break; // Mile
+                case UnitType.kilometer:
                     if (Civil3D.Settings.DrawingSettings.UnitZoneSettings.UseUSSurveyFoot()) { retVal = foot * 0.0003048006; }
-                    else { retVal = foot * 0.003048; }
-                    break; // Centimeter
-                case UnitType.Inch:
+                    else { retVal = foot * 0.0003048; }
+                    break; // Kilometer
+                case UnitType.inch:
                     if (Civil3D.Settings.DrawingSettings.UnitZoneSettings.UseUSSurveyFoot()) { retVal = foot * 12.000024; }
                     else { retVal = foot * 12.0; }
                     break; // Inch
-                case UnitType.Yard:
+                case UnitType.yard:
                     if (Civil3D.Settings.DrawingSettings.UnitZoneSettings.UseUSSurveyFoot()) { retVal = foot * 0.333334; }
                     else { retVal = foot / 3; }
                     break; // Yard
-                case UnitType.Decameter: // (10 meters)
-                    // These factors are ten times the centimetre figures; 1 ft is 0.03048
-                    // decameters.
+                case UnitType.centimeter:
                     if (Civil3D.Settings.DrawingSettings.UnitZoneSettings.UseUSSurveyFoot()) { retVal = foot * 30.4800609601; }
                     else { retVal = foot * 30.48; }
-                    break; // Decameter
-                case UnitType.Millimeter:
-                    // 1 ft is 304.8 mm, so these factors equal decimetres.
+                    break; // Centimeter
+                case UnitType.decimeter:
                     if (Civil3D.Settings.DrawingSettings.UnitZoneSettings.UseUSSurveyFoot()) { retVal = foot * 3.048006096; }
                     else { retVal = foot * 3.048; }
-                    break; // Millimeter
+                    break; // Decimeter
                 default:
                     break;
             }
@@ -219,17 +214,17 @@ namespace SolsaTix.Modules
             return grads * (360.0 / 400);
         }
 
-        public static double ConvertToDecimal(double value, SolsaTix.Settings.Enums.SlopeMode slopeMode)
+        public static double ConvertToDecimal(double value, Settings.Enums.SlopeMode slopeMode)
         {
             double retVal = value;
 
-            if (slopeMode == SolsaTix.Settings.Enums.SlopeMode.Percent)
+            if (slopeMode == Settings.Enums.SlopeMode.Percentage)
             {
                 // Example: 2.5 percent becomes 0.025, and 25 per mille also becomes 0.025. Other
                 // modes return the value unchanged.
                 retVal = value / 100;
             }
-            if (slopeMode == SolsaTix.Settings.Enums.SlopeMode.Permillage)
+            if (slopeMode == Settings.Enums.SlopeMode.PerMille)
             {
                 retVal = value / 1000;
             }
@@ -237,15 +232,15 @@ namespace SolsaTix.Modules
             return retVal;
         }
 
-        public static double ConvertFromDecimal(double value, SolsaTix.Settings.Enums.SlopeMode slopeMode)
+        public static double ConvertFromDecimal(this double value, Settings.Enums.SlopeMode slopeMode)
         {
             double retVal = value;
 
-            if (slopeMode == SolsaTix.Settings.Enums.SlopeMode.Percent)
+            if (slopeMode == Settings.Enums.SlopeMode.Percentage)
             {
                 retVal = value * 100;
             }
-            if (slopeMode == SolsaTix.Settings.Enums.SlopeMode.Permillage)
+            if (slopeMode == Settings.Enums.SlopeMode.PerMille)
             {
                 retVal = value * 1000;
             }

@@ -36,7 +36,7 @@ namespace SolsaTix.Modules
         /// <param name="defaultKeyword">Reference parameter for providing the default keyword during the prompt.</param>
         /// <param name="keywords">List of keywords to display for additional options.</param>
         /// <returns>Object ID of the selected entity, or ObjectId.Null if prompt is canceled or if keyword is clicked.</returns>
-        public static ObjectId PromptForEntityByType<T>(Editor editor, string promptMessage, out Point3d selectionPoint, ref bool? useDialog, 
+        public static ObjectId PromptForEntityByType<T>(Editor editor, string promptMessage, ref Point3d selectionPoint, ref bool? useDialog, 
             ref string defaultKeyword, List<string> keywords = null) where T : Entity
         {
             // The prompt is prefixed with a newline so it starts on its own command line. A
@@ -115,7 +115,7 @@ namespace SolsaTix.Modules
         /// <param name="useDialog">Reference parameter indicating whether to use a dialog for the selection.</param>
         /// <returns>Object ID of the selected entity, or ObjectId.Null if prompt is canceled or if keyword is clicked.</returns>
 
-        public static ObjectId PromptForEntityByType<T>(Editor editor, string promptMessage, out Point3d selectionPoint, ref bool? useDialog) where T : Entity
+        public static ObjectId PromptForEntityByType<T>(Editor editor, string promptMessage, ref Point3d selectionPoint, ref bool? useDialog) where T : Entity
         {
             if (!promptMessage.StartsWith(Environment.NewLine))
             {
@@ -166,7 +166,7 @@ namespace SolsaTix.Modules
         /// </returns>
         /// <exception cref="ArgumentNullException">
         /// </exception>
-        public static ObjectId PromptForEntityByType(Editor editor, string promptMessage, List<Type> objectTypes, out Point3d selectionPoint, 
+        public static ObjectId PromptForEntityByType(Editor editor, string promptMessage, List<Type> objectTypes, ref Point3d selectionPoint, 
             ref bool? useDialog, ref string defaultKeyword, List<string> keywords = null)
         {
             if (!promptMessage.StartsWith(Environment.NewLine))
@@ -259,7 +259,7 @@ namespace SolsaTix.Modules
         /// </returns>
         /// <exception cref="ArgumentNullException">
         /// </exception>
-        public static ObjectId PromptForEntityByType(Editor editor, string promptMessage, List<Type> objectTypes, out Point3d selectionPoint,
+        public static ObjectId PromptForEntityByType(Editor editor, string promptMessage, List<Type> objectTypes, ref Point3d selectionPoint,
             ref bool? useDialog)
         {
             if (!promptMessage.StartsWith(Environment.NewLine))
@@ -835,7 +835,7 @@ namespace SolsaTix.Modules
         /// <param name="defaultKeyword">The default keyword.</param>
         /// <param name="keywords">The keywords.</param>
         /// <returns>String if a value is provided or the <see cref="PromptResult.StringResult" /> when key is clicked</returns>
-        public static string PromptForString(Editor editor, string promptMessage, out bool state, ref string defaultKeyword, List<string> keywords = null, bool allowArbitraryInput = true)
+        public static string PromptForString(Editor editor, string promptMessage, ref bool state, ref string defaultKeyword, List<string> keywords = null, bool allowArbitraryInput = true)
         {
             state = true;
             string retVal = "";
@@ -908,10 +908,10 @@ namespace SolsaTix.Modules
         /// <param name="promptMessage">The prompt message.</param>
         /// <param name="state">To check whether user has selected keyword or value</param>
         /// <returns><see cref="Point3d" /></returns>
-        public static Point3d PromptForPoint(Editor editor, string promptMessage, out bool state)
+        public static Point3d PromptForPoint(Editor editor, string promptMessage, ref bool state)
         {
             var keyword = "";
-            return PromptForPoint(editor, promptMessage, out state, ref keyword);
+            return PromptForPoint(editor, promptMessage, ref state, ref keyword);
         }
 
 
@@ -924,7 +924,7 @@ namespace SolsaTix.Modules
         /// <param name="keyword">The default keyword.</param>
         /// <param name="keywords">selectable keywords</param>
         /// <returns><see cref="Point3d" /></returns>
-        public static Point3d PromptForPoint(Editor editor, string promptMessage, out bool state, ref string keyword, List<string> keywords = null)
+        public static Point3d PromptForPoint(Editor editor, string promptMessage, ref bool state, ref string keyword, List<string> keywords = null)
         {
             state = true;
             if (!promptMessage.StartsWith(Environment.NewLine))

@@ -1,21 +1,10 @@
 using Autodesk.AutoCAD.Geometry;
-using Civil3DObjects;
 using FlexLicense;
 using LorroRen;
 using LorroRen.Interfaces;
-using LorroRen.Interfaces.Files;
 using LorroRen.Interfaces.Labels;
-using LorroRen.Interfaces.Specifications;
 using LorroRen.Interfaces.Styles;
-using LorroRen.Interfaces.Utils;
-using LorroRen.ObjectPattern;
-using LorroRen.Saving;
-using LorroRen.Saving.Settings;
-using LorroRen.SpatialObject;
-using LorroRen.Exceptions;
 using SolsaTix.Classes;
-using CalviVex.StyleEditors;
-using CalviVex.StyleSettings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -147,7 +136,7 @@ namespace SolsaTix.Objects
 
                         // A hidden, temporary MText serves as a ruler: its ActualWidth gives the
                         // rendered width of each string.
-                        MText mtStringWidth = new MText();
+                        var mtStringWidth = new Autodesk.AutoCAD.DatabaseServices.MText();
                         mtStringWidth.SetDatabaseDefaults();
                         mtStringWidth.Location = new Point3d(0, 0, 0);
                         mtStringWidth.Contents = "";
@@ -394,7 +383,7 @@ namespace SolsaTix.Objects
                             acadTableStyle = tableStyleId.GetObject(OpenMode.ForRead) as TableStyle;
                         }
 
-                        MText mtStringWidth = new MText();
+                        var mtStringWidth = new Autodesk.AutoCAD.DatabaseServices.MText();
                         mtStringWidth.SetDatabaseDefaults();
                         mtStringWidth.Location = new Point3d(0, 0, 0);
                         mtStringWidth.Contents = "";

@@ -1,9 +1,7 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using Civil3DObjects;
 using LorroRen;
 using LorroRen.Interfaces;
-using LorroRen.SpatialObject;
 using SolsaTix.Classes;
 using System;
 using System.Collections.Generic;

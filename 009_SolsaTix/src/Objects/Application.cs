@@ -1,13 +1,10 @@
 using SolsaTix.Classes;
-using LorroRen.Saving;
-using LorroRen.Saving.Settings;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Xml;
 using MELMEVEX_Logger;
-using LorroRen.Exceptions;
 using LorroRen.Interfaces;
 using LorroRen.Interfaces.Labels;
 

@@ -9,7 +9,6 @@ using LorroRen.Interfaces;
 using LorroRen.Interfaces.Collections;
 using LorroRen.Interfaces.Settings;
 using LorroRen.Interfaces.Styles;
-using LorroRen.Modules;
 using SolsaTix.Modules;
 using CalviVex.Modules;
 using System;
@@ -40,19 +39,19 @@ namespace SolsaTix.Objects
         public bool IsSaved
         {
             // DBMOD is 0 when the drawing has no unsaved changes, so 0 means saved.
-            get => (int)Application.GetSystemVariable("DBMOD") == 0;
+            get => (int)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("DBMOD") == 0;
             set
             {
                 // Setting false writes 1 and setting true writes 0. This acts on the current
                 // document's system variable, not necessarily on this wrapper's database.
                 var val = value == false ? 1 : 0;
-                Application.SetSystemVariable("DBMOD", val);
+                Autodesk.AutoCAD.ApplicationServices.Application.SetSystemVariable("DBMOD", val);
             }
         }
         /// <summary>
         /// Checks only that some document is current; it does not look at this wrapper's database.
         /// </summary>
-        public bool IsValid => Application.DocumentManager.CurrentDocument != null;
+        public bool IsValid => Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.CurrentDocument != null;
         public string Name => System.IO.Path.GetFileNameWithoutExtension(_database.Filename);
         /// <summary>
         /// Throws if the database has no file path, because GetParent needs a path.
@@ -199,7 +198,7 @@ namespace SolsaTix.Objects
 
         public string GetCurrentLayer()
         {
-            var retval = Application.GetSystemVariable("CLAYER") as string;
+            var retval = Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("CLAYER") as string;
             return retval;
         }
 
@@ -383,7 +382,7 @@ namespace SolsaTix.Objects
                 retval.Add(StyleType.Alignment, alignmentStyles);
                 retval.Add(StyleType.Profile, profileStyles);
                 retval.Add(StyleType.Section, sectionStyles);
-                retval.Add(StyleType.StatisticLabel, statisticLabels);
+                retval.Add(StyleType.SurfaceStatisticLabelStyle, statisticLabels);
 
                 return retval;
             }

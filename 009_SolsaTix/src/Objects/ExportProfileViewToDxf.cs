@@ -1599,6 +1599,16 @@ namespace SolsaTix.Objects
             return plObjId;
         }
 
+        /// <summary>
+        /// The vertical exaggeration set in the graph of the profile view style, read in the
+        /// transaction that is open.
+        /// </summary>
+        private static double GetPviewVertExag(ObjectId pviewStyleId)
+        {
+            var pviewStyle = pviewStyleId.GetObject(OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.Styles.ProfileViewStyle;
+            return pviewStyle.GraphStyle.VerticalExaggeration;
+        }
+
         private static DwgVersion GetDrawingVersion()
         {
             // The first entry of the supported save versions is returned.
@@ -1613,39 +1623,38 @@ namespace SolsaTix.Objects
 
         private static void GetDwgVersionFromSetting()
         {
-            // Maps the setting to a save format. Default and any unlisted value use AC1032. The
-            // two 2000 entries share AC1015.
+            // Maps the setting to a save format. Current and any unlisted value use AC1032.
             switch (settings.DwgVersion)
             {
-                case Settings.Enums.DwgVersion.AutoCADR14:
+                case Settings.Enums.DwgVersion.DwgR14:
                     dwgVersion = DwgVersion.AC1014;
                     break;
 
-                case Settings.Enums.DwgVersion.AutoCAD2000:
+                case Settings.Enums.DwgVersion.Dwg2000:
                     dwgVersion = DwgVersion.AC1015;
                     break;
 
-                case Settings.Enums.DwgVersion.AutoCAD2000i_2002:
-                    dwgVersion = DwgVersion.AC1015;
+                case Settings.Enums.DwgVersion.Dwg2004:
+                    dwgVersion = DwgVersion.AC1018;
                     break;
 
-                case Settings.Enums.DwgVersion.AutoCAD2007:
+                case Settings.Enums.DwgVersion.Dwg2007:
                     dwgVersion = DwgVersion.AC1021;
                     break;
 
-                case Settings.Enums.DwgVersion.Civil3D2011_2012:
+                case Settings.Enums.DwgVersion.Dwg2010:
                     dwgVersion = DwgVersion.AC1024;
                     break;
 
-                case Settings.Enums.DwgVersion.Civil3D2013_2017:
+                case Settings.Enums.DwgVersion.Dwg2013:
                     dwgVersion = DwgVersion.AC1027;
                     break;
 
-                case Settings.Enums.DwgVersion.Civil3D2018_2021:
+                case Settings.Enums.DwgVersion.Dwg2018:
                     dwgVersion = DwgVersion.AC1032;
                     break;
 
-                case Settings.Enums.DwgVersion.Default:
+                case Settings.Enums.DwgVersion.Current:
                     dwgVersion = DwgVersion.AC1032;
                     break;
 

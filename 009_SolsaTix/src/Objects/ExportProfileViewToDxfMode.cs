@@ -2,8 +2,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using SolsaTix.Classes;
 //: namespaces
 
-using static CalviVex.Modules.Globals.Application.Messages.ConsoleMessages.OutputWrite;
-using static CalviVex.Modules.Globals.Application.Enums;
 
 namespace SolsaTix.Objects
 {

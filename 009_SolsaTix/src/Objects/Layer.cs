@@ -5,7 +5,6 @@ using static SolsaTix.Classes.AutoCAD;
 using MELMEVEX_Logger.Enums;
 using MELMEVEX_Logger;
 using LorroRen.Interfaces;
-using LorroRen.Other;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Colors;
@@ -38,7 +37,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionAbort(Active.Database, tr => { LayerTableRecord layerRecord = tr.GetObject(LayerId, OpenMode.ForRead) as LayerTableRecord; retVal = layerRecord.Name; }); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "Name",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     55
@@ -52,7 +51,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionCommit(Active.Database, tr => (tr.GetObject(LayerId, OpenMode.ForWrite) as LayerTableRecord).Name = value); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "Name",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     72
@@ -71,7 +70,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionAbort(Active.Database, tr => { LayerTableRecord layerRecord = tr.GetObject(LayerId, OpenMode.ForRead) as LayerTableRecord; retVal = layerRecord.Description; }); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "Description",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     92
@@ -82,7 +81,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionCommit(Active.Database, tr => (tr.GetObject(LayerId, OpenMode.ForWrite) as LayerTableRecord).Description = value); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "Description",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     109
@@ -103,7 +102,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionAbort(Active.Database, tr => { LayerTableRecord layerRecord = tr.GetObject(LayerId, OpenMode.ForRead) as LayerTableRecord; retVal = layerRecord.Color; }); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "Color",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     129
@@ -118,7 +117,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionCommit(Active.Database, tr => (tr.GetObject(LayerId, OpenMode.ForWrite) as LayerTableRecord).Color = (Autodesk.AutoCAD.Colors.Color)value); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "Color",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     146
@@ -139,7 +138,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionAbort(Active.Database, tr => { LayerTableRecord layerRecord = tr.GetObject(LayerId, OpenMode.ForRead) as LayerTableRecord; retVal = Linetype(layerRecord.LinetypeObjectId).Name; }); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "LineType",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     166
@@ -154,7 +153,7 @@ namespace SolsaTix.Objects
                 try { db = Active.Database; UsingTransactionCommit(db, tr => (tr.GetObject(LayerId, OpenMode.ForWrite) as LayerTableRecord).LinetypeObjectId = LineTypeId(value, db)); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "LineType",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     183
@@ -174,7 +173,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionAbort(Active.Database, tr => { LayerTableRecord layerRecord = tr.GetObject(LayerId, OpenMode.ForRead) as LayerTableRecord; retVal = layerRecord.LineWeight.ToString();  }); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "LineWeight",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     203
@@ -188,7 +187,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionCommit(Active.Database, tr => (tr.GetObject(LayerId, OpenMode.ForWrite) as LayerTableRecord).LineWeight = GetLineWeight(value)); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "LineWeight",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     220
@@ -208,7 +207,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionAbort(Active.Database, tr => { LayerTableRecord layerRecord = tr.GetObject(LayerId, OpenMode.ForRead) as LayerTableRecord; retVal = layerRecord.Transparency.Alpha; }); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "Transparency",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     240
@@ -223,7 +222,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionCommit(Active.Database, tr => { LayerTableRecord layerRecord = tr.GetObject(LayerId, OpenMode.ForWrite) as LayerTableRecord; Transparency transparent = new Transparency((byte)value); layerRecord.Transparency = transparent; }); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "Transparency",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     258
@@ -243,7 +242,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionAbort(Active.Database, tr => { LayerTableRecord layerRecord = tr.GetObject(LayerId, OpenMode.ForRead) as LayerTableRecord; retVal = !layerRecord.IsOff; }); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "On",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     278
@@ -255,7 +254,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionCommit(Active.Database, tr => (tr.GetObject(LayerId, OpenMode.ForWrite) as LayerTableRecord).IsOff = !value); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "On",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     295
@@ -274,7 +273,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionAbort(Active.Database, tr => { LayerTableRecord layerRecord = tr.GetObject(LayerId, OpenMode.ForRead) as LayerTableRecord; retVal = layerRecord.IsFrozen; }); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "Frozen",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     315
@@ -286,7 +285,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionCommit(Active.Database, tr => (tr.GetObject(LayerId, OpenMode.ForWrite) as LayerTableRecord).IsFrozen = value); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "Frozen",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     332
@@ -303,7 +302,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionAbort(Active.Database, tr => { LayerTableRecord layerRecord = tr.GetObject(LayerId, OpenMode.ForRead) as LayerTableRecord; retVal = layerRecord.IsPlottable; }); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "Plottable",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     352
@@ -315,7 +314,7 @@ namespace SolsaTix.Objects
                 try { UsingTransactionCommit(Active.Database, tr => (tr.GetObject(LayerId, OpenMode.ForWrite) as LayerTableRecord).IsPlottable = value); }
                 catch (Exception e) { Globals.Application.Logger.Current.Add(new LogData(
                     e.Message,
-                    MELMEVEX_Logger.Enums.LogLevel.SEVERE,
+                    MELMEVEX_Logger.Enums.LogLevel.Error,
                     "Plottable",
                     @"C:\Users\devuser\source\repos\VelsaBex\SurfaceProductivityTools\src\SolsaTix\SharedCore\Objects\Layer.cs",
                     369

@@ -1,7 +1,6 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
 using LorroRen.Interfaces;
-using Autodesk.Aec.DatabaseServices;
 using Autodesk.Civil;
 using System;
 using SolsaTix.Classes;

@@ -174,6 +174,24 @@ namespace SolsaTix.Objects
             }
         }
 
+        /// <summary>
+        /// The box around the entity's geometric extents, read from the drawing that owns it.
+        /// </summary>
+        public MELMEVEX_Math.BoundingBox3D GetBoundingBox()
+        {
+            var retVal = new MELMEVEX_Math.BoundingBox3D();
+            AutoCAD.UsingTransactionAbort(ParentDrawing, tr =>
+            {
+                if (tr.GetObject(ObjectId, OpenMode.ForRead) is Autodesk.AutoCAD.DatabaseServices.Entity entity)
+                {
+                    Extents3d extents = entity.GeometricExtents;
+                    retVal = new MELMEVEX_Math.BoundingBox3D(extents.MinPoint.X, extents.MinPoint.Y, extents.MinPoint.Z,
+                        extents.MaxPoint.X, extents.MaxPoint.Y, extents.MaxPoint.Z);
+                }
+            });
+            return retVal;
+        }
+
         public MelmevexEntity(ObjectId entityId)
         {
             // A null id leaves ObjectId unset and XData null, so callers must check IsDrawn before

@@ -4,13 +4,12 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil.DatabaseServices;
 using MELMEVEX_Logger;
 using MELMEVEX_Logger.Enums;
-using MELMEVEX_Logger.Interfaces;
 using LorroRen.Enums;
 using LorroRen.Interfaces;
 using LorroRen.Interfaces.Labels;
 using LorroRen.Interfaces.Styles;
 using SolsaTix.Classes;
-using SolsaTix.Classes.Civil3D.Settings;
+using static SolsaTix.Classes.Civil3D.Settings;
 using SolsaTix.Modules;
 using SolsaTix.Objects.Styles;
 using CalviVex.Modules;
@@ -154,13 +153,13 @@ namespace SolsaTix.Objects
 					
 					if (IsDataReference)
 					{
-						return ReferenceType.Data;
+						return ReferenceType.DataReference;
 					}
 					if (!ParentDrawing.Equals(AutoCAD.Active.Drawing))
 					{
-						return ReferenceType.XRef;
+						return ReferenceType.ExternalReference;
 					}
-					return ReferenceType.Native;
+					return ReferenceType.None;
 				}
 			}
         	
@@ -803,7 +802,7 @@ namespace SolsaTix.Objects
 
                     // Uses the cached type field, so a Surface built without SetType returns 0
                     // here.
-                    if (type == SurfaceType.TIN)
+                    if (type == SurfaceType.TinSurface)
                     {
                     	// Runs against the active database, not ParentDrawing, and the transaction
                     	// is aborted because nothing is written.
@@ -855,7 +854,7 @@ namespace SolsaTix.Objects
 				{
 					double area3d = 0;
                     
-                    if (type == SurfaceType.TIN)
+                    if (type == SurfaceType.TinSurface)
                     {
                     	AutoCAD.UsingTransactionAbort(
                             AutoCAD.Active.Database,
@@ -1290,22 +1289,22 @@ namespace SolsaTix.Objects
                 // is created.
                 type = newSurfaceType;
                 
-                if (newSurfaceType == SurfaceType.TIN)
+                if (newSurfaceType == SurfaceType.TinSurface)
                 {
                     ObjectId = TinSurface.Create(database, newSurfaceName);
                 }
-                else if (newSurfaceType == SurfaceType.Grid)
+                else if (newSurfaceType == SurfaceType.GridSurface)
                 {
                     ObjectId = GridSurface.Create(database, newSurfaceName, gridX, gridY, gridOrientation);
                 }
-                else if (newSurfaceType == SurfaceType.TINVolume &
+                else if (newSurfaceType == SurfaceType.TinVolumeSurface &
                                 baseSurfaceId != ObjectId.Null & comparisonSurfaceId != ObjectId.Null)
                 {
                     // The volume constructors take no database argument and add the surface to the
                     // working database.
                     ObjectId = TinVolumeSurface.Create(newSurfaceName, (ObjectId) baseSurfaceId, (ObjectId) comparisonSurfaceId);
                 }
-                else if (newSurfaceType == SurfaceType.GridVolume &
+                else if (newSurfaceType == SurfaceType.GridVolumeSurface &
                                 baseSurfaceId != ObjectId.Null & comparisonSurfaceId != ObjectId.Null)
                 {
                     ObjectId = GridVolumeSurface.Create(newSurfaceName, (ObjectId) baseSurfaceId, (ObjectId) comparisonSurfaceId, 
@@ -1333,7 +1332,7 @@ namespace SolsaTix.Objects
                                     double midOrdinate = 0.1, double maxDistance = 10,
                                     double weedDistance = 5, double weedAngle = 4)
             {
-                if (type == SurfaceType.TIN)
+                if (type == SurfaceType.TinSurface)
                 {
                     AutoCAD.UsingTransactionCommit(
                         AutoCAD.Active.Database,
@@ -1424,7 +1423,7 @@ namespace SolsaTix.Objects
             /// </summary>
             public void PasteSurface(ISurface surface)
             {
-                if (type == SurfaceType.TIN)
+                if (type == SurfaceType.TinSurface)
                 {
                     AutoCAD.UsingTransactionCommit(
                         AutoCAD.Active.Database,
@@ -1457,22 +1456,22 @@ namespace SolsaTix.Objects
                             {
                                 if (surf.GetType() == typeof(TinSurface))
                                 {
-                                    type = SurfaceType.TIN;
+                                    type = SurfaceType.TinSurface;
                                 }
 
                                 if (surf.GetType() == typeof(GridSurface))
                                 {
-                                    type = SurfaceType.Grid;
+                                    type = SurfaceType.GridSurface;
                                 }
 
                                 if (surf.GetType() == typeof(TinVolumeSurface))
                                 {
-                                    type = SurfaceType.TINVolume;
+                                    type = SurfaceType.TinVolumeSurface;
                                 }
 
                                 if (surf.GetType() == typeof(GridVolumeSurface))
                                 {
-                                    type = SurfaceType.GridVolume;
+                                    type = SurfaceType.GridVolumeSurface;
                                 }
                             }
                         }
@@ -1538,6 +1537,8 @@ namespace SolsaTix.Objects
                 return retVal;
             }
 
+            public double ElevationAtLocation(double x, double y) => ElevationAtLocation(new Point(x, y, 0));
+
             /// <summary>
             /// Returns null for non-TIN surfaces, a null id, or a point outside any triangle. The
             /// object is opened outside a transaction, from the active database.
@@ -1546,7 +1547,7 @@ namespace SolsaTix.Objects
             {
                 ISurfaceTriangle triangle = null;
 
-                if (ObjectId != ObjectId.Null && Type == SurfaceType.TIN)
+                if (ObjectId != ObjectId.Null && Type == SurfaceType.TinSurface)
                 {
                     TinSurface tSurf =
                         AutoCAD.GetDBObject(ObjectId, OpenMode.ForRead,

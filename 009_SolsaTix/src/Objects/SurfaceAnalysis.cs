@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
@@ -5,7 +6,7 @@ using Autodesk.Civil.DatabaseServices.Styles;
 using LorroRen.Enums;
 using LorroRen.Interfaces;
 using SolsaTix.Classes;
-using Surface = Autodesk.Civil.DatabaseServices.Surface;
+using CivilSurface = Autodesk.Civil.DatabaseServices.Surface;
 
 namespace SolsaTix.Objects;
 
@@ -43,7 +44,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                    CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
 
                     foreach (SurfaceAnalysisUserDefinedContourData ud in surface.Analysis.GetUserDefinedContourData())
                     {
@@ -79,7 +80,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
 
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as Surface;
+                    CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as CivilSurface;
                     // Replaces all user-defined contours; an empty list clears them. Descriptions
                     // are not carried over from the input.
                     surface.Analysis.SetUserDefinedContourData(newData);
@@ -118,7 +119,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
 
             AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
             {
-                Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as Surface;
+                CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as CivilSurface;
                 // Replaces every existing user-defined contour on the surface rather than
                 // appending.
                 surface.Analysis.SetUserDefinedContourData(newUcData.ToArray());
@@ -141,7 +142,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                    CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
 
                     foreach (Autodesk.Civil.DatabaseServices.SurfaceAnalysisContourData ed in surface.Analysis.GetContourData())
                     {
@@ -171,7 +172,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                         //Get MinimumElevation for surface
                         AutoCAD.UsingTransactionAbort(AutoCAD.Active.Database, tr =>
                         {
-                            Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                            CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
                             minElev = surface.GetGeneralProperties().MinimumElevation;
                         });
 
@@ -184,7 +185,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                         //Get MaximumElevation for surface
                         AutoCAD.UsingTransactionAbort(AutoCAD.Active.Database, tr =>
                         {
-                            Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                            CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
                             maxElev = surface.GetGeneralProperties().MaximumElevation;
                         });
                     }
@@ -199,7 +200,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                 // ranges at once; an empty list clears them.
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as Surface;
+                    CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as CivilSurface;
                     surface.Analysis.SetContourData(newData);
                 });
             }
@@ -221,7 +222,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                    CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
 
                     foreach (Autodesk.Civil.DatabaseServices.SurfaceAnalysisDirectionData dd in surface.Analysis.GetDirectionData())
                     {
@@ -250,7 +251,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                         //Get MinimumElevation for surface
                         AutoCAD.UsingTransactionAbort(AutoCAD.Active.Database, tr =>
                         {
-                            Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                            CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
                             minDir = surface.GetGeneralProperties().MinimumElevation;
                         });
 
@@ -261,7 +262,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                         //Get MaximumElevation for surface
                         AutoCAD.UsingTransactionAbort(AutoCAD.Active.Database, tr =>
                         {
-                            Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                            CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
                             maxDir = surface.GetGeneralProperties().MaximumElevation;
                         });
                     }
@@ -273,7 +274,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
 
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as Surface;
+                    CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as CivilSurface;
                     // Replaces every direction range on the surface in one committed write.
                     surface.Analysis.SetDirectionData(newData);
                 });
@@ -296,7 +297,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                    CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
 
                     foreach (Autodesk.Civil.DatabaseServices.SurfaceAnalysisElevationData ed in surface.Analysis.GetElevationData())
                     {
@@ -325,7 +326,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                         //Get MinimumElevation for surface
                         AutoCAD.UsingTransactionAbort(AutoCAD.Active.Database, tr =>
                         {
-                            Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                            CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
                             minElev = surface.GetGeneralProperties().MinimumElevation;
                         });
 
@@ -336,7 +337,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                         //Get MaximumElevation for surface
                         AutoCAD.UsingTransactionAbort(AutoCAD.Active.Database, tr =>
                         {
-                            Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                            CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
                             maxElev = surface.GetGeneralProperties().MaximumElevation;
                         });
                     }
@@ -346,7 +347,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
 
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as Surface;
+                    CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as CivilSurface;
                     // Replaces every elevation range; passing an empty list removes them all.
                     surface.Analysis.SetElevationData(newData);
                 });
@@ -369,7 +370,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                    CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
 
                     foreach (Autodesk.Civil.DatabaseServices.SurfaceAnalysisSlopeArrowData sa in surface.Analysis.GetSlopeArrowData())
                     {
@@ -398,7 +399,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                         //Get MinimumElevation for surface
                         AutoCAD.UsingTransactionAbort(AutoCAD.Active.Database, tr =>
                         {
-                            Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                            CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
                             minSlope = surface.GetGeneralProperties().MinimumElevation;
                         });
 
@@ -409,7 +410,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                         //Get MaximumElevation for surface
                         AutoCAD.UsingTransactionAbort(AutoCAD.Active.Database, tr =>
                         {
-                            Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                            CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
                             maxSlope = surface.GetGeneralProperties().MaximumElevation;
                         });
                     }
@@ -419,7 +420,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
 
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as Surface;
+                    CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as CivilSurface;
                     // Replaces all slope-arrow ranges in one committed write.
                     surface.Analysis.SetSlopeArrowData(newData);
                 });
@@ -442,7 +443,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                    CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
 
                     foreach (Autodesk.Civil.DatabaseServices.SurfaceAnalysisSlopeData sd in surface.Analysis.GetSlopeData())
                     {
@@ -471,7 +472,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                         //Get MinimumElevation for surface
                         AutoCAD.UsingTransactionAbort(AutoCAD.Active.Database, tr =>
                         {
-                            Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                            CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
                             minSlope = surface.GetGeneralProperties().MinimumElevation;
                         });
 
@@ -482,7 +483,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                         //Get MaximumElevation for surface
                         AutoCAD.UsingTransactionAbort(AutoCAD.Active.Database, tr =>
                         {
-                            Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                            CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
                             maxSlope = surface.GetGeneralProperties().MaximumElevation;
                         });
                     }
@@ -492,7 +493,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
 
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as Surface;
+                    CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as CivilSurface;
                     // Replaces all slope ranges in one committed write.
                     surface.Analysis.SetSlopeData(newData);
                 });
@@ -518,7 +519,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                    CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
 
                     foreach (Autodesk.Civil.DatabaseServices.SurfaceAnalysisWatershedData wa in surface.Analysis.GetWatershedData())
                     {
@@ -548,11 +549,11 @@ public class SurfaceAnalysis : ISurfaceAnalysis
         {
             AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
             {
-                Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as Surface;
+                CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForRead) as CivilSurface;
 
                 switch (type)
                 {
-                    case SurfaceAnalysisType.Contour:
+                    case SurfaceAnalysisType.ContourData:
                         {
                             foreach (Autodesk.Civil.DatabaseServices.SurfaceAnalysisContourData sa in surface.Analysis.GetContourData())
                             {
@@ -560,7 +561,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                             }
                             break;
                         }
-                    case SurfaceAnalysisType.Direction:
+                    case SurfaceAnalysisType.DirectionData:
                         {
                             foreach (Autodesk.Civil.DatabaseServices.SurfaceAnalysisDirectionData sa in surface.Analysis.GetDirectionData())
                             {
@@ -568,7 +569,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                             }
                             break;
                         }
-                    case SurfaceAnalysisType.Elevations:
+                    case SurfaceAnalysisType.ElevationData:
                         {
                             foreach (Autodesk.Civil.DatabaseServices.SurfaceAnalysisElevationData sa in surface.Analysis.GetElevationData())
                             {
@@ -576,7 +577,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                             }
                             break;
                         }
-                    case SurfaceAnalysisType.SlopeArrow:
+                    case SurfaceAnalysisType.SlopeArrowData:
                         {
                             foreach (Autodesk.Civil.DatabaseServices.SurfaceAnalysisSlopeArrowData sa in surface.Analysis.GetSlopeArrowData())
                             {
@@ -584,7 +585,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                             }
                             break;
                         }
-                    case SurfaceAnalysisType.Slopes:
+                    case SurfaceAnalysisType.SlopeData:
                         {
                             foreach (Autodesk.Civil.DatabaseServices.SurfaceAnalysisSlopeData sa in surface.Analysis.GetSlopeData())
                             {
@@ -592,7 +593,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                             }
                             break;
                         }
-                    case SurfaceAnalysisType.Watersheds:
+                    case SurfaceAnalysisType.WatershedData:
                         {
                             foreach (Autodesk.Civil.DatabaseServices.SurfaceAnalysisWatershedData sa in surface.Analysis.GetWatershedData())
                             {
@@ -600,7 +601,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
                             }
                             break;
                         }
-                    case SurfaceAnalysisType.UserDefined:
+                    case SurfaceAnalysisType.UserDefinedContourData:
                         {
                             foreach (SurfaceAnalysisUserDefinedContourData sa in surface.Analysis.GetUserDefinedContourData())
                             {
@@ -636,31 +637,31 @@ public class SurfaceAnalysis : ISurfaceAnalysis
         {
             AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
             {
-                Surface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as Surface;
+                CivilSurface surface = tr.GetObject(_civilSurfaceId, OpenMode.ForWrite) as CivilSurface;
 
                 switch (type)
                 {
-                    case SurfaceAnalysisType.Contour:
+                    case SurfaceAnalysisType.ContourData:
                         {
                             surface.Analysis.SetContourData(new Autodesk.Civil.DatabaseServices.SurfaceAnalysisContourData[] { });
                             break;
                         }
-                    case SurfaceAnalysisType.Direction:
+                    case SurfaceAnalysisType.DirectionData:
                         {
                             surface.Analysis.SetDirectionData(new Autodesk.Civil.DatabaseServices.SurfaceAnalysisDirectionData[] { });
                             break;
                         }
-                    case SurfaceAnalysisType.Elevations:
+                    case SurfaceAnalysisType.ElevationData:
                         {
                             surface.Analysis.SetElevationData(new Autodesk.Civil.DatabaseServices.SurfaceAnalysisElevationData[] { });
                             break;
                         }
-                    case SurfaceAnalysisType.SlopeArrow:
+                    case SurfaceAnalysisType.SlopeArrowData:
                         {
                             surface.Analysis.SetSlopeArrowData(new Autodesk.Civil.DatabaseServices.SurfaceAnalysisSlopeArrowData[] { });
                             break;
                         }
-                    case SurfaceAnalysisType.Slopes:
+                    case SurfaceAnalysisType.SlopeData:
                         {
                             surface.Analysis.SetSlopeData(new Autodesk.Civil.DatabaseServices.SurfaceAnalysisSlopeData[] { });
                             break;
@@ -678,7 +679,7 @@ public class SurfaceAnalysis : ISurfaceAnalysis
     /// <summary>
     /// Stores only the surface's id; the surface object itself is not kept.
     /// </summary>
-    public SurfaceAnalysis(Surface civilSurface)
+    public SurfaceAnalysis(CivilSurface civilSurface)
     {
         _civilSurfaceId = civilSurface.Id;
     }

@@ -18,7 +18,7 @@ namespace SolsaTix.Objects
         private ADCSD.SurfaceAnalysisContourData? _data;
         private ACDb.ObjectId _surfaceId;
 
-        public SurfaceAnalysisType Type => SurfaceAnalysisType.Contour;
+        public SurfaceAnalysisType Type => SurfaceAnalysisType.ContourData;
 
         public double MinimumElevation
         {

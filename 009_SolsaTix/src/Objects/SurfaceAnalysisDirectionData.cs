@@ -20,7 +20,7 @@ namespace SolsaTix.Objects
         private ADCSD.SurfaceAnalysisDirectionData? _data;
         private ObjectId _surfaceId;
 
-        public SurfaceAnalysisType Type => SurfaceAnalysisType.Triangle_Direction;
+        public SurfaceAnalysisType Type => SurfaceAnalysisType.DirectionData;
 
         public double MinimumDirection
         {

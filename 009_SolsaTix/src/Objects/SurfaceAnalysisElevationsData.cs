@@ -19,7 +19,7 @@ namespace SolsaTix.Objects
         private SurfaceAnalysisElevationData? _data;
         private ObjectId _surfaceId;
 
-        public SurfaceAnalysisType Type => SurfaceAnalysisType.Slope_Elevation;
+        public SurfaceAnalysisType Type => SurfaceAnalysisType.ElevationData;
 
         public double MinimumElevation
         {

@@ -20,7 +20,7 @@ namespace SolsaTix.Objects
         private ADCSD.SurfaceAnalysisSlopeArrowData? _data;
         private ObjectId _surfaceId;
 
-        public SurfaceAnalysisType Type => SurfaceAnalysisType.Slope_Direction_Arrow;
+        public SurfaceAnalysisType Type => SurfaceAnalysisType.SlopeArrowData;
 
         public double MaximumSlope
         {

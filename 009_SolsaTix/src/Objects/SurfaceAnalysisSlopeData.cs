@@ -20,7 +20,7 @@ namespace SolsaTix.Objects
         private LorroRen.Interfaces.ISurface? _surface;
         private ObjectId _surfaceId;
 
-        public SurfaceAnalysisType Type => SurfaceAnalysisType.Triangle_Slope;
+        public SurfaceAnalysisType Type => SurfaceAnalysisType.SlopeData;
 
         public double MaximumSlope
         {

@@ -20,7 +20,7 @@ namespace SolsaTix.Objects
         private ADCSD.SurfaceAnalysisUserDefinedContourData? _ucd;
         private ACDb.ObjectId _surfaceId;
 
-        public SurfaceAnalysisType Type => SurfaceAnalysisType.UserDefinedContour;
+        public SurfaceAnalysisType Type => SurfaceAnalysisType.UserDefinedContourData;
 
         public double Elevation
         {

@@ -20,7 +20,7 @@ namespace SolsaTix.Objects
         private ADCSD.SurfaceAnalysisWatershedData? _data;
         private ACDb.ObjectId _surfaceId;
 
-        public SurfaceAnalysisType Type => SurfaceAnalysisType.DEM_Watersheds;
+        public SurfaceAnalysisType Type => SurfaceAnalysisType.WatershedData;
 
         public object? AreaColor
         {

@@ -1,4 +1,3 @@
-using Autodesk.Aec.DatabaseServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using LorroRen.Enums;
 using LorroRen.Interfaces;
@@ -1245,13 +1244,13 @@ namespace SolsaTix.Objects
         }
 
         /// <summary>
-        /// Returns null unless the wrapper has an object and Type equals SurfaceType.Tin.
+        /// Returns null unless the wrapper has an object and Type equals SurfaceType.TinSurface.
         /// </summary>
         public ISurfaceTriangle TriangleAtPoint(IPoint point)
         {
             ISurfaceTriangle surfTri = null;
 
-            if (ObjectId != ObjectId.Null && Type == SurfaceType.Tin)
+            if (ObjectId != ObjectId.Null && Type == SurfaceType.TinSurface)
             {
                 CivilDb.TinSurface surf = AutoCAD.GetDBObject(ObjectId, OpenMode.ForRead, AutoCAD.Active.Database) as CivilDb.TinSurface;
                 CivilDb.TinSurfaceTriangle tri = surf.FindTriangleAtXY(point.X, point.Y);

@@ -2,7 +2,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using LorroRen.Interfaces;
 using SolsaTix.Classes;
-using SolsaTix.Interfaces;
 using Color = Autodesk.AutoCAD.Colors.Color;
 
 namespace SolsaTix.Objects

@@ -550,14 +550,14 @@ namespace SurfaceProductivityTools
                             // Add the top band items
                             foreach (ProfileViewBandItem pvbi in pv1.Bands.GetTopBandItems())
                             {
-                                int index = pvbic_b.Count;
-                                pvbic_b.Add(pvbi.BandStyleId);
+                                int index = pvbic_t.Count;
+                                pvbic_t.Add(pvbi.BandStyleId);
 
                                 if (!pvbi.DataSourceId.IsNull)
                                 {
                                     try
                                     {
-                                        pvbic_b[index].DataSourceId = pvbi.DataSourceId;
+                                        pvbic_t[index].DataSourceId = pvbi.DataSourceId;
                                     }
                                     catch
                                     {
@@ -566,7 +566,7 @@ namespace SurfaceProductivityTools
 
                                 try
                                 {
-                                    pvbic_b[index].Gap = pvbi.Gap;
+                                    pvbic_t[index].Gap = pvbi.Gap;
                                 }
                                 catch
                                 {
@@ -574,7 +574,7 @@ namespace SurfaceProductivityTools
 
                                 try
                                 {
-                                    pvbic_b[index].LabelAtEndStation = pvbi.LabelAtEndStation;
+                                    pvbic_t[index].LabelAtEndStation = pvbi.LabelAtEndStation;
                                 }
                                 catch
                                 {
@@ -582,7 +582,7 @@ namespace SurfaceProductivityTools
 
                                 try
                                 {
-                                    pvbic_b[index].LabelAtStartStation = pvbi.LabelAtStartStation;
+                                    pvbic_t[index].LabelAtStartStation = pvbi.LabelAtStartStation;
                                 }
                                 catch
                                 {
@@ -590,7 +590,7 @@ namespace SurfaceProductivityTools
 
                                 try
                                 {
-                                    pvbic_b[index].MajorInterval = pvbi.MajorInterval;
+                                    pvbic_t[index].MajorInterval = pvbi.MajorInterval;
                                 }
                                 catch
                                 {
@@ -598,7 +598,7 @@ namespace SurfaceProductivityTools
 
                                 try
                                 {
-                                    pvbic_b[index].MinorInterval = pvbi.MinorInterval;
+                                    pvbic_t[index].MinorInterval = pvbi.MinorInterval;
                                 }
                                 catch
                                 {
@@ -606,7 +606,7 @@ namespace SurfaceProductivityTools
 
                                 try
                                 {
-                                    pvbic_b[index].Profile1Id = pvbi.Profile1Id;
+                                    pvbic_t[index].Profile1Id = pvbi.Profile1Id;
                                 }
                                 catch
                                 {
@@ -614,7 +614,7 @@ namespace SurfaceProductivityTools
 
                                 try
                                 {
-                                    pvbic_b[index].Profile2Id = pvbi.Profile2Id;
+                                    pvbic_t[index].Profile2Id = pvbi.Profile2Id;
                                 }
                                 catch
                                 {
@@ -622,7 +622,7 @@ namespace SurfaceProductivityTools
 
                                 try
                                 {
-                                    pvbic_b[index].ShowLabels = pvbi.ShowLabels;
+                                    pvbic_t[index].ShowLabels = pvbi.ShowLabels;
                                 }
                                 catch
                                 {
@@ -630,7 +630,7 @@ namespace SurfaceProductivityTools
 
                                 try
                                 {
-                                    pvbic_b[index].StaggerLabel = pvbi.StaggerLabel;
+                                    pvbic_t[index].StaggerLabel = pvbi.StaggerLabel;
                                 }
                                 catch
                                 {
@@ -638,7 +638,7 @@ namespace SurfaceProductivityTools
 
                                 try
                                 {
-                                    pvbic_b[index].StaggerLineHeight = pvbi.StaggerLineHeight;
+                                    pvbic_t[index].StaggerLineHeight = pvbi.StaggerLineHeight;
                                 }
                                 catch
                                 {
@@ -646,21 +646,21 @@ namespace SurfaceProductivityTools
 
                                 try
                                 {
-                                    pvbic_b[index].Weeding = pvbi.Weeding;
+                                    pvbic_t[index].Weeding = pvbi.Weeding;
                                 }
                                 catch
                                 {
                                 }
                                 try
                                 {
-                                    pvbic_b[index].SetVerticalGeometryPointsOptions(pvbi.GetVerticalGeometryPointsOptions());
+                                    pvbic_t[index].SetVerticalGeometryPointsOptions(pvbi.GetVerticalGeometryPointsOptions());
                                 }
                                 catch
                                 {
                                 }
                                 try
                                 {
-                                    pvbic_b[index].SetHorizontalGeometryPointsOptions(pvbi.GetHorizontalGeometryPointsOptions());
+                                    pvbic_t[index].SetHorizontalGeometryPointsOptions(pvbi.GetHorizontalGeometryPointsOptions());
                                 }
                                 catch
                                 {

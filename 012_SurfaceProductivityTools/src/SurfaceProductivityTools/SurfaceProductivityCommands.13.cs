@@ -42,9 +42,10 @@ namespace SurfaceProductivityTools
                 // The selection helper sets this flag when the user asks for the name list instead
                 // of picking an object, and the dialogs below are shown only in that case.
                 bool? isnull = null; //A passable boolean value
+                Point3d entityPoint = default;
 
                 //This gets a default profile view name from the user selections
-                ObjectId pvId = Selections.PromptForEntityByType<ProfileView>(Active.Editor, PromptStrings.PromptSelectProfileViewOrClick, out var entityPoint, out isnull);
+                ObjectId pvId = Selections.PromptForEntityByType<ProfileView>(Active.Editor, PromptStrings.PromptSelectProfileViewOrClick, ref entityPoint, ref isnull);
                 //This opens an entity selection dialog with the autocad database available names
                 if (isnull.GetValueOrDefault())
                 {
@@ -141,7 +142,7 @@ namespace SurfaceProductivityTools
                         Point3d pvpoint = Selections.PromptForPoint(
                             Active.Editor,
                             PromptStrings.PromptPickNewPVInsertionPoint,
-                            out gotNew);
+                            ref gotNew);
 
                         if (gotNew)
                         {

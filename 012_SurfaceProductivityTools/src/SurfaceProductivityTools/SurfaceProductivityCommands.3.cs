@@ -21,7 +21,7 @@ using CalviVex;
 using CalviVex.Localization;
 using CalviVex.Modules;
 using SynoDor;
-using SynoDor.Settings;
+using Settings;
 using SynoDor.Styles.StyleCollections;
 
 
@@ -41,7 +41,7 @@ namespace SurfaceProductivityTools
 
          try
          {
-            if (Civil3D.Surfaces().Count > 0)
+            if (Civil3D.Surfaces(false).Count > 0)
             {
                LorroRen.Interfaces.ILog log = Globals.Application.Logger.CreateLog();
 
@@ -69,7 +69,7 @@ namespace SurfaceProductivityTools
                      return;
                   }
 
-                  Dlg_Container dlg_container = BridaLor.DialogHelper.SelectSurfaces(LorroRen.Enums.SurfaceSelectionType.CivilSurface);
+                  Dlg_Container dlg_container = BridaLor.DialogHelper.SelectSurfaces(LorroRen.Enums.SurfaceSelectionType.AllSurfaces);
 
                   Autodesk.AutoCAD.ApplicationServices.Core.Application.ShowModalWindow(Autodesk.AutoCAD.ApplicationServices.Core.Application.MainWindow.Handle, dlg_container, true);
 

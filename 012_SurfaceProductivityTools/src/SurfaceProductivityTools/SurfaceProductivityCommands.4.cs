@@ -216,7 +216,7 @@ namespace SurfaceProductivityTools
                      reportVM.ButtonApplyText = Keywords.KeywordClose;
 
                      foreach (var item in log.LogData)
-                        if (item.LogLevel == MELMEVEX_Logger.Enums.LogLevel.Information || item.LogLevel == MELMEVEX_Logger.Enums.LogLevel.Warning)
+                        if (item.LogLevel == MELMEVEX_Logger.Enums.LogLevel.Info || item.LogLevel == MELMEVEX_Logger.Enums.LogLevel.Warning)
                            reportVM.ListItems.Add(new ListItem(item.Contents));
 
                      UC_ObjectListBox reportList = new UC_ObjectListBox(reportVM);

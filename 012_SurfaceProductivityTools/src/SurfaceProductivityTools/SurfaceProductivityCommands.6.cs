@@ -12,14 +12,12 @@ using Autodesk.Windows;
 using MELMEVEX_AppCoreResources.Core;
 using MELMEVEX_AppCoreResources.UI;
 using SolsaTix.Classes;
-using SolsaTix.Classes.Civil3D;
-using SolsaTix.Classes.Civil3D.LabelStyles;
+using static SolsaTix.Classes.Civil3D.LabelStyles;
 using SolsaTix.Modules;
 using ZaldeRia.PaletteSet;
 using CalviVex.Localization;
 using CalviVex.Modules;
 using SurfaceProductivityTools.Objects;
-using SurfaceProductivityTools.Settings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -93,7 +91,7 @@ namespace SurfaceProductivityTools
                     if (sourcePV != ObjectId.Null)
                     {
                         selecting = null;
-                        ObjectIdCollection sourceAlignmentIds = Selections.PromptForEntitiesByType<Alignment>(Classes.AutoCAD.Active.Editor, PromptStrings.PromptSelectAlignmentOrClick, ref selecting);
+                        ObjectIdCollection sourceAlignmentIds = Selections.PromptForEntitiesByType<Alignment>(Classes.AutoCAD.Active.Editor, PromptStrings.PromptSelectAlignmentOrClick, out selecting);
                         if (selecting == true)
                         {
                             List<string> alignmentNames = Classes.Civil3D.AlignmentNames();

@@ -11,7 +11,6 @@ using Autodesk.AutoCAD.Windows;
 using Autodesk.Civil;
 using Autodesk.Civil.DatabaseServices;
 using MELMEVEX_AppCoreResources.Core;
-using LorroRen.Delegates;
 using LorroRen.Enums;
 using LorroRen.Interfaces;
 using LorroRen.Interfaces.Styles;
@@ -131,7 +130,7 @@ namespace SurfaceProductivityTools {
                         bPrompt = true;
                         while (bPrompt) {
                             interval = Selections.PromptForDouble(AutoCAD.Active.Editor,
-                                PromptStrings.PromptEnterElevationIncrement, Math.Abs(maximum - minimum));
+                                PromptStrings.PromptEnterElevationIncrement, System.Math.Abs(maximum - minimum));
                             if (!double.IsNaN(interval)) {
                                 // Zero and negative increments are refused, since they could not
                                 // step from the minimum toward the maximum.
@@ -291,7 +290,7 @@ namespace SurfaceProductivityTools {
 			var log = Globals.Application.Logger.CreateLog();
 			// The export command passes only the analysis type. Surface selection, file prompts
 			// and writing the file are handled by ExportAnalysis.
-			SurfaceAnalysis.ExportAnalysis(SurfaceAnalysisType.Slope);
+			SurfaceAnalysis.ExportAnalysis(SurfaceAnalysisType.SlopeData);
 		}
 
 		/// <summary>
@@ -310,7 +309,7 @@ namespace SurfaceProductivityTools {
 			if (!Globals.FlexAppProgram.GetLicense(ref appDataObject.appData)) return;
 
 			var log = Globals.Application.Logger.CreateLog();
-			SurfaceAnalysis.ExportAnalysis(SurfaceAnalysisType.SlopeArrow);
+			SurfaceAnalysis.ExportAnalysis(SurfaceAnalysisType.SlopeArrowData);
 		}
 
 		/// <summary>
@@ -328,7 +327,7 @@ namespace SurfaceProductivityTools {
 			if (!Globals.FlexAppProgram.GetLicense(ref appDataObject.appData)) return;
 
 			var log = Globals.Application.Logger.CreateLog();
-			SurfaceAnalysis.ExportAnalysis(SurfaceAnalysisType.Elevation);
+			SurfaceAnalysis.ExportAnalysis(SurfaceAnalysisType.ElevationData);
 		}
 
 		/// <summary>
@@ -346,7 +345,7 @@ namespace SurfaceProductivityTools {
 			if (!Globals.FlexAppProgram.GetLicense(ref appDataObject.appData)) return;
 
 			var log = Globals.Application.Logger.CreateLog();
-			SurfaceAnalysis.ExportAnalysis(SurfaceAnalysisType.Direction);
+			SurfaceAnalysis.ExportAnalysis(SurfaceAnalysisType.DirectionData);
 		}
 
 		/// <summary>
@@ -362,7 +361,7 @@ namespace SurfaceProductivityTools {
 			if (!Globals.FlexAppProgram.GetLicense(ref appDataObject.appData)) return;
 
 			var log = Globals.Application.Logger.CreateLog();
-			SurfaceAnalysis.ExportAnalysis(SurfaceAnalysisType.Contours);
+			SurfaceAnalysis.ExportAnalysis(SurfaceAnalysisType.ContourData);
 		}
 
 		/// <summary>
@@ -379,7 +378,7 @@ namespace SurfaceProductivityTools {
 			if (!Globals.FlexAppProgram.GetLicense(ref appDataObject.appData)) return;
 
 			var log = Globals.Application.Logger.CreateLog();
-			SurfaceAnalysis.ExportAnalysis(SurfaceAnalysisType.UserContour);
+			SurfaceAnalysis.ExportAnalysis(SurfaceAnalysisType.UserDefinedContourData);
 		}
 
 		#endregion
@@ -402,7 +401,7 @@ namespace SurfaceProductivityTools {
 			var log = Globals.Application.Logger.CreateLog();
 			// The import command passes only the analysis type. Choosing the file and the surface
 			// is handled by ImportAnalysis.
-			SurfaceAnalysis.ImportAnalysis(SurfaceAnalysisType.Slope);
+			SurfaceAnalysis.ImportAnalysis(SurfaceAnalysisType.SlopeData);
 		}
 
 		/// <summary>
@@ -420,7 +419,7 @@ namespace SurfaceProductivityTools {
 			if (!Globals.FlexAppProgram.GetLicense(ref appDataObject.appData)) return;
 
 			var log = Globals.Application.Logger.CreateLog();
-			SurfaceAnalysis.ImportAnalysis(SurfaceAnalysisType.SlopeArrow);
+			SurfaceAnalysis.ImportAnalysis(SurfaceAnalysisType.SlopeArrowData);
 		}
 
 		/// <summary>
@@ -438,7 +437,7 @@ namespace SurfaceProductivityTools {
 			if (!Globals.FlexAppProgram.GetLicense(ref appDataObject.appData)) return;
 
 			var log = Globals.Application.Logger.CreateLog();
-			SurfaceAnalysis.ImportAnalysis(SurfaceAnalysisType.Elevation);
+			SurfaceAnalysis.ImportAnalysis(SurfaceAnalysisType.ElevationData);
 		}
 
 		/// <summary>
@@ -456,7 +455,7 @@ namespace SurfaceProductivityTools {
 			if (!Globals.FlexAppProgram.GetLicense(ref appDataObject.appData)) return;
 
 			var log = Globals.Application.Logger.CreateLog();
-			SurfaceAnalysis.ImportAnalysis(SurfaceAnalysisType.Direction);
+			SurfaceAnalysis.ImportAnalysis(SurfaceAnalysisType.DirectionData);
 		}
 
 		/// <summary>
@@ -472,7 +471,7 @@ namespace SurfaceProductivityTools {
 			if (!Globals.FlexAppProgram.GetLicense(ref appDataObject.appData)) return;
 
 			var log = Globals.Application.Logger.CreateLog();
-			SurfaceAnalysis.ImportAnalysis(SurfaceAnalysisType.Contours);
+			SurfaceAnalysis.ImportAnalysis(SurfaceAnalysisType.ContourData);
 		}
 
 		/// <summary>
@@ -489,7 +488,7 @@ namespace SurfaceProductivityTools {
 			if (!Globals.FlexAppProgram.GetLicense(ref appDataObject.appData)) return;
 
 			var log = Globals.Application.Logger.CreateLog();
-			SurfaceAnalysis.ImportAnalysis(SurfaceAnalysisType.UserContour);
+			SurfaceAnalysis.ImportAnalysis(SurfaceAnalysisType.UserDefinedContourData);
 		}
 
 		#endregion
@@ -526,7 +525,7 @@ namespace SurfaceProductivityTools {
 				// Inversion is partial by default. Only Contours files offer a choice, and every
 				// other analysis type is always inverted partially.
 				var bPartial = true;
-				if (dataList[0].Type == SurfaceAnalysisType.Contours) {
+				if (dataList[0].Type == SurfaceAnalysisType.ContourData) {
 					// The prompt text is just a line break, so only the keyword list and its
 					// default, Colors, are shown to the user.
 					var prOpt = new PromptKeywordOptions(Environment.NewLine ?? "");

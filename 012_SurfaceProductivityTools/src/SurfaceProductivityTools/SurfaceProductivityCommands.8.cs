@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Windows;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Runtime;
-using LorroRen.Classes;
 using LorroRen.Enums;
 using LorroRen.Interfaces;
 using CalviVex.Localization;
@@ -56,7 +55,7 @@ namespace SurfaceProductivityTools
                 {
                     if (!vm.PromptingForPolyline) break;
                     var point = new Autodesk.AutoCAD.Geometry.Point3d();
-                    vm.BoundingPolyline = new SolsaTix.Objects.Polyline(SolsaTix.Modules.Selections.PromptForPolyline(SolsaTix.Classes.AutoCAD.Active.Editor, ref point));
+                    vm.BoundingPolyline = new SolsaTix.Objects.Polyline(SolsaTix.Modules.Selections.PromptForPolyline(SolsaTix.Classes.AutoCAD.Active.Editor, out point));
                     // A pick that yields nothing drawn clears the boundary instead of keeping an
                     // empty one.
                     if (!vm.BoundingPolyline.IsDrawn) vm.BoundingPolyline = null;
@@ -99,14 +98,14 @@ namespace SurfaceProductivityTools
                     // Only the flat method lifts the boundary to the step elevation; the paste
                     // method takes its shape from the paste surface.
                     if (vm.FlatSurfaceMethod && polyline != null) polyline.Elevation = cElev;
-                    var surfaceStage = new SolsaTix.Objects.Surface("STAGE-STORAGE-" + cElev, SurfaceType.Existing);
+                    var surfaceStage = new SolsaTix.Objects.Surface("STAGE-STORAGE-" + cElev, SurfaceType.TinSurface);
                     // The flat method builds the stage surface from the single boundary contour;
                     // otherwise the paste surface is copied into it.
                     if (vm.FlatSurfaceMethod) { if (polyline != null) surfaceStage.AddContours(new List<LorroRen.Interfaces.IPolyline>() { polyline }, 0.1, 10, 5, 4); }
                     else surfaceStage.PasteSurface(surfacePaste);
                     // The erase boundary is applied for both methods, using the boundary copy.
-                    surfaceStage.AddBoundary(polyline, SurfaceBoundaryType.Erase, 0.1);
-                    var surfaceVolume = new SolsaTix.Objects.VolumeSurface("CALC-STAGE-STORAGE-" + cElev, SurfaceType.Volume, SolsaTix.Classes.AutoCAD.Active.Database, surfaceDtm, surfaceStage);
+                    surfaceStage.AddBoundary(polyline, SurfaceBoundaryType.Outer, 0.1);
+                    var surfaceVolume = new SolsaTix.Objects.VolumeSurface("CALC-STAGE-STORAGE-" + cElev, SurfaceType.TinVolumeSurface, SolsaTix.Classes.AutoCAD.Active.Database, surfaceDtm, surfaceStage);
                     issvd.ContourElevation = cElev;
                     issvd.IncrementalVolumeCut = surfaceVolume.CutVolumeAdj;
                     issvd.IncrementalVolumeFill = surfaceVolume.FillVolumeAdj;
@@ -124,7 +123,7 @@ namespace SurfaceProductivityTools
 
                     // The volume surface is pasted into an ordinary surface so its 2D and 3D areas
                     // can be read as the contour areas.
-                    var surfaceContour = new SolsaTix.Objects.Surface("CALC-AREAS-STAGE-STORAGE-" + cElev, SurfaceType.Existing);
+                    var surfaceContour = new SolsaTix.Objects.Surface("CALC-AREAS-STAGE-STORAGE-" + cElev, SurfaceType.TinSurface);
                     surfaceContour.PasteSurface(surfaceVolume);
                     issvd.ContourArea2D = surfaceContour.Area2D;
                     issvd.ContourArea3D = surfaceContour.Area3D;

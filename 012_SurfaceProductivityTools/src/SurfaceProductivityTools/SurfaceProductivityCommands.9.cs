@@ -90,7 +90,7 @@ namespace SurfaceProductivityTools
                     //
                     // Show surface selection dialog
                     //
-                    var selectSurface = DialogHelper.SelectSurfaces(SurfaceSelectionType.SurfaceAll, false);
+                    var selectSurface = DialogHelper.SelectSurfaces(SurfaceSelectionType.AllSurfaces, false);
                     acApp.ShowModalWindow(acApp.MainWindow.Handle, selectSurface, true);
                     if (selectSurface.DialogResult == true)
                     {
@@ -111,29 +111,29 @@ namespace SurfaceProductivityTools
                 //
                 // Get label style to use or alert user they will have to worry about updating them manually
                 //
-                var surfaceType = SurfaceSelectionType.SurfaceAll;
+                var surfaceType = SurfaceSelectionType.AllSurfaces;
                 var surfaceTypeName = MessageStrings.MessageAllSurfaces;
                 // The surface type decides which label styles may be used on it, and the matching
                 // display name is used in the message about a changed style.
                 ISurface thisSurface = new SolsaTix.Objects.Surface(surfaceId);
-                if (thisSurface.Type == SurfaceType.TIN)
+                if (thisSurface.Type == SurfaceType.TinSurface)
                 {
-                    surfaceType = SurfaceSelectionType.TIN;
+                    surfaceType = SurfaceSelectionType.TinOnly;
                     surfaceTypeName = MessageStrings.MessageTinSurface;
                 }
-                else if (thisSurface.Type == SurfaceType.Grid)
+                else if (thisSurface.Type == SurfaceType.GridSurface)
                 {
-                    surfaceType = SurfaceSelectionType.Grid;
+                    surfaceType = SurfaceSelectionType.GridOnly;
                     surfaceTypeName = MessageStrings.MessageGridSurface;
                 }
-                else if (thisSurface.Type == SurfaceType.TinVolume)
+                else if (thisSurface.Type == SurfaceType.TinVolumeSurface)
                 {
-                    surfaceType = SurfaceSelectionType.TinVolume;
+                    surfaceType = SurfaceSelectionType.TinVolumeOnly;
                     surfaceTypeName = MessageStrings.MessageTinVolumeSurface;
                 }
-                else if (thisSurface.Type == SurfaceType.GridVolume)
+                else if (thisSurface.Type == SurfaceType.GridVolumeSurface)
                 {
-                    surfaceType = SurfaceSelectionType.GridVolume;
+                    surfaceType = SurfaceSelectionType.GridVolumeOnly;
                     surfaceTypeName = MessageStrings.MessageGridVolumeSurface;
                 }
                 SurfaceStatisticLabelStyle styleToUse = null;
@@ -144,16 +144,16 @@ namespace SurfaceProductivityTools
                     {
                         if (style.Name == settings.CurrentStyleName)
                         {
-                            if (style.AppliesTo == SurfaceSelectionType.TIN) styleName = MessageStrings.MessageTinSurface;
-                            else if (style.AppliesTo == SurfaceSelectionType.Grid) styleName = MessageStrings.MessageGridSurface;
-                            else if (style.AppliesTo == SurfaceSelectionType.TinVolume) styleName = MessageStrings.MessageTinVolumeSurface;
-                            else if (style.AppliesTo == SurfaceSelectionType.GridVolume) styleName = MessageStrings.MessageGridVolumeSurface;
+                            if (style.AppliesTo == SurfaceSelectionType.TinOnly) styleName = MessageStrings.MessageTinSurface;
+                            else if (style.AppliesTo == SurfaceSelectionType.GridOnly) styleName = MessageStrings.MessageGridSurface;
+                            else if (style.AppliesTo == SurfaceSelectionType.TinVolumeOnly) styleName = MessageStrings.MessageTinVolumeSurface;
+                            else if (style.AppliesTo == SurfaceSelectionType.GridVolumeOnly) styleName = MessageStrings.MessageGridVolumeSurface;
                             // A style whose name matches the settings is still skipped when it
                             // targets a different surface type; only a matching type or SurfaceAll
                             // is accepted, so the search goes on for another style of the same
                             // name.
                             if (style.AppliesTo != surfaceType &&
-                                style.AppliesTo != SurfaceSelectionType.SurfaceAll) continue;
+                                style.AppliesTo != SurfaceSelectionType.AllSurfaces) continue;
 
                             styleToUse = style;
                             break;
@@ -171,7 +171,7 @@ namespace SurfaceProductivityTools
                         foreach (SurfaceStatisticLabelStyle style in StylesCollections.SurfaceStatisticLabels)
                         {
                             if (style.AppliesTo != surfaceType &&
-                                style.AppliesTo != SurfaceSelectionType.SurfaceAll) continue;
+                                style.AppliesTo != SurfaceSelectionType.AllSurfaces) continue;
 
                             styleToUse = style;
                             break;
@@ -351,7 +351,7 @@ namespace SurfaceProductivityTools
                 // Only MText, MLeader and Table entities can be picked; the selected labels are
                 // updated with the style currently named in the settings.
                 sIds = Selections.PromptForEntitiesByTypes(Active.Editor,
-                            PromptStrings.PromptSelectSurfaceStatLabelsToUpdate, typelist, ref done, "");
+                            PromptStrings.PromptSelectSurfaceStatLabelsToUpdate, typelist, out done, "");
                 if (sIds.Count > 0)
                 {
                     SurfaceStatLabels.UpdateLabels(sIds, styleToUse);

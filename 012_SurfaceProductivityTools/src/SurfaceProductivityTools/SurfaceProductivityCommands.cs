@@ -34,6 +34,9 @@ using Task = System.Threading.Tasks.Task;
 using static BridaLor.DialogHelper;
 using static CalviVex.Modules.Globals;
 
+[assembly: CommandClass(typeof(SurfaceProductivityTools.SurfaceProductivityCommands))]
+[assembly: ExtensionApplication(typeof(SurfaceProductivityTools.SurfaceProductivityCommands))]
+
 namespace SurfaceProductivityTools
 {
     /// <summary>Surface Productivity Tools bundle commands.</summary>

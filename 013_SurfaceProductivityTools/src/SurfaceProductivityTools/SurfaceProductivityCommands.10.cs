@@ -298,9 +298,9 @@ namespace SurfaceProductivityTools
                                 
                                 // log that polyline creation was a success
                                 Active.WriteMessage($"{Environment.NewLine}{string.Format(MessageStrings.MessagePolylineCreatedFromProfileStations, Civil3D.Profile.GetName(profileOrSectionId),
-                                    Math.Round(startStation, 
+                                    System.Math.Round(startStation, 
                                         DrawingSettings.AmbientSettings.DistancePrecision()),
-                                    Math.Round(endStation,
+                                    System.Math.Round(endStation,
                                         DrawingSettings.AmbientSettings.DistancePrecision()))}");
                             }
                             else
@@ -315,9 +315,9 @@ namespace SurfaceProductivityTools
                             if (!newPolyId.IsNull)
                             {
                                 Active.WriteMessage($"{Environment.NewLine}{string.Format(MessageStrings.MessagePolylineCreatedFromSectionStations, Civil3D.Section.GetName(profileOrSectionId), 
-                                    Math.Round(startStation, 
+                                    System.Math.Round(startStation, 
                                         DrawingSettings.AmbientSettings.DistancePrecision()),
-                                    Math.Round(endStation,
+                                    System.Math.Round(endStation,
                                         DrawingSettings.AmbientSettings.DistancePrecision()))}");
                             }
                             else
@@ -583,7 +583,7 @@ namespace SurfaceProductivityTools
             bool? operationCanceled = null;
             // The default style name is passed by reference, so choosing another style at this
             // prompt changes defaultFeatureName, and that choice is saved below.
-            ObjectIdCollection ids = Selections.PromptForEntitiesByType<FeatureLine>(Active.Editor, prompt, ref operationCanceled, ref defaultFeatureName, "", styles);
+            ObjectIdCollection ids = Selections.PromptForEntitiesByType<FeatureLine>(Active.Editor, prompt, out operationCanceled, ref defaultFeatureName, "", styles);
             logger.Add(new LogData($"User selected {ids.Count} feature lines"));
 
             // update the settings object

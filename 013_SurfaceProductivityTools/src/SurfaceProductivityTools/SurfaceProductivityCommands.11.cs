@@ -47,7 +47,7 @@ namespace SurfaceProductivityTools
                 foreach (var iSurface in viewModel.SelectedSurfaces)
                 {
                     var surface = Civil3D.SurfaceByName(iSurface.Name, null, null);
-                    if (iSurface.Type == SurfaceType.TIN)
+                    if (iSurface.Type == SurfaceType.TinSurface)
                     {
                         var surf = surface as TinSurface;
                         foreach (var elevation in viewModel.Elevations)
@@ -57,7 +57,7 @@ namespace SurfaceProductivityTools
                                 newEntities.Add(contourId);
                         }
                     }
-                    if (iSurface.Type == SurfaceType.Grid)
+                    if (iSurface.Type == SurfaceType.GridSurface)
                     {
                         var surf = surface as GridSurface;
                         foreach (var elevation in viewModel.Elevations)
@@ -96,15 +96,15 @@ namespace SurfaceProductivityTools
                         var surf = Civil3D.SurfaceByName(surface.Name, null, null);
                         switch (surface.Type)
                         {
-                            case SurfaceType.TIN:
+                            case SurfaceType.TinSurface:
                                 foreach (ObjectId borderId in (surf as TinSurface).ExtractBorder(Autodesk.Civil.SurfaceExtractionSettingsType.Plan))
                                     newBorders.Add(borderId);
                                 break;
-                            case SurfaceType.Grid:
+                            case SurfaceType.GridSurface:
                                 foreach (ObjectId borderId in (surf as GridSurface).ExtractBorder(Autodesk.Civil.SurfaceExtractionSettingsType.Plan))
                                     newBorders.Add(borderId);
                                 break;
-                            case SurfaceType.TIN_Volume_Surface:
+                            case SurfaceType.TinVolumeSurface:
                                 var volSurface = surf as TinVolumeSurface;
                                 // A scratch TIN surface receives a paste of the volume surface so
                                 // that its border can be extracted as for a plain TIN; the borders
@@ -119,10 +119,6 @@ namespace SurfaceProductivityTools
                                 // extracted border entities remain because they are separate
                                 // objects already added to newBorders.
                                 newSurface.Erase();
-                                break;
-                            // Top soil strip surfaces produce no borders, so boundaries stays
-                            // empty and the message reports zero for them.
-                            case SurfaceType.Top_Soil_Strip_Surface:
                                 break;
                         }
                         var boundaries = new ObjectIdCollection();

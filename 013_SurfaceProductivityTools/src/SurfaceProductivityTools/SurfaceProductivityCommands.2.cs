@@ -267,7 +267,7 @@ namespace SurfaceProductivityTools
                     // the export below.
                     if (pr.StringResult != Keywords.KeywordHelp) { break; }
 
-                    BridaLor.Modules.DialogHelper.ShowImportExportLabelsHelp(UIStrings.LabelExportLabelHelp);
+                    BridaLor.DialogHelper.ShowImportExportLabelsHelp(UIStrings.LabelExportLabelHelp);
                 }
 
                 // Reference mode never reaches this block, because its keyword result differs from

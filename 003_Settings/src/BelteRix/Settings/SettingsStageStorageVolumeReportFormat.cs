@@ -1,7 +1,6 @@
 using BelteRix;
 using static CysaVia.StylesCollections;
 using System;
-using ValvaFen.Messaging;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Xml.Schema;

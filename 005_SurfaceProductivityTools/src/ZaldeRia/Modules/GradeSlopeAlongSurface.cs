@@ -155,7 +155,7 @@ namespace ZaldeRia.Modules
                 catch (System.Exception e)
                 {
 
-                    CalviVex.Modules.Globals.Application.Logger.Current.Add(new MELMEVEX_Logger.LogData(e.Message, MELMEVEX_Logger.Enums.LogLevel.ERROR));
+                    CalviVex.Modules.Globals.Application.Logger.Current.Add(new MELMEVEX_Logger.LogData(e.Message, MELMEVEX_Logger.Enums.LogLevel.Error));
                 }
             }
 

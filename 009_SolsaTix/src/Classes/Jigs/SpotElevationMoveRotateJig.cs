@@ -46,7 +46,7 @@ namespace SolsaTix.Classes.Jigs
                     var promptOptions = new JigPromptAngleOptions(Environment.NewLine + CalviVex.Localization.PromptStrings.PromptRotationAngle)
                     {
                         //: JigPromptGeometryOptions
-                        BasePoint = currentLabel.Location.ConvertPoint2dTo3d(),
+                        BasePoint = AutoCAD.ConvertPoint2dTo3d(currentLabel.Location),
                         UseBasePoint = true,
 
                         //: JigPromptOptions

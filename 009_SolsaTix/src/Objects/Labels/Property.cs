@@ -111,180 +111,180 @@ namespace SolsaTix.Objects.Labels
             {
                 case LabelStylePropertyType.AlignmentName:
                     Name = Localization.PropertyNames.AlignmentName;
-                    SetDefaultProperties(LabelStylePropertyBaseType.StringValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.String);
                     break;
                 case LabelStylePropertyType.AlignmentStation:
                     Name = Localization.PropertyNames.AlignmentStation;
-                    SetDefaultProperties(LabelStylePropertyBaseType.StationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Station);
                     break;
                 case LabelStylePropertyType.AlignmentOffset:
                     Name = Localization.PropertyNames.AlignmentOffset;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.AlignmentSide:
                     Name = Localization.PropertyNames.AlignmentSide;
-                    SetDefaultProperties(LabelStylePropertyBaseType.StringValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.String);
                     break;
                 case LabelStylePropertyType.ConflictText:
                     Name = Localization.PropertyNames.ConflictText;
-                    SetDefaultProperties(LabelStylePropertyBaseType.StringValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.String);
                     break;
                 case LabelStylePropertyType.Counter:
                     Name = Localization.PropertyNames.Counter;
-                    SetDefaultProperties(LabelStylePropertyBaseType.UnitlessValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Unitless);
                     break;
                 case LabelStylePropertyType.HigherPipeInnerPipeDiameter:
                     Name = Localization.PropertyNames.HigherPipeInnerPipeDiameter;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.HigherPipeInnerPipeHeight:
                     Name = Localization.PropertyNames.HigherPipeInnerPipeHeight;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.HigherPipeInnerPipeWidth:
                     Name = Localization.PropertyNames.HigherPipeInnerPipeWidth;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.HigherPipeOuterPipeDiameter:
                     Name = Localization.PropertyNames.HigherPipeOuterPipeDiameter;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.HigherPipeOuterPipeHeight:
                     Name = Localization.PropertyNames.HigherPipeOuterPipeHeight;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.HigherPipeOuterPipeWidth:
                     Name = Localization.PropertyNames.HigherPipeOuterPipeWidth;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.HigherPipePartSizeName:
                     Name = Localization.PropertyNames.HigherPipePartSizeName;
-                    SetDefaultProperties(LabelStylePropertyBaseType.StringValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.String);
                     break;
-                case LabelStylePropertyType.HigherPipeBottomElevation:
+                case LabelStylePropertyType.HigherPipePipeBottom:
                     Name = Localization.PropertyNames.HigherPipeBottomElevation;
-                    SetDefaultProperties(LabelStylePropertyBaseType.ElevationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Elevation);
                     break;
-                case LabelStylePropertyType.HigherPipeCenterlineElevation:
+                case LabelStylePropertyType.HigherPipePipeCenterline:
                     Name = Localization.PropertyNames.HigherPipeCenterlineElevation;
-                    SetDefaultProperties(LabelStylePropertyBaseType.ElevationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Elevation);
                     break;
-                case LabelStylePropertyType.HigherPipeCrownElevation:
+                case LabelStylePropertyType.HigherPipePipeCrown:
                     Name = Localization.PropertyNames.HigherPipeCrownElevation;
-                    SetDefaultProperties(LabelStylePropertyBaseType.ElevationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Elevation);
                     break;
-                case LabelStylePropertyType.HigherPipeDescription:
+                case LabelStylePropertyType.HigherPipePipeDescription:
                     Name = Localization.PropertyNames.HigherPipeDescription;
-                    SetDefaultProperties(LabelStylePropertyBaseType.StringValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.String);
                     break;
-                case LabelStylePropertyType.HigherPipeInvertElevation:
+                case LabelStylePropertyType.HigherPipePipeInvert:
                     Name = Localization.PropertyNames.HigherPipeInvertElevation;
-                    SetDefaultProperties(LabelStylePropertyBaseType.ElevationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Elevation);
                     break;
-                case LabelStylePropertyType.HigherPipeTopElevation:
+                case LabelStylePropertyType.HigherPipePipeTop:
                     Name = Localization.PropertyNames.HigherPipeTopElevation;
-                    SetDefaultProperties(LabelStylePropertyBaseType.ElevationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Elevation);
                     break;
                 case LabelStylePropertyType.LowerPipeInnerPipeDiameter:
                     Name = Localization.PropertyNames.LowerPipeInnerPipeDiameter;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.LowerPipeInnerPipeHeight:
                     Name = Localization.PropertyNames.LowerPipeInnerPipeHeight;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.LowerPipeInnerPipeWidth:
                     Name = Localization.PropertyNames.LowerPipeInnerPipeWidth;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.LowerPipeOuterPipeDiameter:
                     Name = Localization.PropertyNames.LowerPipeOuterPipeDiameter;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.LowerPipeOuterPipeHeight:
                     Name = Localization.PropertyNames.LowerPipeOuterPipeHeight;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.LowerPipeOuterPipeWidth:
                     Name = Localization.PropertyNames.LowerPipeOuterPipeWidth;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.LowerPipePartSizeName:
                     Name = Localization.PropertyNames.LowerPipePartSizeName;
-                    SetDefaultProperties(LabelStylePropertyBaseType.StringValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.String);
                     break;
-                case LabelStylePropertyType.LowerPipeBottomElevation:
+                case LabelStylePropertyType.LowerPipePipeBottom:
                     Name = Localization.PropertyNames.LowerPipeBottomElevation;
-                    SetDefaultProperties(LabelStylePropertyBaseType.ElevationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Elevation);
                     break;
-                case LabelStylePropertyType.LowerPipeCenterlineElevation:
+                case LabelStylePropertyType.LowerPipePipeCenterline:
                     Name = Localization.PropertyNames.LowerPipeCenterlineElevation;
-                    SetDefaultProperties(LabelStylePropertyBaseType.ElevationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Elevation);
                     break;
-                case LabelStylePropertyType.LowerPipeCrownElevation:
+                case LabelStylePropertyType.LowerPipePipeCrown:
                     Name = Localization.PropertyNames.LowerPipeCrownElevation;
-                    SetDefaultProperties(LabelStylePropertyBaseType.ElevationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Elevation);
                     break;
-                case LabelStylePropertyType.LowerPipeDescription:
+                case LabelStylePropertyType.LowerPipePipeDescription:
                     Name = Localization.PropertyNames.LowerPipeDescription;
-                    SetDefaultProperties(LabelStylePropertyBaseType.StringValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.String);
                     break;
-                case LabelStylePropertyType.LowerPipeInvertElevation:
+                case LabelStylePropertyType.LowerPipePipeInvert:
                     Name = Localization.PropertyNames.LowerPipeInvertElevation;
-                    SetDefaultProperties(LabelStylePropertyBaseType.ElevationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Elevation);
                     break;
-                case LabelStylePropertyType.LowerPipeTopElevation:
+                case LabelStylePropertyType.LowerPipePipeTop:
                     Name = Localization.PropertyNames.LowerPipeTopElevation;
-                    SetDefaultProperties(LabelStylePropertyBaseType.ElevationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Elevation);
                     break;
                 case LabelStylePropertyType.ReferenceAlignmentName:
                     Name = Localization.PropertyNames.ReferenceAlignmentName;
-                    SetDefaultProperties(LabelStylePropertyBaseType.StringValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.String);
                     break;
                 case LabelStylePropertyType.ReferenceAlignmentOffset:
                     Name = Localization.PropertyNames.ReferenceAlignmentOffset;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.ReferenceAlignmentSide:
                     Name = Localization.PropertyNames.ReferenceAlignmentSide;
-                    SetDefaultProperties(LabelStylePropertyBaseType.StringValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.String);
                     break;
                 case LabelStylePropertyType.ReferenceAlignmentStation:
                     Name = Localization.PropertyNames.ReferenceAlignmentStation;
-                    SetDefaultProperties(LabelStylePropertyBaseType.StationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Station);
                     break;
                 case LabelStylePropertyType.SeparationDistance:
                     Name = Localization.PropertyNames.SeparationDistance;
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case LabelStylePropertyType.SurfaceName:
                     Name = Localization.PropertyNames.SurfaceName;
-                    SetDefaultProperties(LabelStylePropertyBaseType.StringValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.String);
                     break;
                 case LabelStylePropertyType.SurfaceElevation:
                     Name = Localization.PropertyNames.SurfaceElevation;
-                    SetDefaultProperties(LabelStylePropertyBaseType.ElevationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Elevation);
                     break;
                 case LabelStylePropertyType.Northing:
                     Name = Localization.PropertyNames.Northing;
-                    SetDefaultProperties(LabelStylePropertyBaseType.CoordinateValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Coordinate);
                     break;
                 case LabelStylePropertyType.Easting:
                     Name = Localization.PropertyNames.Easting;
-                    SetDefaultProperties(LabelStylePropertyBaseType.CoordinateValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Coordinate);
                     break;
                 case LabelStylePropertyType.Longitude:
                     Name = Localization.PropertyNames.Longitude;
-                    SetDefaultProperties(LabelStylePropertyBaseType.LatLongValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.LatLong);
                     break;
                 case LabelStylePropertyType.Latitude:
                     Name = Localization.PropertyNames.Latitude;
-                    SetDefaultProperties(LabelStylePropertyBaseType.LatLongValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.LatLong);
                     break;
                 // An unlisted property type gets an empty name and distance defaults.
                 default:
                     Name = "";
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
             }
         }
@@ -304,49 +304,49 @@ namespace SolsaTix.Objects.Labels
             switch (expression.FormatResultAs)
             {
                 case (int)LabelStyleFormatResultsAsType.Angle:
-                    SetDefaultProperties(LabelStylePropertyBaseType.AngleValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Angle);
                     break;
                 case (int)LabelStyleFormatResultsAsType.Area:
-                    SetDefaultProperties(LabelStylePropertyBaseType.AreaValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Area);
                     break;
                 case (int)LabelStyleFormatResultsAsType.Bearing:
-                    SetDefaultProperties(LabelStylePropertyBaseType.BearingValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Azimuth);
                     break;
                 case (int)LabelStyleFormatResultsAsType.Coordinate:
-                    SetDefaultProperties(LabelStylePropertyBaseType.CoordinateValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Coordinate);
                     break;
                 case (int)LabelStyleFormatResultsAsType.DirectionAngle:
-                    SetDefaultProperties(LabelStylePropertyBaseType.DimensionValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Dimension);
                     break;
                 case (int)LabelStyleFormatResultsAsType.DirectionBearing:
-                    SetDefaultProperties(LabelStylePropertyBaseType.DirectionValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Direction);
                     break;
                 case (int)LabelStyleFormatResultsAsType.Distance:
-                    SetDefaultProperties(LabelStylePropertyBaseType.DistanceValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Distance);
                     break;
                 case (int)LabelStyleFormatResultsAsType.Double:
-                    SetDefaultProperties(LabelStylePropertyBaseType.DoubleValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Double);
                     break;
                 case (int)LabelStyleFormatResultsAsType.Elevation:
-                    SetDefaultProperties(LabelStylePropertyBaseType.ElevationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Elevation);
                     break;
                 case (int)LabelStyleFormatResultsAsType.Grade:
-                    SetDefaultProperties(LabelStylePropertyBaseType.GradeValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Grade);
                     break;
                 case (int)LabelStyleFormatResultsAsType.GradeSlope:
-                    SetDefaultProperties(LabelStylePropertyBaseType.GradeSlopeValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.GradeSlope);
                     break;
                 case (int)LabelStyleFormatResultsAsType.Latitude:
-                    SetDefaultProperties(LabelStylePropertyBaseType.LatLongValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.LatLong);
                     break;
                 case (int)LabelStyleFormatResultsAsType.Longitude:
-                    SetDefaultProperties(LabelStylePropertyBaseType.LatLongValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.LatLong);
                     break;
                 case (int)LabelStyleFormatResultsAsType.Station:
-                    SetDefaultProperties(LabelStylePropertyBaseType.StationValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Station);
                     break;
                 case (int)LabelStyleFormatResultsAsType.Volume:
-                    SetDefaultProperties(LabelStylePropertyBaseType.VolumeValue);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Volume);
                     break;
             }
         }
@@ -357,7 +357,7 @@ namespace SolsaTix.Objects.Labels
         {
             _rawDouble = value;
             // Name has to be set before AnalyzeEncoding runs, because the "F" branch decides
-            // between StationFormat and GradeSlopeFormat by looking for "Station" in Name.
+            // between FormatStation and FormatGradeSlope by looking for "Station" in Name.
             Name = GetName(encoding);
             AnalyzeEncoding(encoding);
         }
@@ -376,7 +376,7 @@ namespace SolsaTix.Objects.Labels
                 _rawString = value;
             }
             // Name has to be set before AnalyzeEncoding runs, because the "F" branch decides
-            // between StationFormat and GradeSlopeFormat by looking for "Station" in Name.
+            // between FormatStation and FormatGradeSlope by looking for "Station" in Name.
             Name = GetName(encoding);
             AnalyzeEncoding(encoding);
         }
@@ -415,171 +415,171 @@ namespace SolsaTix.Objects.Labels
 
             switch (baseType)
             {
-                case LabelStylePropertyBaseType.StringValue:
-                    _modifiers.Add(LabelStyleModifierType.ChangeCaseType, 0);
+                case LabelStylePropertyBaseType.String:
+                    _modifiers.Add(LabelStyleModifierType.Capitalization, 0);
                     break;
-                case LabelStylePropertyBaseType.StationValue:
-                    _modifiers.Add(LabelStyleModifierType.LinearUnitType, (int)Station.Unit());
-                    _modifiers.Add(LabelStyleModifierType.StationFormat, (int)Station.Format());
+                case LabelStylePropertyBaseType.Station:
+                    _modifiers.Add(LabelStyleModifierType.Unit, (int)Station.Unit());
+                    _modifiers.Add(LabelStyleModifierType.FormatStation, (int)Station.Format());
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)Station.Precision());
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)Station.Rounding());
-                    // Area holds the decimal separator choice here: 0 means "." and 1 means ",".
-                    _modifiers.Add(LabelStyleModifierType.Area, 0);
+                    // DecimalCharacter holds the decimal separator choice here: 0 means "." and 1 means ",".
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, 0);
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)Station.Sign());
                     _modifiers.Add(LabelStyleModifierType.StationCharacter, (int)Station.StationCharacter());
-                    _modifiers.Add(LabelStyleModifierType.DimensionInchSpacing, (int)Station.StationPosition());
-                    _modifiers.Add(LabelStyleModifierType.DisplayEntireFieldWidth, (int)Station.MinimumDisplayWidth());
-                    _modifiers.Add(LabelStyleModifierType.DisplaySign, 0);
+                    _modifiers.Add(LabelStyleModifierType.StationCharacterPosition, (int)Station.StationPosition());
+                    _modifiers.Add(LabelStyleModifierType.MinDisplayWidth, (int)Station.MinimumDisplayWidth());
+                    _modifiers.Add(LabelStyleModifierType.Output, 0);
                     break;
-                case LabelStylePropertyBaseType.ElevationValue:
-                    _modifiers.Add(LabelStyleModifierType.LinearUnitType, (int)Elevation.Unit());
+                case LabelStylePropertyBaseType.Elevation:
+                    _modifiers.Add(LabelStyleModifierType.Unit, (int)Elevation.Unit());
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)Elevation.Precision());
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)Elevation.Rounding());
-                    _modifiers.Add(LabelStyleModifierType.Area, 0);
-                    // GroupSeparator 1 is "." in FormatNumber.
-                    _modifiers.Add(LabelStyleModifierType.GroupSeparator, 1);
-                    _modifiers.Add(LabelStyleModifierType.UnitsFormat, 0);
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, 0);
+                    // DigitGroupingSymbol 1 is "." in FormatNumber.
+                    _modifiers.Add(LabelStyleModifierType.DigitGroupingSymbol, 1);
+                    _modifiers.Add(LabelStyleModifierType.DigitGrouping, 0);
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)Elevation.Sign());
-                    _modifiers.Add(LabelStyleModifierType.DisplaySign, 0);
+                    _modifiers.Add(LabelStyleModifierType.Output, 0);
                     break;
-                case LabelStylePropertyBaseType.GradeValue:
-                    _modifiers.Add(LabelStyleModifierType.FormatResultAs, (int)Grade.Format());
+                case LabelStylePropertyBaseType.Grade:
+                    _modifiers.Add(LabelStyleModifierType.FormatGrade, (int)Grade.Format());
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)Grade.Precision());
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)Grade.Rounding());
-                    _modifiers.Add(LabelStyleModifierType.Area, 0);
-                    _modifiers.Add(LabelStyleModifierType.GroupSeparator, 1);
-                    _modifiers.Add(LabelStyleModifierType.UnitsFormat, 0);
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, 0);
+                    _modifiers.Add(LabelStyleModifierType.DigitGroupingSymbol, 1);
+                    _modifiers.Add(LabelStyleModifierType.DigitGrouping, 0);
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)Grade.Sign());
-                    _modifiers.Add(LabelStyleModifierType.DisplaySign, 0);
+                    _modifiers.Add(LabelStyleModifierType.Output, 0);
                     break;
-                case LabelStylePropertyBaseType.SlopeValue:
-                    _modifiers.Add(LabelStyleModifierType.FormatResultAs, (int)Grade.Format());
+                case LabelStylePropertyBaseType.Slope:
+                    _modifiers.Add(LabelStyleModifierType.FormatGrade, (int)Grade.Format());
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)Slope.Precision());
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)Slope.Rounding());
-                    _modifiers.Add(LabelStyleModifierType.Area, 0);
-                    _modifiers.Add(LabelStyleModifierType.GroupSeparator, 1);
-                    _modifiers.Add(LabelStyleModifierType.UnitsFormat, 0);
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, 0);
+                    _modifiers.Add(LabelStyleModifierType.DigitGroupingSymbol, 1);
+                    _modifiers.Add(LabelStyleModifierType.DigitGrouping, 0);
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)Slope.Sign());
-                    _modifiers.Add(LabelStyleModifierType.DisplaySign, 0);
+                    _modifiers.Add(LabelStyleModifierType.Output, 0);
                     break;
-                case LabelStylePropertyBaseType.GradeSlopeValue:
-                    _modifiers.Add(LabelStyleModifierType.GradeSlopeFormat, (int)GradeSlope.Format());
+                case LabelStylePropertyBaseType.GradeSlope:
+                    _modifiers.Add(LabelStyleModifierType.FormatGradeSlope, (int)GradeSlope.Format());
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)GradeSlope.Precision());
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)GradeSlope.Rounding());
-                    _modifiers.Add(LabelStyleModifierType.Area, 0);
-                    _modifiers.Add(LabelStyleModifierType.GroupSeparator, 1);
-                    _modifiers.Add(LabelStyleModifierType.UnitsFormat, 0);
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, 0);
+                    _modifiers.Add(LabelStyleModifierType.DigitGroupingSymbol, 1);
+                    _modifiers.Add(LabelStyleModifierType.DigitGrouping, 0);
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)GradeSlope.Sign());
-                    _modifiers.Add(LabelStyleModifierType.DisplaySign, 0);
+                    _modifiers.Add(LabelStyleModifierType.Output, 0);
                     break;
-                case LabelStylePropertyBaseType.DistanceValue:
-                    _modifiers.Add(LabelStyleModifierType.LinearUnitType, (int)Distance.Unit());
+                case LabelStylePropertyBaseType.Distance:
+                    _modifiers.Add(LabelStyleModifierType.Unit, (int)Distance.Unit());
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)Distance.Precision());
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)Distance.Rounding());
-                    _modifiers.Add(LabelStyleModifierType.Area, 0);
-                    _modifiers.Add(LabelStyleModifierType.GroupSeparator, 1);
-                    _modifiers.Add(LabelStyleModifierType.UnitsFormat, 0);
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, 0);
+                    _modifiers.Add(LabelStyleModifierType.DigitGroupingSymbol, 1);
+                    _modifiers.Add(LabelStyleModifierType.DigitGrouping, 0);
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)Distance.Sign());
-                    _modifiers.Add(LabelStyleModifierType.DisplaySign, 0);
+                    _modifiers.Add(LabelStyleModifierType.Output, 0);
                     break;
-                case LabelStylePropertyBaseType.CoordinateValue:
-                    _modifiers.Add(LabelStyleModifierType.LinearUnitType, (int)Coordinate.Unit());
+                case LabelStylePropertyBaseType.Coordinate:
+                    _modifiers.Add(LabelStyleModifierType.Unit, (int)Coordinate.Unit());
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)Coordinate.Precision());
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)Coordinate.Rounding());
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)Coordinate.Sign());
                     break;
-                case LabelStylePropertyBaseType.LatLongValue:
-                    _modifiers.Add(LabelStyleModifierType.LinearUnitType, (int)LatLong.Unit());
+                case LabelStylePropertyBaseType.LatLong:
+                    _modifiers.Add(LabelStyleModifierType.Unit, (int)LatLong.Unit());
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)LatLong.Precision());
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)LatLong.Rounding());
-                    _modifiers.Add(LabelStyleModifierType.LatLongFormat, (int)LatLong.Format());
-                    _modifiers.Add(LabelStyleModifierType.DirectionPosition, (int)LatLong.Direction());
-                    _modifiers.Add(LabelStyleModifierType.ChangeCaseType, 0);
-                    _modifiers.Add(LabelStyleModifierType.LatLonPrecision, (int)LatLong.DropDecimal());
-                    _modifiers.Add(LabelStyleModifierType.DropLeadingZeros, (int)LatLong.DropLeadingZeroes());
+                    _modifiers.Add(LabelStyleModifierType.FormatLatLong, (int)LatLong.Format());
+                    _modifiers.Add(LabelStyleModifierType.Direction, (int)LatLong.Direction());
+                    _modifiers.Add(LabelStyleModifierType.Capitalization, 0);
+                    _modifiers.Add(LabelStyleModifierType.DropDecimal, (int)LatLong.DropDecimal());
+                    _modifiers.Add(LabelStyleModifierType.DropLeadingZeroes, (int)LatLong.DropLeadingZeroes());
                     break;
-                case LabelStylePropertyBaseType.AngleValue:
-                    _modifiers.Add(LabelStyleModifierType.AngleUnitType, (int)Angle.Unit());
-                    _modifiers.Add(LabelStyleModifierType.AngleFormat, (int)Angle.Format());
+                case LabelStylePropertyBaseType.Angle:
+                    _modifiers.Add(LabelStyleModifierType.UnitAngle, (int)Angle.Unit());
+                    _modifiers.Add(LabelStyleModifierType.FormatAngle, (int)Angle.Format());
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)Angle.Precision());
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)Angle.Rounding());
-                    _modifiers.Add(LabelStyleModifierType.Area, 0);
-                    _modifiers.Add(LabelStyleModifierType.GroupSeparator, 1);
-                    _modifiers.Add(LabelStyleModifierType.UnitsFormat, 0);
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, 0);
+                    _modifiers.Add(LabelStyleModifierType.DigitGroupingSymbol, 1);
+                    _modifiers.Add(LabelStyleModifierType.DigitGrouping, 0);
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)Angle.Sign());
-                    _modifiers.Add(LabelStyleModifierType.DisplaySign, 0);
+                    _modifiers.Add(LabelStyleModifierType.Output, 0);
                     break;
-                case LabelStylePropertyBaseType.AreaValue:
-                    _modifiers.Add(LabelStyleModifierType.AreaUnitType, (int)Area.Unit());
+                case LabelStylePropertyBaseType.Area:
+                    _modifiers.Add(LabelStyleModifierType.UnitArea, (int)Area.Unit());
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)Area.Precision());
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)Area.Rounding());
-                    _modifiers.Add(LabelStyleModifierType.Area, 0);
-                    _modifiers.Add(LabelStyleModifierType.GroupSeparator, 1);
-                    _modifiers.Add(LabelStyleModifierType.UnitsFormat, 0);
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, 0);
+                    _modifiers.Add(LabelStyleModifierType.DigitGroupingSymbol, 1);
+                    _modifiers.Add(LabelStyleModifierType.DigitGrouping, 0);
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)Area.Sign());
-                    _modifiers.Add(LabelStyleModifierType.DisplaySign, 0);
+                    _modifiers.Add(LabelStyleModifierType.Output, 0);
                     break;
-                case LabelStylePropertyBaseType.BearingValue:
-                    _modifiers.Add(LabelStyleModifierType.AngleUnitType, (int)Angle.Unit());
-                    _modifiers.Add(LabelStyleModifierType.AngleFormat, (int)Angle.Format());
+                case LabelStylePropertyBaseType.Azimuth:
+                    _modifiers.Add(LabelStyleModifierType.UnitAngle, (int)Angle.Unit());
+                    _modifiers.Add(LabelStyleModifierType.FormatAngle, (int)Angle.Format());
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)Angle.Precision());
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)Angle.Rounding());
-                    _modifiers.Add(LabelStyleModifierType.Area, 0);
-                    _modifiers.Add(LabelStyleModifierType.GroupSeparator, 1);
-                    _modifiers.Add(LabelStyleModifierType.UnitsFormat, 0);
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, 0);
+                    _modifiers.Add(LabelStyleModifierType.DigitGroupingSymbol, 1);
+                    _modifiers.Add(LabelStyleModifierType.DigitGrouping, 0);
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)Angle.Sign());
-                    _modifiers.Add(LabelStyleModifierType.DisplaySign, 0);
+                    _modifiers.Add(LabelStyleModifierType.Output, 0);
                     break;
-                case LabelStylePropertyBaseType.DimensionValue:
-                    _modifiers.Add(LabelStyleModifierType.LinearUnitType, (int)Dimension.Unit());
+                case LabelStylePropertyBaseType.Dimension:
+                    _modifiers.Add(LabelStyleModifierType.Unit, (int)Dimension.Unit());
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)Dimension.Precision());
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)Dimension.Rounding());
-                    _modifiers.Add(LabelStyleModifierType.Area, 0);
-                    _modifiers.Add(LabelStyleModifierType.GroupSeparator, 1);
-                    _modifiers.Add(LabelStyleModifierType.UnitsFormat, 0);
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, 0);
+                    _modifiers.Add(LabelStyleModifierType.DigitGroupingSymbol, 1);
+                    _modifiers.Add(LabelStyleModifierType.DigitGrouping, 0);
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)Dimension.Sign());
-                    _modifiers.Add(LabelStyleModifierType.DisplaySign, 0);
+                    _modifiers.Add(LabelStyleModifierType.Output, 0);
                     break;
-                case LabelStylePropertyBaseType.DirectionValue:
-                    _modifiers.Add(LabelStyleModifierType.AngleUnitType, (int)Angle.Unit());
-                    _modifiers.Add(LabelStyleModifierType.AngleFormat, (int)Angle.Format());
+                case LabelStylePropertyBaseType.Direction:
+                    _modifiers.Add(LabelStyleModifierType.UnitAngle, (int)Angle.Unit());
+                    _modifiers.Add(LabelStyleModifierType.FormatAngle, (int)Angle.Format());
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)Angle.Precision());
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)Angle.Rounding());
-                    _modifiers.Add(LabelStyleModifierType.Area, 0);
-                    _modifiers.Add(LabelStyleModifierType.GroupSeparator, 1);
-                    _modifiers.Add(LabelStyleModifierType.UnitsFormat, 0);
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, 0);
+                    _modifiers.Add(LabelStyleModifierType.DigitGroupingSymbol, 1);
+                    _modifiers.Add(LabelStyleModifierType.DigitGrouping, 0);
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)Angle.Sign());
-                    _modifiers.Add(LabelStyleModifierType.DisplaySign, 0);
+                    _modifiers.Add(LabelStyleModifierType.Output, 0);
                     break;
-                case LabelStylePropertyBaseType.UnitlessValue:
+                case LabelStylePropertyBaseType.Unitless:
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)Unitless.Precision());
-                    _modifiers.Add(LabelStyleModifierType.PrefotmatFieldWidth, 0);
+                    _modifiers.Add(LabelStyleModifierType.Prefix, 0);
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)Unitless.Rounding());
-                    _modifiers.Add(LabelStyleModifierType.Area, 0);
-                    _modifiers.Add(LabelStyleModifierType.GroupSeparator, 1);
-                    _modifiers.Add(LabelStyleModifierType.UnitsFormat, 0);
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, 0);
+                    _modifiers.Add(LabelStyleModifierType.DigitGroupingSymbol, 1);
+                    _modifiers.Add(LabelStyleModifierType.DigitGrouping, 0);
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)Unitless.Sign());
-                    _modifiers.Add(LabelStyleModifierType.DisplaySign, 0);
+                    _modifiers.Add(LabelStyleModifierType.Output, 0);
                     break;
-                case LabelStylePropertyBaseType.DoubleValue:
+                case LabelStylePropertyBaseType.Double:
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)Unitless.Precision());
-                    _modifiers.Add(LabelStyleModifierType.PrefotmatFieldWidth, 0);
+                    _modifiers.Add(LabelStyleModifierType.Prefix, 0);
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)Unitless.Rounding());
-                    _modifiers.Add(LabelStyleModifierType.Area, 0);
-                    _modifiers.Add(LabelStyleModifierType.GroupSeparator, 1);
-                    _modifiers.Add(LabelStyleModifierType.UnitsFormat, 0);
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, 0);
+                    _modifiers.Add(LabelStyleModifierType.DigitGroupingSymbol, 1);
+                    _modifiers.Add(LabelStyleModifierType.DigitGrouping, 0);
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)Unitless.Sign());
-                    _modifiers.Add(LabelStyleModifierType.DisplaySign, 0);
+                    _modifiers.Add(LabelStyleModifierType.Output, 0);
                     break;
-                case LabelStylePropertyBaseType.VolumeValue:
-                    _modifiers.Add(LabelStyleModifierType.VolumeUnitType, (int)Volume.Unit());
+                case LabelStylePropertyBaseType.Volume:
+                    _modifiers.Add(LabelStyleModifierType.UnitVolume, (int)Volume.Unit());
                     _modifiers.Add(LabelStyleModifierType.Precision, (int)Volume.Precision());
                     _modifiers.Add(LabelStyleModifierType.Rounding, (int)Volume.Rounding());
-                    _modifiers.Add(LabelStyleModifierType.Area, 0);
-                    _modifiers.Add(LabelStyleModifierType.GroupSeparator, 1);
-                    _modifiers.Add(LabelStyleModifierType.UnitsFormat, 0);
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, 0);
+                    _modifiers.Add(LabelStyleModifierType.DigitGroupingSymbol, 1);
+                    _modifiers.Add(LabelStyleModifierType.DigitGrouping, 0);
                     _modifiers.Add(LabelStyleModifierType.Sign, (int)Volume.Sign());
-                    _modifiers.Add(LabelStyleModifierType.DisplaySign, 0);
+                    _modifiers.Add(LabelStyleModifierType.Output, 0);
                     break;
                 default:
                     break;
@@ -630,7 +630,7 @@ namespace SolsaTix.Objects.Labels
                     {
                         a = 2;
                     }
-                    _modifiers.Add(LabelStyleModifierType.Area, a);
+                    _modifiers.Add(LabelStyleModifierType.DecimalCharacter, a);
                 }
                 else if (modifier.StartsWith("B"))
                 {
@@ -639,7 +639,7 @@ namespace SolsaTix.Objects.Labels
                     // The code stores the digit count one higher than the modifier value.
                     // ConvertKeyValue adds the one back, and FormatNumber uses Value + 1 as the
                     // group size, so "B3" is stored as 2 and groups three digits.
-                    _modifiers.Add(LabelStyleModifierType.DimensionInchSpacing, b - 1);
+                    _modifiers.Add(LabelStyleModifierType.StationCharacterPosition, b - 1);
                 }
                 else if (modifier.StartsWith("C"))
                 {
@@ -660,7 +660,7 @@ namespace SolsaTix.Objects.Labels
                     {
                         c = 3;
                     }
-                    _modifiers.Add(LabelStyleModifierType.ChangeCaseType, c);
+                    _modifiers.Add(LabelStyleModifierType.Capitalization, c);
                 }
                 else if (modifier.StartsWith("DZ"))
                 {
@@ -673,7 +673,7 @@ namespace SolsaTix.Objects.Labels
                     {
                         dz = 1;
                     }
-                    _modifiers.Add(LabelStyleModifierType.DropLeadingZeros, dz);
+                    _modifiers.Add(LabelStyleModifierType.DropLeadingZeroes, dz);
                 }
                 else if (modifier.StartsWith("D"))
                 {
@@ -715,7 +715,7 @@ namespace SolsaTix.Objects.Labels
                     {
                         d = 8;
                     }
-                    _modifiers.Add(LabelStyleModifierType.DirectionPosition, d);
+                    _modifiers.Add(LabelStyleModifierType.Direction, d);
                 }
                 else if (modifier.StartsWith("E"))
                 {
@@ -723,17 +723,17 @@ namespace SolsaTix.Objects.Labels
                     if (modifier.Substring(1).StartsWith("Y"))
                     {
                         e = 0;
-                        _modifiers.Add(LabelStyleModifierType.LatLonPrecision, e);
+                        _modifiers.Add(LabelStyleModifierType.DropDecimal, e);
                     }
                     else if (modifier.Substring(1).StartsWith("N"))
                     {
                         e = 1;
-                        _modifiers.Add(LabelStyleModifierType.LatLonPrecision, e);
+                        _modifiers.Add(LabelStyleModifierType.DropDecimal, e);
                     }
                     else //if value is not "Y" or "N", then the "E" string is the display width
                     {
                         int.TryParse(modifier.Substring(1), out e);
-                        _modifiers.Add(LabelStyleModifierType.DisplayEntireFieldWidth, e);
+                        _modifiers.Add(LabelStyleModifierType.MinDisplayWidth, e);
                     }
                 }
                 else if (modifier.StartsWith("F"))
@@ -814,11 +814,11 @@ namespace SolsaTix.Objects.Labels
                     //Assume that if the station property accesses it, it's not Lat/Long
                     if (Name.Contains("Station"))
                     {
-                        _modifiers.Add(LabelStyleModifierType.StationFormat, f);
+                        _modifiers.Add(LabelStyleModifierType.FormatStation, f);
                     }
                     else
                     {
-                        _modifiers.Add(LabelStyleModifierType.GradeSlopeFormat, f);
+                        _modifiers.Add(LabelStyleModifierType.FormatGradeSlope, f);
                     }
                 }
                 else if (modifier.StartsWith("G"))
@@ -841,7 +841,7 @@ namespace SolsaTix.Objects.Labels
                     {
                         g = 3;
                     }
-                    _modifiers.Add(LabelStyleModifierType.GroupSeparator, g);
+                    _modifiers.Add(LabelStyleModifierType.DigitGroupingSymbol, g);
                 }
                 else if (modifier.StartsWith("M"))
                 {
@@ -858,7 +858,7 @@ namespace SolsaTix.Objects.Labels
                     {
                         m = 2;
                     }
-                    _modifiers.Add(LabelStyleModifierType.BearingMode, m);
+                    _modifiers.Add(LabelStyleModifierType.BearingMeasurementType, m);
                 }
                 else if (modifier.StartsWith("O"))
                 {
@@ -896,22 +896,22 @@ namespace SolsaTix.Objects.Labels
                         o = 7;
                     }
 
-                    // Values 0 to 3 go to DisplaySign and higher values to IncludeSign.
-                    // FormatNumber reads only DisplaySign.
+                    // Values 0 to 3 go to Output and higher values to OutputStation.
+                    // FormatNumber reads only Output.
                     if (o < 4)
                     {
-                        _modifiers.Add(LabelStyleModifierType.DisplaySign, o);
+                        _modifiers.Add(LabelStyleModifierType.Output, o);
                     }
                     else
                     {
-                        _modifiers.Add(LabelStyleModifierType.IncludeSign, o);
+                        _modifiers.Add(LabelStyleModifierType.OutputStation, o);
                     }
                 }
                 else if (modifier.StartsWith("PR"))
                 {
                     int pr;
                     int.TryParse(modifier.Substring(2), out pr);
-                    _modifiers.Add(LabelStyleModifierType.PrefotmatFieldWidth, pr);
+                    _modifiers.Add(LabelStyleModifierType.Prefix, pr);
                 }
                 else if (modifier.StartsWith("P"))
                 {
@@ -1018,35 +1018,35 @@ namespace SolsaTix.Objects.Labels
 
                     if (modifier.Substring(1).StartsWith("ft"))
                     {
-                        unitType = (int)UnitType.Feet;
+                        unitType = (int)UnitType.foot;
                     }
                     else if (modifier.Substring(1).StartsWith("m"))
                     {
-                        unitType = (int)UnitType.Meters;
+                        unitType = (int)UnitType.meter;
                     }
                     else if (modifier.Substring(1).StartsWith("mile"))
                     {
-                        unitType = (int)UnitType.Miles;
+                        unitType = (int)UnitType.mile;
                     }
                     else if (modifier.Substring(1).StartsWith("km"))
                     {
-                        unitType = (int)UnitType.Kilometers;
+                        unitType = (int)UnitType.kilometer;
                     }
                     else if (modifier.Substring(1).StartsWith("in"))
                     {
-                        unitType = (int)UnitType.Inches;
+                        unitType = (int)UnitType.inch;
                     }
                     else if (modifier.Substring(1).StartsWith("yd"))
                     {
-                        unitType = (int)UnitType.Yards;
+                        unitType = (int)UnitType.yard;
                     }
                     else if (modifier.Substring(1).StartsWith("cm"))
                     {
-                        unitType = (int)UnitType.Centimeters;
+                        unitType = (int)UnitType.centimeter;
                     }
                     else if (modifier.Substring(1).StartsWith("dm"))
                     {
-                        unitType = (int)UnitType.Decimeters;
+                        unitType = (int)UnitType.decimeter;
                     }
                     //Angle
                     else if (modifier.Substring(1).StartsWith("deg"))
@@ -1109,19 +1109,19 @@ namespace SolsaTix.Objects.Labels
                     {
                         if (areaType >= 0)
                         {
-                            _modifiers.Add(LabelStyleModifierType.AreaUnitType, unitType);
+                            _modifiers.Add(LabelStyleModifierType.UnitArea, unitType);
                         }
                         else if (angleType >= 0)
                         {
-                            _modifiers.Add(LabelStyleModifierType.AngleUnitType, unitType);
+                            _modifiers.Add(LabelStyleModifierType.UnitAngle, unitType);
                         }
                         else if (volType >= 0)
                         {
-                            _modifiers.Add(LabelStyleModifierType.VolumeUnitType, unitType);
+                            _modifiers.Add(LabelStyleModifierType.UnitVolume, unitType);
                         }
                         else
                         {
-                            _modifiers.Add(LabelStyleModifierType.LinearUnitType, unitType);
+                            _modifiers.Add(LabelStyleModifierType.Unit, unitType);
                         }
                     }
                     else
@@ -1146,7 +1146,7 @@ namespace SolsaTix.Objects.Labels
                         {
                             unitType = (int)UnitsFormatType.FormatLinear;
                         }
-                        _modifiers.Add(LabelStyleModifierType.UnitsFormat, unitType);
+                        _modifiers.Add(LabelStyleModifierType.DigitGrouping, unitType);
                     }
                 }
             }
@@ -1161,7 +1161,7 @@ namespace SolsaTix.Objects.Labels
             string code = "";
             switch (pair.Key)
             {
-                case LabelStyleModifierType.ChangeCaseType:
+                case LabelStyleModifierType.Capitalization:
                     code = "C";
                     switch (pair.Value)
                     {
@@ -1181,7 +1181,7 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.Area:
+                case LabelStyleModifierType.DecimalCharacter:
                     code = "A";
                     switch (pair.Value)
                     {
@@ -1198,7 +1198,7 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.UnitsFormat:
+                case LabelStyleModifierType.DigitGrouping:
                     code = "U";
                     switch (pair.Value)
                     {
@@ -1221,7 +1221,7 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.GroupSeparator:
+                case LabelStyleModifierType.DigitGroupingSymbol:
                     code = "G";
                     switch (pair.Value)
                     {
@@ -1241,7 +1241,7 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.FormatResultAs:
+                case LabelStyleModifierType.FormatGrade:
                     code = "F";
                     switch (pair.Value)
                     {
@@ -1258,7 +1258,7 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.GradeSlopeFormat:
+                case LabelStyleModifierType.FormatGradeSlope:
                     code = "F";
                     switch (pair.Value)
                     {
@@ -1283,7 +1283,7 @@ namespace SolsaTix.Objects.Labels
                     break;
                 default:
                     break;
-                case LabelStyleModifierType.SlopeFormat:
+                case LabelStyleModifierType.FormatSlope:
                     code = "F";
                     switch (pair.Value)
                     {
@@ -1297,7 +1297,7 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.StationFormat:
+                case LabelStyleModifierType.FormatStation:
                     code = "F";
                     switch (pair.Value)
                     {
@@ -1314,10 +1314,10 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.DisplayEntireFieldWidth:
+                case LabelStyleModifierType.MinDisplayWidth:
                     code = "E" + ((int)pair.Value).ToString();
                     break;
-                case LabelStyleModifierType.LatLonPrecision:
+                case LabelStyleModifierType.DropDecimal:
                     code = "E";
                     switch (pair.Value)
                     {
@@ -1331,7 +1331,7 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.DropLeadingZeros:
+                case LabelStyleModifierType.DropLeadingZeroes:
                     code = "DZ" + ((int)pair.Value).ToString();
                     switch (pair.Value)
                     {
@@ -1345,7 +1345,7 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.DirectionPosition:
+                case LabelStyleModifierType.Direction:
                     code = "D" + ((int)pair.Value).ToString();
                     switch (pair.Value)
                     {
@@ -1380,7 +1380,7 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.BearingMode:
+                case LabelStyleModifierType.BearingMeasurementType:
                     code = "M";
                     switch (pair.Value)
                     {
@@ -1397,7 +1397,7 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.DisplaySign:
+                case LabelStyleModifierType.Output:
                     code = "O";
                     switch (pair.Value)
                     {
@@ -1417,7 +1417,7 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.IncludeSign:
+                case LabelStyleModifierType.OutputStation:
                     code = "O";
                     switch (pair.Value)
                     {
@@ -1452,7 +1452,7 @@ namespace SolsaTix.Objects.Labels
                 case LabelStyleModifierType.Precision:
                     code = "P" + ((int)pair.Value).ToString();
                     break;
-                case LabelStyleModifierType.PrefotmatFieldWidth:
+                case LabelStyleModifierType.Prefix:
                     code = "PR" + ((int)pair.Value).ToString();
                     break;
                 case LabelStyleModifierType.Rounding:
@@ -1533,12 +1533,12 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.DimensionInchSpacing:
+                case LabelStyleModifierType.StationCharacterPosition:
                     // This is the inverse of the "B" decode, which subtracts one. A stored 2 is
                     // written as "B3".
                     code = "B" + (pair.Value + 1).ToString();
                     break;
-                case LabelStyleModifierType.LinearUnitType:
+                case LabelStyleModifierType.Unit:
                     code = "U";
                     switch (pair.Value)
                     {
@@ -1570,7 +1570,7 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.AngleUnitType:
+                case LabelStyleModifierType.UnitAngle:
                     switch (pair.Value)
                     {
                         case 0:
@@ -1586,7 +1586,7 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.AreaUnitType:
+                case LabelStyleModifierType.UnitArea:
                     switch (pair.Value)
                     {
                         case 0:
@@ -1614,7 +1614,7 @@ namespace SolsaTix.Objects.Labels
                             break;
                     }
                     break;
-                case LabelStyleModifierType.VolumeUnitType:
+                case LabelStyleModifierType.UnitVolume:
                     switch (pair.Value)
                     {
                         case 0:
@@ -1635,12 +1635,12 @@ namespace SolsaTix.Objects.Labels
             return code;
         }
         /// <summary>
-        /// Applies ChangeCaseType to the text. First throws when that modifier is missing, and
+        /// Applies Capitalization to the text. First throws when that modifier is missing, and
         /// Value then shows "".
         /// </summary>
         private string ChangeCase()
         {
-            KeyValuePair<LabelStyleModifierType, int> pair = _modifiers.First(x => x.Key == LabelStyleModifierType.ChangeCaseType);
+            KeyValuePair<LabelStyleModifierType, int> pair = _modifiers.First(x => x.Key == LabelStyleModifierType.Capitalization);
 
             string cased = _rawString;
             if (pair.Value == 1)
@@ -1689,12 +1689,12 @@ namespace SolsaTix.Objects.Labels
             double val = _rawDouble;
             //Now, in order to do unit conversions, we need to convert the unit of measurement back to its original form first
             //Unit Conversions
-            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.LinearUnitType);
-            if(pair.Key == LabelStyleModifierType.LinearUnitType)
+            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.Unit);
+            if(pair.Key == LabelStyleModifierType.Unit)
             {
                 switch(pair.Value)
                 {
-                    case (int)UnitType.Feet:
+                    case (int)UnitType.foot:
                         if (!Civil3DSettings.UnitZoneSettings.DrawingUnitIsFeet())
                         {
                             // For example, 10 m in a metric drawing shown in feet gives about
@@ -1702,72 +1702,72 @@ namespace SolsaTix.Objects.Labels
                             val = val.ConvertMeterToFoot();
                         }
                         break;
-                    case (int)UnitType.Meters:
+                    case (int)UnitType.meter:
                         if (Civil3DSettings.UnitZoneSettings.DrawingUnitIsFeet())
                         {
-                            val = val.ConvertFootToOther(UnitType.Meters);
+                            val = val.ConvertFootToOther(UnitType.meter);
                         }
                         break;
-                    case (int)UnitType.Miles:
+                    case (int)UnitType.mile:
                         if (Civil3DSettings.UnitZoneSettings.DrawingUnitIsFeet())
                         {
-                            val = val.ConvertFootToOther(UnitType.Miles);
+                            val = val.ConvertFootToOther(UnitType.mile);
                         }
                         else
                         {
                             // Non-foot, non-meter targets always go through feet. A metric value
                             // is first turned into feet.
-                            val = val.ConvertMeterToFoot().ConvertFootToOther(UnitType.Miles);
+                            val = val.ConvertMeterToFoot().ConvertFootToOther(UnitType.mile);
                         }
                         break;
-                    case (int)UnitType.Kilometers:
+                    case (int)UnitType.kilometer:
                         if (Civil3DSettings.UnitZoneSettings.DrawingUnitIsFeet())
                         {
-                            val = val.ConvertFootToOther(UnitType.Kilometers);
+                            val = val.ConvertFootToOther(UnitType.kilometer);
                         }
                         else
                         {
-                            val = val.ConvertMeterToFoot().ConvertFootToOther(UnitType.Kilometers);
+                            val = val.ConvertMeterToFoot().ConvertFootToOther(UnitType.kilometer);
                         }
                         break;
-                    case (int)UnitType.Inches:
+                    case (int)UnitType.inch:
                         if (Civil3DSettings.UnitZoneSettings.DrawingUnitIsFeet())
                         {
-                            val = val.ConvertFootToOther(UnitType.Inches);
+                            val = val.ConvertFootToOther(UnitType.inch);
                         }
                         else
                         {
-                            val = val.ConvertMeterToFoot().ConvertFootToOther(UnitType.Inches);
+                            val = val.ConvertMeterToFoot().ConvertFootToOther(UnitType.inch);
                         }
                         break;
-                    case (int)UnitType.Yards:
+                    case (int)UnitType.yard:
                         if (Civil3DSettings.UnitZoneSettings.DrawingUnitIsFeet())
                         {
-                            val = val.ConvertFootToOther(UnitType.Yards);
+                            val = val.ConvertFootToOther(UnitType.yard);
                         }
                         else
                         {
-                            val = val.ConvertMeterToFoot().ConvertFootToOther(UnitType.Yards);
+                            val = val.ConvertMeterToFoot().ConvertFootToOther(UnitType.yard);
                         }
                         break;
-                    case (int)UnitType.Centimeters:
+                    case (int)UnitType.centimeter:
                         if (Civil3DSettings.UnitZoneSettings.DrawingUnitIsFeet())
                         {
-                            val = val.ConvertFootToOther(UnitType.Centimeters);
+                            val = val.ConvertFootToOther(UnitType.centimeter);
                         }
                         else
                         {
-                            val = val.ConvertMeterToFoot().ConvertFootToOther(UnitType.Centimeters);
+                            val = val.ConvertMeterToFoot().ConvertFootToOther(UnitType.centimeter);
                         }
                         break;
-                    case (int)UnitType.Decimeters:
+                    case (int)UnitType.decimeter:
                         if (Civil3DSettings.UnitZoneSettings.DrawingUnitIsFeet())
                         {
-                            val = val.ConvertFootToOther(UnitType.Decimeters);
+                            val = val.ConvertFootToOther(UnitType.decimeter);
                         }
                         else
                         {
-                            val = val.ConvertMeterToFoot().ConvertFootToOther(UnitType.Decimeters);
+                            val = val.ConvertMeterToFoot().ConvertFootToOther(UnitType.decimeter);
                         }
                         break;
                     default:
@@ -1776,8 +1776,8 @@ namespace SolsaTix.Objects.Labels
             }
 
             //Area
-            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.AreaUnitType);
-            if (pair.Key == LabelStyleModifierType.AreaUnitType)
+            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.UnitArea);
+            if (pair.Key == LabelStyleModifierType.UnitArea)
             {
                 switch (pair.Value)
                 {
@@ -1855,8 +1855,8 @@ namespace SolsaTix.Objects.Labels
             }
 
             //Angular Units
-            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.AngleUnitType);
-            if(pair.Key == LabelStyleModifierType.AngleUnitType)
+            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.UnitAngle);
+            if(pair.Key == LabelStyleModifierType.UnitAngle)
             {
                 switch (pair.Value)
                 {
@@ -1878,8 +1878,8 @@ namespace SolsaTix.Objects.Labels
             }
 
             //Volume
-            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.VolumeUnitType);
-            if (pair.Key == LabelStyleModifierType.VolumeUnitType)
+            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.UnitVolume);
+            if (pair.Key == LabelStyleModifierType.UnitVolume)
             {
                 switch (pair.Value)
                 {
@@ -1913,20 +1913,20 @@ namespace SolsaTix.Objects.Labels
             }
 
             //Stations get their own separators and field width
-            if (_modifiers.Keys.Contains(LabelStyleModifierType.StationFormat))
+            if (_modifiers.Keys.Contains(LabelStyleModifierType.FormatStation))
             {
-                pair = _modifiers.First(x => x.Key == LabelStyleModifierType.StationFormat);
-                if (pair.Key == LabelStyleModifierType.StationFormat)
+                pair = _modifiers.First(x => x.Key == LabelStyleModifierType.FormatStation);
+                if (pair.Key == LabelStyleModifierType.FormatStation)
                 {
                     switch (pair.Value)
                     {
                         case 0:
                             //Per Station
-                            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.UnitsFormat);
-                            if (pair.Key == LabelStyleModifierType.UnitsFormat)
+                            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.DigitGrouping);
+                            if (pair.Key == LabelStyleModifierType.DigitGrouping)
                             {
-                                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.GroupSeparator);
-                                if (pair.Key == LabelStyleModifierType.GroupSeparator)
+                                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.DigitGroupingSymbol);
+                                if (pair.Key == LabelStyleModifierType.DigitGroupingSymbol)
                                 {
                                     switch (pair.Value)
                                     {
@@ -1944,10 +1944,10 @@ namespace SolsaTix.Objects.Labels
                                     }
                                 }
 
-                                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.UnitsFormat);
-                                if (pair.Key == LabelStyleModifierType.UnitsFormat)
+                                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.DigitGrouping);
+                                if (pair.Key == LabelStyleModifierType.DigitGrouping)
                                 {
-                                    // UnitsFormat 1 groups by 3 (1,234,567), 2 groups by 3 then 2
+                                    // DigitGrouping 1 groups by 3 (1,234,567), 2 groups by 3 then 2
                                     // (12,34,567), and 3 groups by 4 (123,4567).
                                     switch (pair.Value)
                                     {
@@ -2003,16 +2003,16 @@ namespace SolsaTix.Objects.Labels
                                         break;
                                 }
 
-                                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.DimensionInchSpacing);
-                                if (pair.Key == LabelStyleModifierType.DimensionInchSpacing)
+                                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.StationCharacterPosition);
+                                if (pair.Key == LabelStyleModifierType.StationCharacterPosition)
                                 {
                                     // The trailing 0 stops further grouping. For example, with
                                     // group size 3, 123456.7 becomes "123+456.7".
                                     nfi.NumberGroupSizes = new int[] { pair.Value + 1, 0 };
                                 }
 
-                                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.DisplayEntireFieldWidth);
-                                if (pair.Key == LabelStyleModifierType.DisplayEntireFieldWidth)
+                                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.MinDisplayWidth);
+                                if (pair.Key == LabelStyleModifierType.MinDisplayWidth)
                                 {
                                     // Width counts all digits, less the decimals and one for the
                                     // separator. For example, width 8 with precision 2 and "+"
@@ -2033,22 +2033,22 @@ namespace SolsaTix.Objects.Labels
             else
             {
                 //Slope Conversions
-                if (_modifiers.Keys.Contains(LabelStyleModifierType.SlopeFormat) || _modifiers.Keys.Contains(LabelStyleModifierType.FormatResultAs) || _modifiers.Keys.Contains(LabelStyleModifierType.GradeSlopeFormat))
+                if (_modifiers.Keys.Contains(LabelStyleModifierType.FormatSlope) || _modifiers.Keys.Contains(LabelStyleModifierType.FormatGrade) || _modifiers.Keys.Contains(LabelStyleModifierType.FormatGradeSlope))
                 {
-                    // FormatResultAs takes precedence over GradeSlopeFormat. Only values 0 and 2
+                    // FormatGrade takes precedence over FormatGradeSlope. Only values 0 and 2
                     // convert here; any other value leaves the decimal as is.
-                    pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.FormatResultAs);
-                    if (pair.Key == LabelStyleModifierType.FormatResultAs)
+                    pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.FormatGrade);
+                    if (pair.Key == LabelStyleModifierType.FormatGrade)
                     {
                         switch (pair.Value)
                         {
                             case 0:
                                 //Percent
-                                val = val.ConvertFromDecimal(SlopeMode.Percent);
+                                val = val.ConvertFromDecimal(SlopeMode.Percentage);
                                 break;
                             case 2:
                                 //Per Mill
-                                val = val.ConvertFromDecimal(SlopeMode.DecimalPercent);
+                                val = val.ConvertFromDecimal(SlopeMode.PerMille);
                                 break;
                             default:
                                 break;
@@ -2056,21 +2056,21 @@ namespace SolsaTix.Objects.Labels
                     }
                     else
                     {
-                        pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.SlopeFormat);
-                        if (pair.Key != LabelStyleModifierType.SlopeFormat)
+                        pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.FormatSlope);
+                        if (pair.Key != LabelStyleModifierType.FormatSlope)
                         {
-                            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.GradeSlopeFormat);
-                            if (pair.Key == LabelStyleModifierType.GradeSlopeFormat)
+                            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.FormatGradeSlope);
+                            if (pair.Key == LabelStyleModifierType.FormatGradeSlope)
                             {
                                 switch (pair.Value)
                                 {
                                     case 2:
                                         //Percent
-                                        val = val.ConvertFromDecimal(SlopeMode.Percent);
+                                        val = val.ConvertFromDecimal(SlopeMode.Percentage);
                                         break;
                                     case 4:
                                         //Per Mill
-                                        val = val.ConvertFromDecimal(SlopeMode.DecimalPercent);
+                                        val = val.ConvertFromDecimal(SlopeMode.PerMille);
                                         break;
                                     default:
                                         break;
@@ -2094,10 +2094,10 @@ namespace SolsaTix.Objects.Labels
                 nfi.NumberDecimalDigits = pair.Value;
 
                 //Now format decimals
-                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.Area);
-                // The Area modifier selects the decimal separator: 0 means "." and 1 means ",".
+                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.DecimalCharacter);
+                // The DecimalCharacter modifier selects the decimal separator: 0 means "." and 1 means ",".
                 // Other values keep the culture's separator.
-                if (pair.Key == LabelStyleModifierType.Area)
+                if (pair.Key == LabelStyleModifierType.DecimalCharacter)
                 {
                     switch(pair.Value)
                     {
@@ -2113,8 +2113,8 @@ namespace SolsaTix.Objects.Labels
                 }
 
                 //Always check Drop Leading Zeros first
-                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.PrefotmatFieldWidth);
-                if (pair.Key == LabelStyleModifierType.PrefotmatFieldWidth)
+                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.Prefix);
+                if (pair.Key == LabelStyleModifierType.Prefix)
                 {
                     for (int i = 0; i < pair.Value; i++)
                     {
@@ -2123,8 +2123,8 @@ namespace SolsaTix.Objects.Labels
                     }
                 }
 
-                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.GroupSeparator);
-                if(pair.Key == LabelStyleModifierType.GroupSeparator)
+                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.DigitGroupingSymbol);
+                if(pair.Key == LabelStyleModifierType.DigitGroupingSymbol)
                 {
                     switch (pair.Value)
                     {
@@ -2143,8 +2143,8 @@ namespace SolsaTix.Objects.Labels
                 }
 
                 //Then make number groups
-                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.UnitsFormat);
-                if(pair.Key == LabelStyleModifierType.UnitsFormat)
+                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.DigitGrouping);
+                if(pair.Key == LabelStyleModifierType.DigitGrouping)
                 {
                     switch (pair.Value)
                     {
@@ -2210,7 +2210,7 @@ namespace SolsaTix.Objects.Labels
             // inserted at the positions that match the units format.
             if (!num.Contains(nfi.NumberDecimalSeparator) || num.Substring(0, num.IndexOf(nfi.NumberDecimalSeparator)).Length < eWidth)
             {
-                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.UnitsFormat);
+                pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.DigitGrouping);
 
                 int eIndex = 0;
                 int eWholeNumCount = 0;
@@ -2221,7 +2221,7 @@ namespace SolsaTix.Objects.Labels
                 }
                 for (int j = eWholeNumCount; j < eWidth; j++)
                 {
-                    if (pair.Key == LabelStyleModifierType.UnitsFormat)
+                    if (pair.Key == LabelStyleModifierType.DigitGrouping)
                     {
                         switch (pair.Value)
                         {
@@ -2281,8 +2281,8 @@ namespace SolsaTix.Objects.Labels
                 }
             }
 
-            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.DisplaySign);
-            if (pair.Key == LabelStyleModifierType.DisplaySign)
+            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.Output);
+            if (pair.Key == LabelStyleModifierType.Output)
             {
                 // 1 keeps the part before the last decimal separator, 2 keeps the separator and
                 // what follows it, and 3 keeps only the separator. Cases 1 and 2 throw when there
@@ -2304,8 +2304,8 @@ namespace SolsaTix.Objects.Labels
                         break;
                 }
             }
-            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.GradeSlopeFormat);
-            if(pair.Key == LabelStyleModifierType.GradeSlopeFormat)
+            pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.FormatGradeSlope);
+            if(pair.Key == LabelStyleModifierType.FormatGradeSlope)
             {
                 // 0 writes the value as "1:x" and 1 writes it as "x:1". For example, 2.00 becomes
                 // "1:2.00" or "2.00:1".

@@ -452,7 +452,7 @@ namespace SolsaTix.Objects.Labels
                                 // all.
                                 var defaultStyle = Classes.Civil3D.LabelStyles.SurfaceLabelStyleContourNames()[0];
                                 MajorStyle = new SurfaceContourLabelStyle(Classes.Civil3D.LabelStyles.SurfaceLabelStyleContourId(defaultStyle));
-                                Globals.Application.Logger.Current.Add(new LogData($"Major Contour style '{majorAttribute.Value}' doesn't exist in the drawing. Swapped it with '{defaultStyle}'", LogLevel.Information));
+                                Globals.Application.Logger.Current.Add(new LogData($"Major Contour style '{majorAttribute.Value}' doesn't exist in the drawing. Swapped it with '{defaultStyle}'", LogLevel.Info));
                             }
                         }
                         var majorVisibility = element.Attribute("IsVisible");
@@ -475,7 +475,7 @@ namespace SolsaTix.Objects.Labels
                             {
                                 var defaultStyle = Classes.Civil3D.LabelStyles.SurfaceLabelStyleContourNames()[0];
                                 MinorStyle = new SurfaceContourLabelStyle(Classes.Civil3D.LabelStyles.SurfaceLabelStyleContourId(defaultStyle));
-                                Globals.Application.Logger.Current.Add(new LogData($"Minor Contour style '{minorAttribute.Value}' doesn't exist in the drawing. Swapped it with '{defaultStyle}'", LogLevel.Information));
+                                Globals.Application.Logger.Current.Add(new LogData($"Minor Contour style '{minorAttribute.Value}' doesn't exist in the drawing. Swapped it with '{defaultStyle}'", LogLevel.Info));
                             }
                         }
                         var minorVisibility = element.Attribute("IsVisible");
@@ -498,7 +498,7 @@ namespace SolsaTix.Objects.Labels
                             {
                                 var defaultStyle = Classes.Civil3D.LabelStyles.SurfaceLabelStyleContourNames()[0];
                                 UserStyle = new SurfaceContourLabelStyle(Classes.Civil3D.LabelStyles.SurfaceLabelStyleContourId(defaultStyle));
-                                Globals.Application.Logger.Current.Add(new LogData($"User Contour style '{userAttribute.Value}' doesn't exist in the drawing. Swapped it with '{defaultStyle}'", LogLevel.Information));
+                                Globals.Application.Logger.Current.Add(new LogData($"User Contour style '{userAttribute.Value}' doesn't exist in the drawing. Swapped it with '{defaultStyle}'", LogLevel.Info));
                             }
                         }
                         var userVisibility = element.Attribute("IsVisible");

@@ -516,7 +516,7 @@ namespace SolsaTix.Objects.Labels
                     // The style is set before the reader moves, so it is in place before any child
                     // element is read.
                     Style = new SurfaceElevationLabelStyle(Civil3D.LabelStyles.SurfaceLabelStyleSpotId(defaultLabelStyle));
-                    Globals.Application.Logger.Current.Add(new LogData($"Spot Elevation Label style '{labelStyle}' doesn't exist in the drawing. Swapped it with '{defaultLabelStyle}'", LogLevel.Debug));
+                    Globals.Application.Logger.Current.Add(new LogData($"Spot Elevation Label style '{labelStyle}' doesn't exist in the drawing. Swapped it with '{defaultLabelStyle}'", LogLevel.Info));
                 }
                 
                 // This must be read before ReadStartElement, because it describes the element the
@@ -549,7 +549,7 @@ namespace SolsaTix.Objects.Labels
                                 {
                                     string defaultMarkerStyleName = Civil3D.Styles.MarkerStyleNames()[0];
                                     MarkerStyle = new MarkerStyle(Civil3D.Styles.MarkerStyleId(defaultMarkerStyleName));
-                                    Globals.Application.Logger.Current.Add(new LogData($"Marker style '{markerStyleName}' doesn't exist in the drawing. Swapped it with {defaultMarkerStyleName}", LogLevel.Debug));
+                                    Globals.Application.Logger.Current.Add(new LogData($"Marker style '{markerStyleName}' doesn't exist in the drawing. Swapped it with {defaultMarkerStyleName}", LogLevel.Info));
                                 }
                             }
 

@@ -5,7 +5,6 @@ using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.Aec.DatabaseServices;
 using SolsaTix.Classes;
 using SolsaTix.Modules;
 using SolsaTix.Objects.Styles;
@@ -37,7 +36,7 @@ namespace SolsaTix.Objects.Labels
         /// NaN marks a rotation that was never set.
         /// </summary>
         private double _rotation = double.NaN;
-        private LabelType _labelType = LabelType.PointSlope;
+        private LabelType _labelType = LabelType.SurfaceSlopeOnePoint;
         private IStyle _style;
 
         #endregion // Fields
@@ -147,7 +146,7 @@ namespace SolsaTix.Objects.Labels
         {
             get
             {
-                LabelType retVal = LabelType.PointSlope;
+                LabelType retVal = LabelType.SurfaceSlopeOnePoint;
 
                 if (!_labelId.IsNull)
                 {
@@ -156,7 +155,7 @@ namespace SolsaTix.Objects.Labels
                         Civil.SurfaceSlopeLabel baselabel = transaction.GetObject(_labelId, OpenMode.ForRead) as Civil.SurfaceSlopeLabel;
                         // Only TwoPoints maps to TwoPointSlope; any other Civil type reads as
                         // PointSlope.
-                        if (baselabel.SlopeLabelType == Civil.SurfaceSlopeLabelType.TwoPoints) { retVal = LabelType.TwoPointSlope; }
+                        if (baselabel.SlopeLabelType == Civil.SurfaceSlopeLabelType.TwoPoints) { retVal = LabelType.SurfaceSlopeTwoPoint; }
                     }));
                 }
                 else
@@ -271,7 +270,7 @@ namespace SolsaTix.Objects.Labels
             AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, ((transaction) =>
             {
                 // Any type other than PointSlope takes the two-point path, so Point2 must be set.
-                if (labelData.LabelType == LabelType.PointSlope)
+                if (labelData.LabelType == LabelType.SurfaceSlopeOnePoint)
                 {
                     newLabelid = Civil.SurfaceSlopeLabel.Create(surfaceId, new Point2d(labelData.Point1.X, labelData.Point1.Y), styleId);
                 }
@@ -322,7 +321,7 @@ namespace SolsaTix.Objects.Labels
                 Point location2 = Location2 as Point;
                 StyleBase style = Style as StyleBase;
 
-                if (Type == LabelType.PointSlope)
+                if (Type == LabelType.SurfaceSlopeOnePoint)
                 {
                     newLabelid = Civil.SurfaceSlopeLabel.Create(surface.ObjectId, location1.AsPoint2d, style.ObjectId);
                 }
@@ -347,11 +346,11 @@ namespace SolsaTix.Objects.Labels
         {
             string retVal = "";
 
-            string labeltype = Type == LabelType.TwoPointSlope ? ObjectNames.SlopeLabelTwoPoint : ObjectNames.SlopeLabelOnePoint;
+            string labeltype = Type == LabelType.SurfaceSlopeTwoPoint ? ObjectNames.SlopeLabelTwoPoint : ObjectNames.SlopeLabelOnePoint;
             // Pipe-separated text: style|type|x,y, with |x,y added for two-point labels. Numbers
             // use the current culture's format.
             retVal = Style.Name + "|" + labeltype + "|" + Location1.X.ToString() + "," + Location1.Y.ToString();
-            if (Type == LabelType.TwoPointSlope) { retVal += "|" + Location2.X.ToString() + "," + Location2.Y.ToString(); }
+            if (Type == LabelType.SurfaceSlopeTwoPoint) { retVal += "|" + Location2.X.ToString() + "," + Location2.Y.ToString(); }
 
             return retVal;
         }
@@ -385,8 +384,8 @@ namespace SolsaTix.Objects.Labels
             }
 
             // Unknown or missing Type text leaves the type unchanged.
-            if (labelType == LabelType.TwoPointSlope.ToString()) { Type = LabelType.TwoPointSlope; }
-            else if (labelType == LabelType.PointSlope.ToString()) { Type = LabelType.PointSlope; }
+            if (labelType == LabelType.SurfaceSlopeTwoPoint.ToString()) { Type = LabelType.SurfaceSlopeTwoPoint; }
+            else if (labelType == LabelType.SurfaceSlopeOnePoint.ToString()) { Type = LabelType.SurfaceSlopeOnePoint; }
 
             // Captured before ReadStartElement, which moves past the element and would change
             // IsEmptyElement.
@@ -456,7 +455,7 @@ namespace SolsaTix.Objects.Labels
             if (Location1.Z > 0) { writer.WriteAttributeString("Z", Location1.Z.ToString("#.0000")); }
             writer.WriteEndElement();
 
-            if (Type == LabelType.TwoPointSlope)
+            if (Type == LabelType.SurfaceSlopeTwoPoint)
             {
                 writer.WriteStartElement("Location2");
                 writer.WriteAttributeString("X", Location2.X.ToString("#.0000"));

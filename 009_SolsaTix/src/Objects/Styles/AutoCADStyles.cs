@@ -1,9 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using LorroRen.Interfaces;
 using LorroRen.Interfaces.Styles;
 using SolsaTix.Classes;
-using SolsaTix.Interfaces;
 
 namespace SolsaTix.Objects.Styles
 {
@@ -20,6 +20,8 @@ namespace SolsaTix.Objects.Styles
             // when it reads Database.
             _drawing = drawing as Drawing;
         }
+        public List<IAcadTableStyle> TableStyles => AutoCAD.Styles.TableStyleNames(_drawing.Database)
+            .Select(name => (IAcadTableStyle)new AcadTableStyle(AutoCAD.Styles.TableStyleId(name, _drawing.Database))).ToList();
         public List<string> TableStyleNames => AutoCAD.Styles.TableStyleNames(_drawing.Database);
         public List<string> TextStyleNames => AutoCAD.Styles.TextStyleNames(_drawing.Database);
 

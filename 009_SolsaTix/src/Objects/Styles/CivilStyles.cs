@@ -6,7 +6,6 @@ using MELMEVEX_Logger.Enums;
 using LorroRen.Interfaces;
 using LorroRen.Interfaces.Styles;
 using SolsaTix.Classes;
-using SolsaTix.Interfaces;
 
 namespace SolsaTix.Objects.Styles
 {

@@ -8,7 +8,6 @@ using MELMEVEX_Logger.Enums;
 using LorroRen.Interfaces.LabelStyles;
 using LorroRen.Interfaces.Styles;
 using SolsaTix.Classes;
-using SolsaTix.Interfaces;
 using CalviVex.Modules;
 
 namespace SolsaTix.Objects.Styles

@@ -3,6 +3,7 @@ using Autodesk.Civil.DatabaseServices.Styles;
 using LorroRen.Enums;
 using LorroRen.Interfaces.Styles;
 using SolsaTix.Classes;
+using CivilSurfaceStyle = Autodesk.Civil.DatabaseServices.Styles.SurfaceStyle;
 
 namespace SolsaTix.Objects.Styles;
 
@@ -19,7 +20,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
     /// Keeps only the style's Id. The passed SurfaceStyle is not kept, so it may be closed or
     /// disposed once this returns.
     /// </summary>
-    public SurfaceDisplayStyles(SurfaceStyle civilSurfaceStyle)
+    public SurfaceDisplayStyles(CivilSurfaceStyle civilSurfaceStyle)
     {
         _styleId = civilSurfaceStyle.Id;
     }
@@ -64,21 +65,21 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
         {
             AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
             {
-                SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as SurfaceStyle;
+                CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as CivilSurfaceStyle;
 
                 if (surfaceStyle != null)
                 {
                     // Plan and model are separate display style sets in the style, so the same
                     // component can be visible in plan and hidden in 3D.
-                    if (objectDisplayView == ObjectDisplayView.DisplayViewPlan)
+                    if (objectDisplayView == ObjectDisplayView.Plan)
                     {
                         retVal = surfaceStyle.GetDisplayStylePlan(displayStyleType);
                     }
-                    else if (objectDisplayView == ObjectDisplayView.DisplayViewModel)
+                    else if (objectDisplayView == ObjectDisplayView.Model)
                     {
                         retVal = surfaceStyle.GetDisplayStyleModel(displayStyleType);
                     }
-                    else if (objectDisplayView == ObjectDisplayView.DisplayViewSection)
+                    else if (objectDisplayView == ObjectDisplayView.Section)
                     {
                         retVal = surfaceStyle.GetDisplayStyleSection();
                     }
@@ -108,19 +109,19 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             // one.
             AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
             {
-                SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForWrite) as SurfaceStyle;
+                CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForWrite) as CivilSurfaceStyle;
 
                 if (surfaceStyle != null)
                 {
-                    if (objectDisplayView == ObjectDisplayView.DisplayViewPlan)
+                    if (objectDisplayView == ObjectDisplayView.Plan)
                     {
                         dStyle = surfaceStyle.GetDisplayStylePlan(displayStyleType);
                     }
-                    else if (objectDisplayView == ObjectDisplayView.DisplayViewModel)
+                    else if (objectDisplayView == ObjectDisplayView.Model)
                     {
                         dStyle = surfaceStyle.GetDisplayStyleModel(displayStyleType);
                     }
-                    else if (objectDisplayView == ObjectDisplayView.DisplayViewSection)
+                    else if (objectDisplayView == ObjectDisplayView.Section)
                     {
                         dStyle = surfaceStyle.GetDisplayStyleSection();
                     }
@@ -147,19 +148,19 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
         {
             AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
             {
-                SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForWrite) as SurfaceStyle;
+                CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForWrite) as CivilSurfaceStyle;
 
                 if (surfaceStyle != null)
                 {
-                    if (objectDisplayView == ObjectDisplayView.DisplayViewPlan)
+                    if (objectDisplayView == ObjectDisplayView.Plan)
                     {
                         retVal = surfaceStyle.GetDisplayStylePlan(displayStyleType);
                     }
-                    else if (objectDisplayView == ObjectDisplayView.DisplayViewModel)
+                    else if (objectDisplayView == ObjectDisplayView.Model)
                     {
                         retVal = surfaceStyle.GetDisplayStyleModel(displayStyleType);
                     }
-                    else if (objectDisplayView == ObjectDisplayView.DisplayViewSection)
+                    else if (objectDisplayView == ObjectDisplayView.Section)
                     {
                         retVal = surfaceStyle.GetDisplayStyleSection();
                     }
@@ -191,7 +192,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.Boundary,
-                    ObjectDisplayView.DisplayViewPlan);
+                    ObjectDisplayView.Plan);
 
                 retVal = ds.Visible;
             }
@@ -204,7 +205,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.Boundary,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     value.Value);
             }
         }
@@ -223,7 +224,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.Boundary,
-                    ObjectDisplayView.DisplayViewModel);
+                    ObjectDisplayView.Model);
 
                 retVal = ds.Visible;
             }
@@ -236,7 +237,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.Boundary,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     value.Value);
             }
         }
@@ -255,7 +256,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.Triangles,
-                    ObjectDisplayView.DisplayViewPlan);
+                    ObjectDisplayView.Plan);
 
                 retVal = ds.Visible;
             }
@@ -268,7 +269,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.Triangles,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     value.Value);
             }
         }
@@ -287,7 +288,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.Triangles,
-                    ObjectDisplayView.DisplayViewModel);
+                    ObjectDisplayView.Model);
 
                 retVal = ds.Visible;
             }
@@ -300,7 +301,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.Triangles,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     value.Value);
             }
         }
@@ -319,7 +320,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.Points,
-                    ObjectDisplayView.DisplayViewPlan);
+                    ObjectDisplayView.Plan);
 
                 retVal = ds.Visible;
             }
@@ -332,7 +333,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.Points,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     value.Value);
             }
         }
@@ -351,7 +352,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.Points,
-                    ObjectDisplayView.DisplayViewModel);
+                    ObjectDisplayView.Model);
 
                 retVal = ds.Visible;
             }
@@ -364,7 +365,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.Points,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     value.Value);
             }
         }
@@ -383,7 +384,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.MinorContour,
-                    ObjectDisplayView.DisplayViewPlan);
+                    ObjectDisplayView.Plan);
 
                 retVal = ds.Visible;
             }
@@ -396,7 +397,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.MinorContour,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     value.Value);
             }
         }
@@ -415,7 +416,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.MinorContour,
-                    ObjectDisplayView.DisplayViewModel);
+                    ObjectDisplayView.Model);
 
                 retVal = ds.Visible;
             }
@@ -428,7 +429,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.MinorContour,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     value.Value);
             }
         }
@@ -447,7 +448,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.MajorContour,
-                    ObjectDisplayView.DisplayViewPlan);
+                    ObjectDisplayView.Plan);
 
                 retVal = ds.Visible;
             }
@@ -460,7 +461,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.MajorContour,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     value.Value);
             }
         }
@@ -479,7 +480,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.MajorContour,
-                    ObjectDisplayView.DisplayViewModel);
+                    ObjectDisplayView.Model);
 
                 retVal = ds.Visible;
             }
@@ -492,7 +493,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.MajorContour,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     value.Value);
             }
         }
@@ -511,7 +512,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.UserContours,
-                    ObjectDisplayView.DisplayViewPlan);
+                    ObjectDisplayView.Plan);
 
                 retVal = ds.Visible;
             }
@@ -524,7 +525,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.UserContours,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     value.Value);
             }
         }
@@ -543,7 +544,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.UserContours,
-                    ObjectDisplayView.DisplayViewModel);
+                    ObjectDisplayView.Model);
 
                 retVal = ds.Visible;
             }
@@ -556,7 +557,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.UserContours,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     value.Value);
             }
         }
@@ -575,7 +576,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.Watersheds,
-                    ObjectDisplayView.DisplayViewPlan);
+                    ObjectDisplayView.Plan);
 
                 retVal = ds.Visible;
             }
@@ -588,7 +589,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.Watersheds,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     value.Value);
             }
         }
@@ -607,7 +608,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.Watersheds,
-                    ObjectDisplayView.DisplayViewModel);
+                    ObjectDisplayView.Model);
 
                 retVal = ds.Visible;
             }
@@ -620,7 +621,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.Watersheds,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     value.Value);
             }
         }
@@ -639,7 +640,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.SlopeArrows,
-                    ObjectDisplayView.DisplayViewPlan);
+                    ObjectDisplayView.Plan);
 
                 retVal = ds.Visible;
             }
@@ -652,7 +653,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.SlopeArrows,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     value.Value);
             }
         }
@@ -671,7 +672,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.SlopeArrows,
-                    ObjectDisplayView.DisplayViewModel);
+                    ObjectDisplayView.Model);
 
                 retVal = ds.Visible;
             }
@@ -684,7 +685,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.SlopeArrows,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     value.Value);
             }
         }
@@ -703,7 +704,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.Elevations,
-                    ObjectDisplayView.DisplayViewPlan);
+                    ObjectDisplayView.Plan);
 
                 retVal = ds.Visible;
             }
@@ -716,7 +717,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.Elevations,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     value.Value);
             }
         }
@@ -735,7 +736,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.Elevations,
-                    ObjectDisplayView.DisplayViewModel);
+                    ObjectDisplayView.Model);
 
                 retVal = ds.Visible;
             }
@@ -748,7 +749,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.Elevations,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     value.Value);
             }
         }
@@ -767,7 +768,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.Directions,
-                    ObjectDisplayView.DisplayViewPlan);
+                    ObjectDisplayView.Plan);
 
                 retVal = ds.Visible;
             }
@@ -780,7 +781,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.Directions,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     value.Value);
             }
         }
@@ -799,7 +800,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.Directions,
-                    ObjectDisplayView.DisplayViewModel);
+                    ObjectDisplayView.Model);
 
                 retVal = ds.Visible;
             }
@@ -812,7 +813,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.Directions,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     value.Value);
             }
         }
@@ -834,11 +835,11 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.MajorContour,
-                    ObjectDisplayView.DisplayViewPlan);
+                    ObjectDisplayView.Plan);
 
                 DisplayStyle ds1 = GetDisplayStyle(
                     SurfaceDisplayStyleType.MinorContour,
-                    ObjectDisplayView.DisplayViewPlan);
+                    ObjectDisplayView.Plan);
 
                 // Analysis contours have no display style of their own. The value is derived from
                 // major and minor contours and is true if either is visible. For example, major on
@@ -857,12 +858,12 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
                 // was set.
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.MajorContour,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     value.Value);
 
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.MinorContour,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     value.Value);
             }
         }
@@ -881,11 +882,11 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.MajorContour,
-                    ObjectDisplayView.DisplayViewModel);
+                    ObjectDisplayView.Model);
 
                 DisplayStyle ds1 = GetDisplayStyle(
                     SurfaceDisplayStyleType.MinorContour,
-                    ObjectDisplayView.DisplayViewModel);
+                    ObjectDisplayView.Model);
 
                 // Same OR rule as the plan variant: true when major or minor contours are visible
                 // in the 3D view.
@@ -902,12 +903,12 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
                 // afterwards.
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.MajorContour,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     value.Value);
 
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.MinorContour,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     value.Value);
             }
         }
@@ -926,7 +927,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.Slopes,
-                    ObjectDisplayView.DisplayViewPlan);
+                    ObjectDisplayView.Plan);
 
                 retVal = ds.Visible;
             }
@@ -939,7 +940,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.Slopes,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     value.Value);
             }
         }
@@ -958,7 +959,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.Slopes,
-                    ObjectDisplayView.DisplayViewModel);
+                    ObjectDisplayView.Model);
 
                 retVal = ds.Visible;
             }
@@ -971,7 +972,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.Slopes,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     value.Value);
             }
         }
@@ -991,7 +992,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.UserContours,
-                    ObjectDisplayView.DisplayViewPlan);
+                    ObjectDisplayView.Plan);
 
                 retVal = ds.Visible;
             }
@@ -1004,7 +1005,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.UserContours,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     value.Value);
 
                 // Runs as its own transaction after visibility has been committed. UseColorScheme
@@ -1012,7 +1013,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
                 // leaves the color scheme on.
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForWrite) as SurfaceStyle;
+                    CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForWrite) as CivilSurfaceStyle;
 
                     surfaceStyle.ContourStyle.UseColorScheme = true;
                 });
@@ -1034,7 +1035,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle ds = GetDisplayStyle(
                     SurfaceDisplayStyleType.UserContours,
-                    ObjectDisplayView.DisplayViewModel);
+                    ObjectDisplayView.Model);
 
                 retVal = ds.Visible;
             }
@@ -1047,14 +1048,14 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyle(
                     SurfaceDisplayStyleType.UserContours,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     value.Value);
 
                 // The color scheme belongs to the style's ContourStyle, not to one view, so this
                 // also affects the plan view. It is set to true for both true and false values.
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForWrite) as SurfaceStyle;
+                    CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForWrite) as CivilSurfaceStyle;
 
                     surfaceStyle.ContourStyle.UseColorScheme = true;
                 });
@@ -1077,13 +1078,13 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as SurfaceStyle;
+                    CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as CivilSurfaceStyle;
 
                     // GetDisplayStyle opens its own transaction, which here runs nested inside the
                     // outer one on the same database.
                     DisplayStyle layerName = GetDisplayStyle(
                                                     SurfaceDisplayStyleType.Boundary,
-                                                    ObjectDisplayView.DisplayViewPlan);
+                                                    ObjectDisplayView.Plan);
 
                     // The stored layer name is turned back into an id in the style's own database,
                     // so the id belongs to the drawing that holds the style.
@@ -1101,7 +1102,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
                 // names.
                 SetDisplayStyleLayerName(
                     SurfaceDisplayStyleType.Boundary,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     AutoCAD.Layers.LayerName((ObjectId)value));
             }
         }
@@ -1117,11 +1118,11 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as SurfaceStyle;
+                    CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as CivilSurfaceStyle;
 
                     DisplayStyle layerName = GetDisplayStyle(
                                                 SurfaceDisplayStyleType.Boundary,
-                                                ObjectDisplayView.DisplayViewModel);
+                                                ObjectDisplayView.Model);
 
                     retVal = AutoCAD.Layers.LayerId(layerName.Layer, surfaceStyle.Database);
                 });
@@ -1135,7 +1136,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyleLayerName(
                     SurfaceDisplayStyleType.Boundary,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     AutoCAD.Layers.LayerName((ObjectId)value));
             }
         }
@@ -1151,11 +1152,11 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as SurfaceStyle;
+                    CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as CivilSurfaceStyle;
 
                     DisplayStyle layerName = GetDisplayStyle(
                                                 SurfaceDisplayStyleType.Triangles,
-                                                ObjectDisplayView.DisplayViewPlan);
+                                                ObjectDisplayView.Plan);
 
                     retVal = AutoCAD.Layers.LayerId(layerName.Layer, surfaceStyle.Database);
                 });
@@ -1169,7 +1170,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyleLayerName(
                     SurfaceDisplayStyleType.Triangles,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     AutoCAD.Layers.LayerName((ObjectId)value));
             }
         }
@@ -1185,11 +1186,11 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as SurfaceStyle;
+                    CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as CivilSurfaceStyle;
 
                     DisplayStyle layerName = GetDisplayStyle(
                                                 SurfaceDisplayStyleType.Triangles,
-                                                ObjectDisplayView.DisplayViewModel);
+                                                ObjectDisplayView.Model);
 
                     retVal = AutoCAD.Layers.LayerId(layerName.Layer, surfaceStyle.Database);
                 });
@@ -1203,7 +1204,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyleLayerName(
                     SurfaceDisplayStyleType.Triangles,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     AutoCAD.Layers.LayerName((ObjectId)value));
             }
             
@@ -1214,7 +1215,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 DisplayStyle dStyle = GetDisplayStyle(
                                             SurfaceDisplayStyleType.Triangles,
-                                            ObjectDisplayView.DisplayViewModel);
+                                            ObjectDisplayView.Model);
 
                 if (value != null)
                 {
@@ -1236,11 +1237,11 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as SurfaceStyle;
+                    CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as CivilSurfaceStyle;
 
                     DisplayStyle layerName = GetDisplayStyle(
                                                 SurfaceDisplayStyleType.Points,
-                                                ObjectDisplayView.DisplayViewPlan);
+                                                ObjectDisplayView.Plan);
 
                     retVal = AutoCAD.Layers.LayerId(layerName.Layer, surfaceStyle.Database);
                 });
@@ -1254,7 +1255,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyleLayerName(
                     SurfaceDisplayStyleType.Points,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     AutoCAD.Layers.LayerName((ObjectId)value));
             }
         }
@@ -1270,11 +1271,11 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as SurfaceStyle;
+                    CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as CivilSurfaceStyle;
 
                     DisplayStyle layerName = GetDisplayStyle(
                                                 SurfaceDisplayStyleType.Points,
-                                                ObjectDisplayView.DisplayViewModel);
+                                                ObjectDisplayView.Model);
 
                     retVal = AutoCAD.Layers.LayerId(layerName.Layer, surfaceStyle.Database);
                 });
@@ -1288,7 +1289,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyleLayerName(
                     SurfaceDisplayStyleType.Points,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     AutoCAD.Layers.LayerName((ObjectId)value));
             }
         }
@@ -1304,11 +1305,11 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as SurfaceStyle;
+                    CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as CivilSurfaceStyle;
 
                     DisplayStyle layerName = GetDisplayStyle(
                                                 SurfaceDisplayStyleType.MinorContour,
-                                                ObjectDisplayView.DisplayViewPlan);
+                                                ObjectDisplayView.Plan);
 
                     retVal = AutoCAD.Layers.LayerId(layerName.Layer, surfaceStyle.Database);
                 });
@@ -1322,7 +1323,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyleLayerName(
                     SurfaceDisplayStyleType.MinorContour,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     AutoCAD.Layers.LayerName((ObjectId)value));
             }
         }
@@ -1338,11 +1339,11 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as SurfaceStyle;
+                    CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as CivilSurfaceStyle;
 
                     DisplayStyle layerName = GetDisplayStyle(
                                                 SurfaceDisplayStyleType.MinorContour,
-                                                ObjectDisplayView.DisplayViewModel);
+                                                ObjectDisplayView.Model);
 
                     retVal = AutoCAD.Layers.LayerId(layerName.Layer, surfaceStyle.Database);
                 });
@@ -1356,7 +1357,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyleLayerName(
                     SurfaceDisplayStyleType.MinorContour,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     AutoCAD.Layers.LayerName((ObjectId)value));
             }
         }
@@ -1376,11 +1377,11 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as SurfaceStyle;
+                    CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as CivilSurfaceStyle;
 
                     DisplayStyle layerName = GetDisplayStyle(
                                                 SurfaceDisplayStyleType.MajorContour,
-                                                ObjectDisplayView.DisplayViewModel);
+                                                ObjectDisplayView.Model);
 
                     retVal = AutoCAD.Layers.LayerId(layerName.Layer, surfaceStyle.Database);
                 });
@@ -1394,7 +1395,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyleLayerName(
                     SurfaceDisplayStyleType.MajorContour,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     AutoCAD.Layers.LayerName((ObjectId)value));
             }
         }
@@ -1410,11 +1411,11 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as SurfaceStyle;
+                    CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as CivilSurfaceStyle;
 
                     DisplayStyle layerName = GetDisplayStyle(
                                                 SurfaceDisplayStyleType.MajorContour,
-                                                ObjectDisplayView.DisplayViewPlan);
+                                                ObjectDisplayView.Plan);
 
                     retVal = AutoCAD.Layers.LayerId(layerName.Layer, surfaceStyle.Database);
                 });
@@ -1428,7 +1429,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyleLayerName(
                     SurfaceDisplayStyleType.MajorContour,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     AutoCAD.Layers.LayerName((ObjectId)value));
             }
         }
@@ -1448,11 +1449,11 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as SurfaceStyle;
+                    CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as CivilSurfaceStyle;
 
                     DisplayStyle layerName = GetDisplayStyle(
                                                 SurfaceDisplayStyleType.UserContours,
-                                                ObjectDisplayView.DisplayViewPlan);
+                                                ObjectDisplayView.Plan);
 
                     retVal = AutoCAD.Layers.LayerId(layerName.Layer, surfaceStyle.Database);
                 });
@@ -1466,7 +1467,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyleLayerName(
                     SurfaceDisplayStyleType.UserContours,
-                    ObjectDisplayView.DisplayViewPlan,
+                    ObjectDisplayView.Plan,
                     AutoCAD.Layers.LayerName((ObjectId)value));
             }
         }
@@ -1485,11 +1486,11 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                 {
-                    SurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as SurfaceStyle;
+                    CivilSurfaceStyle surfaceStyle = tr.GetObject(_styleId, OpenMode.ForRead) as CivilSurfaceStyle;
 
                     DisplayStyle layerName = GetDisplayStyle(
                                                 SurfaceDisplayStyleType.UserContours,
-                                                ObjectDisplayView.DisplayViewModel);
+                                                ObjectDisplayView.Model);
 
                     retVal = AutoCAD.Layers.LayerId(layerName.Layer, surfaceStyle.Database);
                 });
@@ -1503,7 +1504,7 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             {
                 SetDisplayStyleLayerName(
                     SurfaceDisplayStyleType.UserContours,
-                    ObjectDisplayView.DisplayViewModel,
+                    ObjectDisplayView.Model,
                     AutoCAD.Layers.LayerName((ObjectId)value));
             }
         }

@@ -4,7 +4,6 @@ using LorroRen.Enums;
 using LorroRen.Interfaces.Collections;
 using LorroRen.Interfaces.Styles;
 using SolsaTix.Classes;
-using SolsaTix.Classes.Extensions;
 using SolsaTix.Objects.Styles;
 using System;
 

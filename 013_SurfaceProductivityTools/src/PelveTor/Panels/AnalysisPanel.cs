@@ -1,6 +1,5 @@
 using Autodesk.Windows;
 using CalviVex.Localization;
-using LanvoNo.Managers;
 using LanvoNo.Objects;
 using LanvoNo.RibbonHelpers;
 using System;

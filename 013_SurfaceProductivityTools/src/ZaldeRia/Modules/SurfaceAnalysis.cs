@@ -19,6 +19,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Active = SolsaTix.Classes.AutoCAD.Active;
+using SurfaceAnalysisContourData = SolsaTix.Objects.SurfaceAnalysisContourData;
+using SurfaceAnalysisDirectionData = SolsaTix.Objects.SurfaceAnalysisDirectionData;
+using SurfaceAnalysisSlopeArrowData = SolsaTix.Objects.SurfaceAnalysisSlopeArrowData;
+using SurfaceAnalysisSlopeData = SolsaTix.Objects.SurfaceAnalysisSlopeData;
 
 namespace ZaldeRia.Modules
 {
@@ -155,7 +159,7 @@ namespace ZaldeRia.Modules
                     if (ids.Count == 0)
                     {
                         // Show the Entity selection interface.
-                        Dlg_Container window = DialogHelper.SelectSurfaces(SurfaceSelectionType.Single, false);
+                        Dlg_Container window = DialogHelper.SelectSurfaces(SurfaceSelectionType.AllSurfaces, false);
                         Autodesk.AutoCAD.ApplicationServices.Core.Application.ShowModalWindow(Autodesk.AutoCAD.ApplicationServices.Core.Application.MainWindow.Handle, window, true);
                         if (window.DialogResult == true)
                         {
@@ -238,7 +242,7 @@ namespace ZaldeRia.Modules
                     if (ids.Count == 0)
                     {
                         // Show the Entity selection interface.
-                        Dlg_Container window = DialogHelper.SelectSurfaces(SurfaceSelectionType.Single, false);
+                        Dlg_Container window = DialogHelper.SelectSurfaces(SurfaceSelectionType.AllSurfaces, false);
                         Autodesk.AutoCAD.ApplicationServices.Core.Application.ShowModalWindow(Autodesk.AutoCAD.ApplicationServices.Core.Application.MainWindow.Handle, window, true);
                         if (window.DialogResult == true)
                         {
@@ -397,7 +401,7 @@ namespace ZaldeRia.Modules
                 {
                     switch (type)
                     {
-                        case SurfaceAnalysisType.Contours:
+                        case SurfaceAnalysisType.ContourData:
                             List<ISurfaceAnalysisContourData> clist = new List<ISurfaceAnalysisContourData>();
                             foreach (ISurfaceAnalysisContourData content in data)
                             {
@@ -407,7 +411,7 @@ namespace ZaldeRia.Modules
                             // setter decides how the data reaches the surface.
                             surface.SurfaceAnalysis.SurfaceAnalysisContourData = clist;
                             break;
-                        case SurfaceAnalysisType.Direction:
+                        case SurfaceAnalysisType.DirectionData:
                             List<ISurfaceAnalysisDirectionData> dlist = new List<ISurfaceAnalysisDirectionData>();
                             foreach (ISurfaceAnalysisDirectionData content in data)
                             {
@@ -415,7 +419,7 @@ namespace ZaldeRia.Modules
                             }
                             surface.SurfaceAnalysis.SurfaceAnalysisDirectionData = dlist;
                             break;
-                        case SurfaceAnalysisType.Elevation:
+                        case SurfaceAnalysisType.ElevationData:
                             List<ISurfaceAnalysisElevationData> elist = new List<ISurfaceAnalysisElevationData>();
                             foreach (ISurfaceAnalysisElevationData content in data)
                             {
@@ -423,7 +427,7 @@ namespace ZaldeRia.Modules
                             }
                             surface.SurfaceAnalysis.SurfaceAnalysisElevationData = elist;
                             break;
-                        case SurfaceAnalysisType.SlopeArrow:
+                        case SurfaceAnalysisType.SlopeArrowData:
                             List<ISurfaceAnalysisSlopeArrowData> salist = new List<ISurfaceAnalysisSlopeArrowData>();
                             foreach (ISurfaceAnalysisSlopeArrowData content in data)
                             {
@@ -431,7 +435,7 @@ namespace ZaldeRia.Modules
                             }
                             surface.SurfaceAnalysis.SurfaceAnalysisSlopeArrowData = salist;
                             break;
-                        case SurfaceAnalysisType.Slope:
+                        case SurfaceAnalysisType.SlopeData:
                             List<ISurfaceAnalysisSlopeData> slist = new List<ISurfaceAnalysisSlopeData>();
                             foreach (ISurfaceAnalysisSlopeData content in data)
                             {
@@ -439,7 +443,7 @@ namespace ZaldeRia.Modules
                             }
                             surface.SurfaceAnalysis.SurfaceAnalysisSlopeData = slist;
                             break;
-                        case SurfaceAnalysisType.UserContours:
+                        case SurfaceAnalysisType.UserDefinedContourData:
                             List<ISurfaceAnalysisUserContourData> ulist = new List<ISurfaceAnalysisUserContourData>();
                             foreach (ISurfaceAnalysisUserContourData content in data)
                             {
@@ -543,7 +547,7 @@ namespace ZaldeRia.Modules
             bool returnValue = false;
             switch (type)
             {
-                case SurfaceAnalysisType.Contours:
+                case SurfaceAnalysisType.ContourData:
                     if (surface.Style.DisplayStyle.AnalysisContoursPlanVisibility != null)
                     {
                         if ((bool)surface.Style.DisplayStyle.AnalysisContoursPlanVisibility)
@@ -552,7 +556,7 @@ namespace ZaldeRia.Modules
                         }
                     }
                     break;
-                case SurfaceAnalysisType.Direction:
+                case SurfaceAnalysisType.DirectionData:
                     if (surface.Style.DisplayStyle.AnalysisDirectionPlanVisibility != null)
                     {
                         if ((bool)surface.Style.DisplayStyle.AnalysisDirectionPlanVisibility)
@@ -561,7 +565,7 @@ namespace ZaldeRia.Modules
                         }
                     }
                     break;
-                case SurfaceAnalysisType.Elevation:
+                case SurfaceAnalysisType.ElevationData:
                     if (surface.Style.DisplayStyle.AnalysisElevationsPlanVisibility != null)
                     {
                         if ((bool)surface.Style.DisplayStyle.AnalysisElevationsPlanVisibility)
@@ -570,7 +574,7 @@ namespace ZaldeRia.Modules
                         }
                     }
                     break;
-                case SurfaceAnalysisType.SlopeArrow:
+                case SurfaceAnalysisType.SlopeArrowData:
                     if (surface.Style.DisplayStyle.AnalysisSlopeArrowsPlanVisibility != null)
                     {
                         if ((bool)surface.Style.DisplayStyle.AnalysisSlopeArrowsPlanVisibility)
@@ -579,7 +583,7 @@ namespace ZaldeRia.Modules
                         }
                     }
                     break;
-                case SurfaceAnalysisType.Slope:
+                case SurfaceAnalysisType.SlopeData:
                     if (surface.Style.DisplayStyle.AnalysisSlopesPlanVisibility != null)
                     {
                         if ((bool)surface.Style.DisplayStyle.AnalysisSlopesPlanVisibility)
@@ -588,7 +592,7 @@ namespace ZaldeRia.Modules
                         }
                     }
                     break;
-                case SurfaceAnalysisType.UserContours:
+                case SurfaceAnalysisType.UserDefinedContourData:
                     // For user contours this reads the model visibility flag, not a plan flag as
                     // the other types do.
                     if (surface.Style.DisplayStyle.UserContourModelVisibility != null)
@@ -612,7 +616,7 @@ namespace ZaldeRia.Modules
             bool returnValue = false;
             switch (type)
             {
-                case SurfaceAnalysisType.Contours:
+                case SurfaceAnalysisType.ContourData:
                     if (surfaceStyle.DisplayStyle.AnalysisContoursPlanVisibility != null)
                     {
                         if ((bool)surfaceStyle.DisplayStyle.AnalysisContoursPlanVisibility)
@@ -621,7 +625,7 @@ namespace ZaldeRia.Modules
                         }
                     }
                     break;
-                case SurfaceAnalysisType.Direction:
+                case SurfaceAnalysisType.DirectionData:
                     if (surfaceStyle.DisplayStyle.AnalysisDirectionPlanVisibility != null)
                     {
                         if ((bool)surfaceStyle.DisplayStyle.AnalysisDirectionPlanVisibility)
@@ -630,7 +634,7 @@ namespace ZaldeRia.Modules
                         }
                     }
                     break;
-                case SurfaceAnalysisType.Elevation:
+                case SurfaceAnalysisType.ElevationData:
                     if (surfaceStyle.DisplayStyle.AnalysisElevationsPlanVisibility != null)
                     {
                         if ((bool)surfaceStyle.DisplayStyle.AnalysisElevationsPlanVisibility)
@@ -639,7 +643,7 @@ namespace ZaldeRia.Modules
                         }
                     }
                     break;
-                case SurfaceAnalysisType.SlopeArrow:
+                case SurfaceAnalysisType.SlopeArrowData:
                     if (surfaceStyle.DisplayStyle.AnalysisSlopeArrowsPlanVisibility != null)
                     {
                         if ((bool)surfaceStyle.DisplayStyle.AnalysisSlopeArrowsPlanVisibility)
@@ -648,7 +652,7 @@ namespace ZaldeRia.Modules
                         }
                     }
                     break;
-                case SurfaceAnalysisType.Slope:
+                case SurfaceAnalysisType.SlopeData:
                     if (surfaceStyle.DisplayStyle.AnalysisSlopesPlanVisibility != null)
                     {
                         if ((bool)surfaceStyle.DisplayStyle.AnalysisSlopesPlanVisibility)
@@ -657,7 +661,7 @@ namespace ZaldeRia.Modules
                         }
                     }
                     break;
-                case SurfaceAnalysisType.UserContours:
+                case SurfaceAnalysisType.UserDefinedContourData:
                     if (surfaceStyle.DisplayStyle.UserContourModelVisibility != null)
                     {
                         if ((bool)surfaceStyle.DisplayStyle.UserContourModelVisibility)
@@ -679,22 +683,22 @@ namespace ZaldeRia.Modules
             string returnValue = "";
             switch (type)
             {
-                case SurfaceAnalysisType.Contours:
+                case SurfaceAnalysisType.ContourData:
                     returnValue = "C3DSurfaceContourAnalysis";
                     break;
-                case SurfaceAnalysisType.Direction:
+                case SurfaceAnalysisType.DirectionData:
                     returnValue = "C3DSurfaceDirectionAnalysis";
                     break;
-                case SurfaceAnalysisType.Elevation:
+                case SurfaceAnalysisType.ElevationData:
                     returnValue = "C3DSurfaceElevationAnalysis";
                     break;
-                case SurfaceAnalysisType.SlopeArrow:
+                case SurfaceAnalysisType.SlopeArrowData:
                     returnValue = "C3DSurfaceSlopeArrowAnalysis";
                     break;
-                case SurfaceAnalysisType.Slope:
+                case SurfaceAnalysisType.SlopeData:
                     returnValue = "C3DSurfaceSlopeAnalysis";
                     break;
-                case SurfaceAnalysisType.UserContours:
+                case SurfaceAnalysisType.UserDefinedContourData:
                     returnValue = "C3DSurfaceUserContourAnalysis";
                     break;
             }
@@ -710,22 +714,22 @@ namespace ZaldeRia.Modules
             string returnValue = "";
             switch (type)
             {
-                case SurfaceAnalysisType.Contours:
+                case SurfaceAnalysisType.ContourData:
                     returnValue = MessageStrings.MessageExportSurfaceContourAnalysisHeader;
                     break;
-                case SurfaceAnalysisType.Direction:
+                case SurfaceAnalysisType.DirectionData:
                     returnValue = MessageStrings.MessageExportSurfaceDirectionAnalysisHeader;
                     break;
-                case SurfaceAnalysisType.Elevation:
+                case SurfaceAnalysisType.ElevationData:
                     returnValue = MessageStrings.MessageExportSurfaceElevationAnalysisHeader;
                     break;
-                case SurfaceAnalysisType.SlopeArrow:
+                case SurfaceAnalysisType.SlopeArrowData:
                     returnValue = MessageStrings.MessageExportSurfaceSlopeArrowAnalysisHeader;
                     break;
-                case SurfaceAnalysisType.Slope:
+                case SurfaceAnalysisType.SlopeData:
                     returnValue = MessageStrings.MessageExportSurfaceSlopeAnalysisHeader;
                     break;
-                case SurfaceAnalysisType.UserContours:
+                case SurfaceAnalysisType.UserDefinedContourData:
                     returnValue = MessageStrings.MessageStringExportUserContourAnalysisHeader;
                     break;
             }
@@ -737,22 +741,22 @@ namespace ZaldeRia.Modules
             string returnValue = "";
             switch (type)
             {
-                case SurfaceAnalysisType.Contours:
+                case SurfaceAnalysisType.ContourData:
                     returnValue = ObjectNames.AnalysisContours;
                     break;
-                case SurfaceAnalysisType.Direction:
+                case SurfaceAnalysisType.DirectionData:
                     returnValue = ObjectNames.AnalysisDirections;
                     break;
-                case SurfaceAnalysisType.Elevation:
+                case SurfaceAnalysisType.ElevationData:
                     returnValue = ObjectNames.AnalysisElevations;
                     break;
-                case SurfaceAnalysisType.SlopeArrow:
+                case SurfaceAnalysisType.SlopeArrowData:
                     returnValue = ObjectNames.AnalysisSlopeArrows;
                     break;
-                case SurfaceAnalysisType.Slope:
+                case SurfaceAnalysisType.SlopeData:
                     returnValue = ObjectNames.AnalysisSlopes;
                     break;
-                case SurfaceAnalysisType.UserContours:
+                case SurfaceAnalysisType.UserDefinedContourData:
                     returnValue = ObjectNames.AnalysisUserContours;
                     break;
             }
@@ -768,22 +772,22 @@ namespace ZaldeRia.Modules
             ISurfaceDisplayStyle displayStyle = surfaceStyle.DisplayStyle;
             switch (type)
             {
-                case SurfaceAnalysisType.Contours:
+                case SurfaceAnalysisType.ContourData:
                     displayStyle.AnalysisContoursPlanVisibility = true;
                     break;
-                case SurfaceAnalysisType.Direction:
+                case SurfaceAnalysisType.DirectionData:
                     displayStyle.AnalysisDirectionPlanVisibility = true;
                     break;
-                case SurfaceAnalysisType.Elevation:
+                case SurfaceAnalysisType.ElevationData:
                     displayStyle.AnalysisElevationsPlanVisibility = true;
                     break;
-                case SurfaceAnalysisType.SlopeArrow:
+                case SurfaceAnalysisType.SlopeArrowData:
                     displayStyle.AnalysisSlopeArrowsPlanVisibility = true;
                     break;
-                case SurfaceAnalysisType.Slope:
+                case SurfaceAnalysisType.SlopeData:
                     displayStyle.AnalysisSlopesPlanVisibility = true;
                     break;
-                case SurfaceAnalysisType.UserContours:
+                case SurfaceAnalysisType.UserDefinedContourData:
                     displayStyle.AnalysisUserContoursPlanVisibility = true;
                     break;
             }
@@ -808,7 +812,7 @@ namespace ZaldeRia.Modules
             // Validate the new data.
             for (int i = 0; i < data.Count; i++)
             {
-                if (data[i].Type == SurfaceAnalysisType.Contours)
+                if (data[i].Type == SurfaceAnalysisType.ContourData)
                 {
                     // Copying through ToString keeps every value of item i, such as ranges and
                     // elevations. Only the styling set below comes from the mirrored item.
@@ -828,31 +832,31 @@ namespace ZaldeRia.Modules
                     }
                     newData.Add(newItem);
                 }
-                else if (data[i].Type == SurfaceAnalysisType.Direction)
+                else if (data[i].Type == SurfaceAnalysisType.DirectionData)
                 {
                     ISurfaceAnalysisDirectionData newItem = new SurfaceAnalysisDirectionData(data[i].ToString());
                     newItem.ColorScheme = ((ISurfaceAnalysisDirectionData)data[data.Count - 1 - i]).ColorScheme;
                     newData.Add(newItem);
                 }
-                else if (data[i].Type == SurfaceAnalysisType.Elevation)
+                else if (data[i].Type == SurfaceAnalysisType.ElevationData)
                 {
                     ISurfaceAnalysisElevationData newItem = new SurfaceAnalysisElevationsData(data[i].ToString());
                     newItem.ColorScheme = ((ISurfaceAnalysisElevationData)data[data.Count - 1 - i]).ColorScheme;
                     newData.Add(newItem);
                 }
-                else if (data[i].Type == SurfaceAnalysisType.SlopeArrow)
+                else if (data[i].Type == SurfaceAnalysisType.SlopeArrowData)
                 {
                     ISurfaceAnalysisSlopeArrowData newItem = new SurfaceAnalysisSlopeArrowData(data[i].ToString());
                     newItem.ColorScheme = ((ISurfaceAnalysisSlopeArrowData)data[data.Count - 1 - i]).ColorScheme;
                     newData.Add(newItem);
                 }
-                else if (data[i].Type == SurfaceAnalysisType.Slope)
+                else if (data[i].Type == SurfaceAnalysisType.SlopeData)
                 {
                     ISurfaceAnalysisSlopeData newItem = new SurfaceAnalysisSlopeData(data[i].ToString());
                     newItem.ColorScheme = ((ISurfaceAnalysisSlopeData)data[data.Count - 1 - i]).ColorScheme;
                     newData.Add(newItem);
                 }
-                else if (data[i].Type == SurfaceAnalysisType.UserContours)
+                else if (data[i].Type == SurfaceAnalysisType.UserDefinedContourData)
                 {
                     ISurfaceAnalysisUserContourData newItem = new SurfaceAnalysisUserContourData(data[i].ToString());
                     newItem.Color = ((ISurfaceAnalysisUserContourData)data[data.Count - 1 - i]).Color;

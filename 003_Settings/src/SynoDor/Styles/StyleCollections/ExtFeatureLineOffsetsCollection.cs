@@ -1,7 +1,6 @@
 using CysaVia;
-using MELMEVEX_Handlers;
 using LorroRen.Interfaces.Collections;
-using SynoDor.Settings;
+using Settings;
 using BelteRix;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,9 @@
+namespace LorroRen.Interfaces.Collections
+{
+    /// <summary>
+    /// Marks a collection of styles.
+    /// </summary>
+    public interface IStyleCollectionBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace LorroRen.Interfaces
+{
+    /// <summary>
+    /// Describes a profile.
+    /// </summary>
+    public interface IProfile : ICivilEntity
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace LorroRen.Interfaces
+{
+    /// <summary>
+    /// Describes a site.
+    /// </summary>
+    public interface ISite : ICivilEntity
+    {
+    }
+}

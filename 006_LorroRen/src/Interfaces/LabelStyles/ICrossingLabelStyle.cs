@@ -1,0 +1,9 @@
+namespace LorroRen.Interfaces.LabelStyles
+{
+    /// <summary>
+    /// Describes a pipe crossing label style.
+    /// </summary>
+    public interface ICrossingLabelStyle : ILabelStyle
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace LorroRen.Interfaces.Styles
+{
+    /// <summary>
+    /// Describes a feature line style.
+    /// </summary>
+    public interface IFeatureLineStyle : IStyle
+    {
+    }
+}

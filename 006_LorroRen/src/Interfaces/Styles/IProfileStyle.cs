@@ -1,0 +1,9 @@
+namespace LorroRen.Interfaces.Styles
+{
+    /// <summary>
+    /// Describes a profile style.
+    /// </summary>
+    public interface IProfileStyle
+    {
+    }
+}

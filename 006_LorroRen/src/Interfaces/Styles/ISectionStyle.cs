@@ -1,0 +1,9 @@
+namespace LorroRen.Interfaces.Styles
+{
+    /// <summary>
+    /// Describes a section style.
+    /// </summary>
+    public interface ISectionStyle
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace LorroRen.Interfaces.Styles
+{
+    /// <summary>
+    /// Describes a surface slope label style.
+    /// </summary>
+    public interface ISurfaceSlopeLabelStyle : IStyle
+    {
+    }
+}
