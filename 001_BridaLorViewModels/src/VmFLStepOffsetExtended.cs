@@ -496,7 +496,7 @@ namespace BridaLor.ViewModels
                             var itemParts = currentLine.Split('|');
                             var item = new FLStepOffsetExtended_Offset();
 
-                            // Any source text other than "Selected" maps to Parent.
+                            // Any source text other than "Selected" maps to Previous.
                             item.SourceFeatureLine = itemParts[0] == "Selected"
                                 ? FLStepOffsetSourceType.Selected
                                 : FLStepOffsetSourceType.Previous;

@@ -262,7 +262,7 @@ public static partial class Civil3D
         /// "Road" counts "Road", "Road (1)" and "Roadside", so duplicates is a prefix count, not an
         /// exact-name count.
         /// </summary>
-        public static bool DoesProfileNameExist(string nameToCheck, out int duplicates, CivilDocument civilDocument = null, Database db = null)
+        public static bool DoesProfileNameExist(string nameToCheck, ref int duplicates, CivilDocument civilDocument = null, Database db = null)
         {
             bool retVal = false;
             duplicates = 0;

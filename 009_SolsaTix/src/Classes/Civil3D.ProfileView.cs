@@ -142,7 +142,7 @@ public static partial class Civil3D
         /// Reports whether the point lies inside the profile view. station and elevation stay NaN
         /// when the id is not a profile view.
         /// </summary>
-        public static bool IsWithinView(Point3d point, ObjectId profViewId, out double station, out double elevation, Database db = null)
+        public static bool IsWithinView(Point3d point, ObjectId profViewId, ref double station, ref double elevation, Database db = null)
         {
             var sta = double.NaN;
             var elev = double.NaN;

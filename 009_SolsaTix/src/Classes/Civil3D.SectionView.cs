@@ -58,10 +58,10 @@ public static partial class Civil3D
         }
 
         /// <summary>
-        /// For section views, the station out value actually holds the offset from
-        /// FindOffsetAndElevationAtXY. Both out values stay NaN when the id is not a section view.
+        /// For section views, the station value actually holds the offset from
+        /// FindOffsetAndElevationAtXY. Both values stay NaN when the id is not a section view.
         /// </summary>
-        public static bool IsWithinView(Point3d point, ObjectId profViewId, out double station, out double elevation, Database db = null)
+        public static bool IsWithinView(Point3d point, ObjectId profViewId, ref double station, ref double elevation, Database db = null)
         {
             var sta = double.NaN;
             var elev = double.NaN;

@@ -11,7 +11,6 @@ using Autodesk.AutoCAD.Geometry;
 using CalviVex.Modules;
 using SolsaTix.Objects;
 using AcadDb = Autodesk.AutoCAD.DatabaseServices;
-using FeatureLine = Autodesk.Civil.DatabaseServices.FeatureLine;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 
 namespace SolsaTix.Classes
@@ -80,7 +79,7 @@ namespace SolsaTix.Classes
                 // A zero-length polyline gives no feature line, but it is still erased below.
                 if (fLine.Length > 0)
                 {
-                    retVal = FeatureLine.Create("", fLine.ObjectId);
+                    retVal = Autodesk.Civil.DatabaseServices.FeatureLine.Create("", fLine.ObjectId);
                 }
 
                 // Cleanup the temporary polyline that was used to create the feature line and erase from the drawing.
@@ -102,7 +101,7 @@ namespace SolsaTix.Classes
             AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
             {
                 var fLine = tr.GetObject(AutoCAD.CreatePolyline(points), OpenMode.ForRead) as Polyline;
-                retVal = FeatureLine.Create("", fLine.ObjectId, siteId);
+                retVal = Autodesk.Civil.DatabaseServices.FeatureLine.Create("", fLine.ObjectId, siteId);
 
                 // Cleanup the temporary polyline that was used to create the feature line and erase from the drawing.
                 AutoCAD.RemoveEntityFromDrawing(fLine, fLine.Database);

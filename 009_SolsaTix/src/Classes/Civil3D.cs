@@ -204,7 +204,7 @@ namespace SolsaTix.Classes
         #endregion
 
         #region Geometry
-        public static List<ISurface> Surfaces(bool includeXrefs, CivilDocument civilDocument = null, Database db = null)
+        public static List<ISurface> Surfaces(bool includeXrefs = false, CivilDocument civilDocument = null, Database db = null)
         {
             if (db == null)
                 db = AutoCAD.Active.Database;

@@ -52,8 +52,8 @@ namespace SolsaTix.Objects
         private static List<string> pathList;
         public static void Execute(string productName, Settings.SettingsExportProfileViewsToDxf settingsExportProfileViewsToDxf)
         {
-            db = Application.DocumentManager.MdiActiveDocument.Database;
-            doc = Application.DocumentManager.MdiActiveDocument;
+            db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
+            doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             ed = doc.Editor;
             civilDoc = Autodesk.Civil.ApplicationServices.CivilApplication.ActiveDocument;
             settings = settingsExportProfileViewsToDxf;
@@ -134,8 +134,8 @@ namespace SolsaTix.Objects
                             }
                             foreach (ObjectId pviewId in pviewIdColl)
                             {
-                                ProfileView selPView = pviewId.GetObject(OpenMode.ForRead) as ProfileView;
-                                Alignment selPViewAlign = selPView.AlignmentId.GetObject(OpenMode.ForRead) as Alignment;
+                                Autodesk.Civil.DatabaseServices.ProfileView selPView = pviewId.GetObject(OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.ProfileView;
+                                Autodesk.Civil.DatabaseServices.Alignment selPViewAlign = selPView.AlignmentId.GetObject(OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.Alignment;
                                 ProfileOverrideCollection grphOvrdColl = selPView.GraphOverrides;
                                 new ObjectIdCollection();
 
@@ -358,7 +358,7 @@ namespace SolsaTix.Objects
             }
         }
 
-        private static void ExecuteModeAll(ProfileView selPView, Alignment selPViewAlign, ProfileOverrideCollection grphOvrdColl, ref ObjectIdCollection polyIdColl)
+        private static void ExecuteModeAll(Autodesk.Civil.DatabaseServices.ProfileView selPView, Autodesk.Civil.DatabaseServices.Alignment selPViewAlign, ProfileOverrideCollection grphOvrdColl, ref ObjectIdCollection polyIdColl)
         {
             // Only FG profiles are exported in this mode. The last matching override entry decides
             // whether the profile counts as drawn. A profile with no override counts as not drawn.
@@ -402,7 +402,7 @@ namespace SolsaTix.Objects
         /// createWBlockOfMainProfiles is false in Boundary mode. Then only the merged outline is
         /// written, with no per-profile files.
         /// </summary>
-        private static void ExecuteModeSelection(ProfileView selPView, bool createWBlockOfMainProfiles, ref ObjectIdCollection polyIdColl)
+        private static void ExecuteModeSelection(Autodesk.Civil.DatabaseServices.ProfileView selPView, bool createWBlockOfMainProfiles, ref ObjectIdCollection polyIdColl)
         {
             // The shared selection is cleared first, so a cancelled prompt leaves nothing from the
             // previous view.
@@ -423,7 +423,7 @@ namespace SolsaTix.Objects
             }
         }
 
-        private static void SelectProfilesFromProfileView(ProfileView selPView)
+        private static void SelectProfilesFromProfileView(Autodesk.Civil.DatabaseServices.ProfileView selPView)
         {
             ViewTableRecord cView = ed.GetCurrentView();
             ZoomToPviewEntity(selPView.ObjectId);
@@ -466,7 +466,7 @@ namespace SolsaTix.Objects
                         // The merged boundary is written to its own block file and then erased.
                         // Only the files keep it.
                         CreateWBlock(polyId, Resources.Localization.UIStrings.ExportProfileViewExternalBoundary, pathProfileView);
-                        Polyline poly = polyId.GetObject(OpenMode.ForWrite) as Polyline;
+                        Autodesk.AutoCAD.DatabaseServices.Polyline poly = polyId.GetObject(OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.Polyline;
                         poly?.Erase(true);
                     }
 
@@ -474,7 +474,7 @@ namespace SolsaTix.Objects
                     // erased here so the drawing is left unchanged.
                     foreach (ObjectId objId in polyIdColl)
                     {
-                        Polyline poly = objId.GetObject(OpenMode.ForWrite) as Polyline;
+                        Autodesk.AutoCAD.DatabaseServices.Polyline poly = objId.GetObject(OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.Polyline;
                         poly?.Erase(true);
                     }
                 }
@@ -503,7 +503,7 @@ namespace SolsaTix.Objects
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
                     Autodesk.Civil.DatabaseServices.Profile prof = ProfileID.GetObject(OpenMode.ForWrite) as Autodesk.Civil.DatabaseServices.Profile;
-                    ProfileView pview = PviewID.GetObject(OpenMode.ForWrite) as ProfileView;
+                    Autodesk.Civil.DatabaseServices.ProfileView pview = PviewID.GetObject(OpenMode.ForWrite) as Autodesk.Civil.DatabaseServices.ProfileView;
                     double pviewMinElev = pview.ElevationMin;
                     Point3dCollection vPnts = new Point3dCollection();
 
@@ -529,7 +529,7 @@ namespace SolsaTix.Objects
                     else
                     {
                         ObjectId selTrace = Classes.Civil3D.Profile.TraceProfile(prof.ObjectId, pview.ObjectId, prof.StartingStation, prof.EndingStation, out bool[] profArr);
-                        Polyline plTrace = selTrace.GetObject(OpenMode.ForWrite) as Polyline;
+                        Autodesk.AutoCAD.DatabaseServices.Polyline plTrace = selTrace.GetObject(OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.Polyline;
                         for (int i = 0; i < plTrace.NumberOfVertices; i++)
                         {
                             Point3d profPt = new Point3d(plTrace.GetPoint2dAt(i).X, plTrace.GetPoint2dAt(i).Y, 0);
@@ -559,7 +559,7 @@ namespace SolsaTix.Objects
                     pview.FindXYAtStationAndElevation(prof.StartingStation, prof.ElevationAt(prof.StartingStation), ref cX, ref startPtY);
                     Point3d profStrtPt = new Point3d(cX, startPtY, 0);
                     Point3d navStrtPt = new Point3d(prof.StartingStation, prof.ElevationAt(prof.StartingStation), 0);
-                    Polyline plTrans = plId.GetObject(OpenMode.ForWrite) as Polyline;
+                    Autodesk.AutoCAD.DatabaseServices.Polyline plTrans = plId.GetObject(OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.Polyline;
                     // The displacement moves the drawn start onto (station, elevation). For
                     // example, a drawn start at (1000, 500) for station 0 and elevation 12.5 gives
                     // the vector (−1000, −487.5). The exported shape is then in station and
@@ -684,7 +684,7 @@ namespace SolsaTix.Objects
             }
             int dxfCount = 0;
             string[] strFiles = System.IO.Directory.GetFileSystemEntries(path);
-            DocumentCollection acDocMgr = Application.DocumentManager;
+            DocumentCollection acDocMgr = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager;
             foreach (string strFile in strFiles)
             {
                 // This matches any file whose full path contains ".dwg". The folder also holds the
@@ -693,14 +693,14 @@ namespace SolsaTix.Objects
                 {
                     try
                     {
-                        Document mdiActiveDoc = Application.DocumentManager.MdiActiveDocument;
+                        Document mdiActiveDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                         string fullPath2 = System.IO.Path.GetFullPath(mdiActiveDoc.Name);
                         int pos = fullPath2.LastIndexOf("\\") + 1;
                         fullPath2.Remove(pos, fullPath2.Length - pos);
                         // Opening the file makes it the active document, so the zoom and DxfOut
                         // below apply to it.
                         Autodesk.AutoCAD.DatabaseServices.Database db2 = acDocMgr.Open(strFile, false).Database;
-                        Document newDoc = Application.DocumentManager.MdiActiveDocument;
+                        Document newDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                         using (Transaction tr = mdiActiveDoc.Database.TransactionManager.StartTransaction())
                         {
                             // Zero points make ZoomExtents use the drawing extents. The factor
@@ -735,7 +735,7 @@ namespace SolsaTix.Objects
             }
             int dxfCount = 0;
             string[] strFiles = System.IO.Directory.GetFileSystemEntries(filefullpath);
-            DocumentCollection acDocMgr = Application.DocumentManager;
+            DocumentCollection acDocMgr = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager;
             foreach (string strFile in strFiles)
             {
                 if (System.IO.File.Exists(strFile) && strFile.Contains(".dwg"))
@@ -768,7 +768,7 @@ namespace SolsaTix.Objects
 
         private static void ZoomExtents(Point3d pMin, Point3d pMax, Point3d pCenter, double dFactor)
         {
-            int vmax = Convert.ToInt32(Application.GetSystemVariable("CVPORT"));
+            int vmax = Convert.ToInt32(Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("CVPORT"));
             if (db.TileMode)
             {
                 if (pMin.Equals(new Point3d()) && pMax.Equals(new Point3d()))
@@ -810,7 +810,7 @@ namespace SolsaTix.Objects
                         pMin = new Point3d(pCenter.X - (acView.Width / 2), pCenter.Y - (acView.Height / 2), 0);
                         pMax = new Point3d((acView.Width / 2) + pCenter.X, (acView.Height / 2) + pCenter.Y, 0);
                     }
-                    using (Line acLine = new Line(pMin, pMax))
+                    using (Autodesk.AutoCAD.DatabaseServices.Line acLine = new Autodesk.AutoCAD.DatabaseServices.Line(pMin, pMax))
                     {
                         Filterlim = new Extents3d(acLine.Bounds.Value.MinPoint, acLine.Bounds.Value.MaxPoint);
                     }
@@ -863,12 +863,12 @@ namespace SolsaTix.Objects
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
                     Entity ent = tr.GetObject(entityId, OpenMode.ForRead) as Entity;
-                    if (ent.GetType() != typeof(ProfileView))
+                    if (ent.GetType() != typeof(Autodesk.Civil.DatabaseServices.ProfileView))
                     {
                         return;
                     }
 
-                    ProfileView pview = entityId.GetObject(OpenMode.ForRead) as ProfileView;
+                    Autodesk.Civil.DatabaseServices.ProfileView pview = entityId.GetObject(OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.ProfileView;
                     double xCoord = 0;
                     double yCoord = 0;
 
@@ -903,7 +903,7 @@ namespace SolsaTix.Objects
                 {
                     foreach (ObjectId objId in objidcoll)
                     {
-                        Polyline pl = objId.GetObject(OpenMode.ForRead) as Polyline;
+                        Autodesk.AutoCAD.DatabaseServices.Polyline pl = objId.GetObject(OpenMode.ForRead) as Autodesk.AutoCAD.DatabaseServices.Polyline;
                         tempEList.Add(pl);
                     }
                 }
@@ -1030,7 +1030,7 @@ namespace SolsaTix.Objects
                         Curve cur = (Curve)edgeEnts[firstOpenCurve];
 
                         //create the 2d polyline
-                        Polyline pl = new Polyline();
+                        Autodesk.AutoCAD.DatabaseServices.Polyline pl = new Autodesk.AutoCAD.DatabaseServices.Polyline();
                         pl.SetPropertiesFrom(reg);
 
                         //add open curves into polyline while we can
@@ -1235,11 +1235,11 @@ namespace SolsaTix.Objects
 
         private static bool IsCorrectType(ObjectId id)
         {
-            using (var tr = Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
+            using (var tr = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
             {
                 Entity e = id.GetObject(OpenMode.ForRead) as Entity;
                 // The type must match exactly, so subclasses of these types are not accepted.
-                if (e.GetType() == typeof(Line) || e.GetType() == typeof(Polyline) || e.GetType() == typeof(Polyline2d) || e.GetType() == typeof(Polyline3d))
+                if (e.GetType() == typeof(Autodesk.AutoCAD.DatabaseServices.Line) || e.GetType() == typeof(Autodesk.AutoCAD.DatabaseServices.Polyline) || e.GetType() == typeof(Polyline2d) || e.GetType() == typeof(Polyline3d))
                 {
                     return true;
                 }
@@ -1260,7 +1260,7 @@ namespace SolsaTix.Objects
                     BlockTable bt = db.BlockTableId.GetObject(OpenMode.ForRead) as BlockTable;
                     BlockTableRecord psua = Classes.AutoCAD.ModelSpace(db, OpenMode.ForWrite);
 
-                    ProfileView pview = PviewId.GetObject(OpenMode.ForRead) as ProfileView;
+                    Autodesk.Civil.DatabaseServices.ProfileView pview = PviewId.GetObject(OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.ProfileView;
                     double pviewMinElev = pview.ElevationMin;
                     Point3dCollection vPnts = new Point3dCollection();
 
@@ -1269,9 +1269,9 @@ namespace SolsaTix.Objects
                     double minElev = 0;
                     double maxSta = 0;
 
-                    if (ent.GetType() == typeof(Line))
+                    if (ent.GetType() == typeof(Autodesk.AutoCAD.DatabaseServices.Line))
                     {
-                        Line lwork = lineWorkId.GetObject(OpenMode.ForWrite) as Line;
+                        Autodesk.AutoCAD.DatabaseServices.Line lwork = lineWorkId.GetObject(OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.Line;
                         double length = lwork.Length;
                         double sta1 = 0;
                         double ele1 = 0;
@@ -1297,9 +1297,9 @@ namespace SolsaTix.Objects
                         }
                     }
 
-                    if (ent.GetType() == typeof(Polyline))
+                    if (ent.GetType() == typeof(Autodesk.AutoCAD.DatabaseServices.Polyline))
                     {
-                        Polyline lwork = lineWorkId.GetObject(OpenMode.ForWrite) as Polyline;
+                        Autodesk.AutoCAD.DatabaseServices.Polyline lwork = lineWorkId.GetObject(OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.Polyline;
                         double length = lwork.Length;
                         double sta1 = 0;
                         double ele1 = 0;
@@ -1443,7 +1443,7 @@ namespace SolsaTix.Objects
                     // linework lines up with them in the export.
                     Point3d profileStart = new Point3d(cX, cY, 0);
                     Point3d navigatedStart = new Point3d(minSta, minElev, 0);
-                    Polyline plTrans = plId.GetObject(OpenMode.ForWrite) as Polyline;
+                    Autodesk.AutoCAD.DatabaseServices.Polyline plTrans = plId.GetObject(OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.Polyline;
                     Vector3d theVect = profileStart.GetVectorTo(navigatedStart);
                     vect3d = theVect;
                     // A moved copy is added on layer DXF_LineworkObjects and the picked original
@@ -1585,7 +1585,7 @@ namespace SolsaTix.Objects
         {
             ObjectId plObjId = ObjectId.Null;
 
-            using (Transaction tr = Application.DocumentManager.MdiActiveDocument.Database.
+            using (Transaction tr = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.
                 TransactionManager.StartTransaction())
             {
                 BlockTableRecord psua = Classes.AutoCAD.ModelSpace(db, OpenMode.ForWrite);

@@ -57,7 +57,7 @@ namespace SolsaTix.Objects
 
         /// <summary>
         /// Any id that is not an old-style 2D or 3D polyline, including a null id, reports
-        /// LightWeight.
+        /// Polyline.
         /// </summary>
         public LorroRen.Enums.PolylineType Type
         {
@@ -66,11 +66,11 @@ namespace SolsaTix.Objects
                 if (ObjectId != ObjectId.Null)
                 {
                     if (ObjectId.ObjectClass == Autodesk.AutoCAD.Runtime.RXObject.GetClass(typeof(Polyline3d)))
-                        return PolylineType.ThreeD;
+                        return PolylineType.Polyline3d;
                     if (ObjectId.ObjectClass == Autodesk.AutoCAD.Runtime.RXObject.GetClass(typeof(Polyline2d)))
-                        return PolylineType.TwoD;
+                        return PolylineType.Polyline2d;
                 }
-                return PolylineType.LightWeight;
+                return PolylineType.Polyline;
             }
         }
 

@@ -1384,7 +1384,7 @@ namespace SolsaTix.Objects
                             // The final true makes boundaries follow the source entity's curves
                             // using midOrdinate.
                             surf.BoundariesDefinition.AddBoundaries(idCol, midOrdinate,
-                                                                    boundaryType, true);
+                                                                    (Autodesk.Civil.SurfaceBoundaryType)Enum.Parse(typeof(Autodesk.Civil.SurfaceBoundaryType), boundaryType.ToString()), true);
                             surf.Rebuild();
                         }
                     }
@@ -1411,7 +1411,7 @@ namespace SolsaTix.Objects
                         }
 
                         surf.BoundariesDefinition.AddBoundaries(idCol, midOrdinate,
-                                                                boundaryType, true);
+                                                                (Autodesk.Civil.SurfaceBoundaryType)Enum.Parse(typeof(Autodesk.Civil.SurfaceBoundaryType), boundaryType.ToString()), true);
                         surf.Rebuild();
                     }
                 );

@@ -267,7 +267,7 @@ namespace SurfaceProductivityTools
                             // trace it and return outside the commands
                             bool[] limitationsReached = null;
                             newPolyId = Civil3D.Profile.TraceProfile(profileOrSectionId, profileViewOrSectionView,
-                                startStation, endStation, ref limitationsReached);
+                                startStation, endStation, out limitationsReached);
 
                             // test the limitationsReached
                             if (!newPolyId.IsNull)

@@ -104,7 +104,6 @@ namespace Autodesk.Windows
     /// <summary>What a panel shows: its title and items.</summary>
     public partial class RibbonPanelSource
     {
-        public string Id { get; set; }
         public string Name { get; set; }
         public string Title { get; set; }
         public RibbonItemCollection Items { get; } = new RibbonItemCollection();
@@ -131,11 +130,18 @@ namespace Autodesk.Windows
         /// <summary>The first item of the tab's panels with the Id; with searchSubPanels also inside rows and drop-downs.</summary>
         public RibbonItem FindItem(string itemId, bool searchSubPanels)
         {
+            RibbonPanel parentPanel = null;
+            return FindItem(itemId, ref parentPanel, searchSubPanels);
+        }
+
+        /// <summary>As above, also handing back the panel that holds the item.</summary>
+        public RibbonItem FindItem(string itemId, ref RibbonPanel parentPanel, bool searchSubPanels)
+        {
             foreach (var panel in Panels)
             {
                 if (panel.Source == null) continue;
                 var found = Find(panel.Source.Items, itemId, searchSubPanels);
-                if (found != null) return found;
+                if (found != null) { parentPanel = panel; return found; }
             }
             return null;
         }

@@ -317,7 +317,7 @@ namespace SolsaTix.Objects.Labels
                 _labelId = labelId;
 
                 // Find our base surface label owner
-                List<Surface> surfaces = Civil3D.Surfaces();
+                var surfaces = Civil3D.Surfaces();
                 // The owner is the first surface whose elevation label ids contain this id. If no
                 // surface matches, _owner stays unset.
                 foreach (Surface surface in surfaces)

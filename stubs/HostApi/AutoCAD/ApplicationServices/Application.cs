@@ -46,7 +46,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
 namespace Autodesk.AutoCAD.ApplicationServices
 {
-    /// <summary>The host application under its other name: the same documents, window and idle event.</summary>
+    /// <summary>The host application under its other name: the same documents, window, variables and idle event.</summary>
     public static partial class Application
     {
         public static DocumentCollection DocumentManager => Core.Application.DocumentManager;
@@ -57,6 +57,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
             add { Core.Application.Idle += value; }
             remove { Core.Application.Idle -= value; }
         }
+
+        public static object GetSystemVariable(string name) => Core.Application.GetSystemVariable(name);
+        public static void SetSystemVariable(string name, object value) => Core.Application.SetSystemVariable(name, value);
 
         public static bool? ShowModalWindow(IntPtr owner, System.Windows.Window formToShow, bool persistSizeAndPosition)
             => Core.Application.ShowModalWindow(owner, formToShow, persistSizeAndPosition);

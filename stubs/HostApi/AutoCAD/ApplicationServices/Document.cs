@@ -12,8 +12,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
     {
         private readonly Dictionary<string, object> systemVariables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
-        // for the stand-in: Host.exe and tests open a drawing through DocumentCollection.Open or this constructor.
-        public Document(Database database)
+        // Documents are opened through DocumentCollection.Open.
+        internal Document(Database database)
         {
             Database = database;
             Editor = new Editor(this);

@@ -36,8 +36,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
             return doc;
         }
 
-        // for the stand-in: adds an opened drawing as a document and makes it the active one.
-        public void Add(Document document)
+        private void Add(Document document)
         {
             documents.Add(document);
             Activate(document);

@@ -7,7 +7,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
     /// for the stand-in: where the command line reads its next line. Host.exe sets it to Console.In.ReadLine;
     /// a test may set it to read from a queue. A null line means the input has ended (taken as Escape).
     /// </summary>
-    public static class HostInput
+    public static partial class HostInput
     {
         public static Func<string> ReadLine = Console.In.ReadLine;
     }

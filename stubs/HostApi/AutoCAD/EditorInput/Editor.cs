@@ -28,12 +28,11 @@ namespace Autodesk.AutoCAD.EditorInput
             this.document = document;
         }
 
-        public Document Document => document;
-
         /// <summary>True when no command runs in the drawing.</summary>
         public bool IsQuiescent => document.RunningCommand == null;
 
-        public Matrix3d CurrentUserCoordinateSystem { get; set; } = Matrix3d.Identity;
+        /// <summary>The user coordinate system: the world's here.</summary>
+        public Matrix3d CurrentUserCoordinateSystem { get; } = Matrix3d.Identity;
 
         public void WriteMessage(string message, params object[] parameter)
         {
@@ -95,7 +94,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 }
                 if (TryParsePoint(answer, out var point)) return new PromptPointResult(PromptStatus.OK, null, point);
                 var keyword = options.Keywords.Match(answer);
-                if (keyword != null) return new PromptPointResult(PromptStatus.Keyword, keyword.GlobalName, Point3d.Origin);
+                if (keyword != null) return new PromptPointResult(PromptStatus.Keyword, keyword, Point3d.Origin);
                 if (options.AllowArbitraryInput) return new PromptPointResult(PromptStatus.Other, answer, Point3d.Origin);
                 Refuse("Point or option keyword required.");
             }
@@ -114,7 +113,7 @@ namespace Autodesk.AutoCAD.EditorInput
                     continue;
                 }
                 var keyword = options.Keywords.Match(answer);
-                if (keyword != null) return new PromptEntityResult(PromptStatus.Keyword, keyword.GlobalName, ObjectId.Null, Point3d.Origin);
+                if (keyword != null) return new PromptEntityResult(PromptStatus.Keyword, keyword, ObjectId.Null, Point3d.Origin);
 
                 var parts = answer.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
                 var entity = FindEntity(parts[0]);
@@ -156,14 +155,14 @@ namespace Autodesk.AutoCAD.EditorInput
                     if (!string.IsNullOrEmpty(options.Keywords.Default))
                     {
                         var def = options.Keywords.Match(options.Keywords.Default);
-                        return new PromptResult(PromptStatus.OK, def?.GlobalName ?? options.Keywords.Default);
+                        return new PromptResult(PromptStatus.OK, def ?? options.Keywords.Default);
                     }
                     if (options.AllowNone) return new PromptResult(PromptStatus.None, null);
                     Refuse("Invalid option keyword.");
                     continue;
                 }
                 var keyword = options.Keywords.Match(answer);
-                if (keyword != null) return new PromptResult(PromptStatus.OK, keyword.GlobalName);
+                if (keyword != null) return new PromptResult(PromptStatus.OK, keyword);
                 if (options.AllowArbitraryInput) return new PromptResult(PromptStatus.OK, answer);
                 Refuse("Invalid option keyword.");
             }
@@ -191,13 +190,12 @@ namespace Autodesk.AutoCAD.EditorInput
                 if (answer.Length == 0)
                 {
                     if (options.UseDefaultValue) return new PromptDoubleResult(PromptStatus.OK, null, options.DefaultValue);
-                    if (options.AllowNone) return new PromptDoubleResult(PromptStatus.None, null, 0);
                     Refuse("Requires numeric value.");
                     continue;
                 }
                 if (TryParseDouble(answer, out var value)) return new PromptDoubleResult(PromptStatus.OK, null, value);
                 var keyword = options.Keywords.Match(answer);
-                if (keyword != null) return new PromptDoubleResult(PromptStatus.Keyword, keyword.GlobalName, 0);
+                if (keyword != null) return new PromptDoubleResult(PromptStatus.Keyword, keyword, 0);
                 Refuse("Requires numeric value.");
             }
         }
@@ -221,7 +219,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 var keyword = options.Keywords.Match(answer);
                 if (keyword != null)
                 {
-                    options.OnKeywordInput(keyword.GlobalName);
+                    options.OnKeywordInput(keyword);
                     continue;
                 }
                 var ids = new List<ObjectId>();

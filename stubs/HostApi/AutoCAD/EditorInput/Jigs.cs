@@ -15,7 +15,6 @@ namespace Autodesk.AutoCAD.EditorInput
     [Flags]
     public enum UserInputControls
     {
-        Accept3dCoordinates = 0x80,
         NullResponseAccepted = 0x8,
         GovernedByOrthoMode = 0x1000
     }
@@ -44,7 +43,7 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         protected JigPromptOptions(string message) { Message = message; }
 
-        public string Message { get; set; }
+        public string Message { get; }
         public UserInputControls UserInputControls { get; set; }
         public CursorType Cursor { get; set; }
     }

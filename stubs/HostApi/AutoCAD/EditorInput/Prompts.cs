@@ -11,7 +11,6 @@ namespace Autodesk.AutoCAD.EditorInput
     public enum PromptStatus
     {
         None = 5000,
-        Modeless = 5027,
         Other = 5028,
         OK = 5100,
         Keyword = -5005,
@@ -19,29 +18,14 @@ namespace Autodesk.AutoCAD.EditorInput
         Error = -5001
     }
 
-    /// <summary>One keyword of a prompt.</summary>
-    internal sealed class Keyword
-    {
-        internal Keyword(string globalName, string localName, string displayName)
-        {
-            GlobalName = globalName;
-            LocalName = localName;
-            DisplayName = displayName;
-        }
-
-        internal string GlobalName { get; }
-        internal string LocalName { get; }
-        internal string DisplayName { get; }
-    }
-
     /// <summary>The keywords a prompt accepts besides its value.</summary>
     public partial class KeywordCollection : IEnumerable
     {
-        private readonly List<Keyword> keywords = new List<Keyword>();
+        private readonly List<string> keywords = new List<string>();
 
         public void Add(string globalName)
         {
-            keywords.Add(new Keyword(globalName, globalName, globalName));
+            keywords.Add(globalName);
         }
 
         /// <summary>The keyword that Enter picks (GetKeywords); shown in angle brackets.</summary>
@@ -51,7 +35,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public string GetDisplayString(bool showNoDefault)
         {
             if (keywords.Count == 0) return "";
-            var text = "[" + string.Join("/", keywords.Select(k => k.DisplayName)) + "]";
+            var text = "[" + string.Join("/", keywords) + "]";
             if (!showNoDefault && !string.IsNullOrEmpty(Default))
                 text += " <" + Default + ">";
             return text;
@@ -59,18 +43,15 @@ namespace Autodesk.AutoCAD.EditorInput
 
         internal int Count => keywords.Count;
 
-        public IEnumerator GetEnumerator() => keywords.Select(k => k.GlobalName).GetEnumerator();
+        public IEnumerator GetEnumerator() => keywords.GetEnumerator();
 
         /// <summary>The keyword the typed text names: whole name first, then a prefix naming only one keyword.</summary>
-        internal Keyword Match(string input)
+        internal string Match(string input)
         {
             if (string.IsNullOrEmpty(input)) return null;
-            var exact = keywords.FirstOrDefault(k =>
-                string.Equals(k.LocalName, input, StringComparison.OrdinalIgnoreCase) ||
-                string.Equals(k.GlobalName, input, StringComparison.OrdinalIgnoreCase) ||
-                string.Equals(k.DisplayName, input, StringComparison.OrdinalIgnoreCase));
+            var exact = keywords.FirstOrDefault(k => string.Equals(k, input, StringComparison.OrdinalIgnoreCase));
             if (exact != null) return exact;
-            var byPrefix = keywords.Where(k => k.LocalName.StartsWith(input, StringComparison.OrdinalIgnoreCase)).ToList();
+            var byPrefix = keywords.Where(k => k.StartsWith(input, StringComparison.OrdinalIgnoreCase)).ToList();
             return byPrefix.Count == 1 ? byPrefix[0] : null;
         }
     }
@@ -126,8 +107,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public bool AllowNone { get; set; }
         /// <summary>Typed text that is neither a point nor a keyword comes back with status Other.</summary>
         public bool AllowArbitraryInput { get; set; }
-        public bool UseBasePoint { get; set; }
-        public Point3d BasePoint { get; set; }
     }
 
     public partial class PromptKeywordOptions : PromptOptions
@@ -151,16 +130,14 @@ namespace Autodesk.AutoCAD.EditorInput
 
         public PromptDoubleOptions(string message) : base(message) { }
 
-        public bool AllowNone { get; set; }
-
-        /// <summary>Setting a default makes Enter answer it.</summary>
+        /// <summary>Setting a default makes Enter answer it; without one, Enter is refused.</summary>
         public double DefaultValue
         {
             get => defaultValue;
             set { defaultValue = value; UseDefaultValue = true; }
         }
 
-        public bool UseDefaultValue { get; set; }
+        internal bool UseDefaultValue { get; set; }
     }
 
     public partial class SelectionTextInputEventArgs : EventArgs

@@ -9,7 +9,7 @@ using ColorMethod = Autodesk.AutoCAD.Colors.ColorMethod;
 namespace Autodesk.AutoCAD.Windows
 {
     /// <summary>A small modal list dialog: the host's pickers choose one entry of a list.</summary>
-    internal static class ListDialog
+    internal static partial class ListDialog
     {
         internal static DialogResult Show(string title, object[] items, int selected, out int chosen)
         {

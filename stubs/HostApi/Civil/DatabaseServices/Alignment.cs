@@ -92,6 +92,13 @@ namespace Autodesk.Civil.DatabaseServices
             return ids;
         }
 
+        public ObjectIdCollection GetSampleLineGroupIds()
+        {
+            var ids = new ObjectIdCollection();
+            foreach (var g in CivilHost.All<SampleLineGroup>(Database).Where(g => g.AlignmentId == ObjectId)) ids.Add(g.ObjectId);
+            return ids;
+        }
+
         /// <summary>The station as text, hundreds before a plus sign (1+23.45).</summary>
         public string GetStationStringWithEquations(double rawStation)
         {

@@ -1,4 +1,4 @@
-// Stand-in of the CAD host's managed API (civil labels: surface spot elevation, slope and contour labels): only the members the plug-in calls.
+// Stand-in of the CAD host's managed API (civil labels: label base, surface spot elevation, slope and contour labels): only the members the plug-in calls.
 using System;
 using System.Linq;
 using System.Xml.Linq;
@@ -9,8 +9,14 @@ namespace Autodesk.Civil.DatabaseServices
 {
     public enum SurfaceSlopeLabelType { OnePoint, TwoPoints }
 
+    /// <summary>What every label has: its style, by name.</summary>
+    public abstract partial class LabelBase : Entity
+    {
+        public string StyleName => CivilHost.Get<Styles.StyleBase>(StyleId)?.Name ?? "";
+    }
+
     /// <summary>A label of a feature (here a surface), placed at a location.</summary>
-    public abstract partial class Label : Entity
+    public abstract partial class Label : LabelBase
     {
         /// <summary>The labelled object.</summary>
         public ObjectId FeatureId { get; internal set; }

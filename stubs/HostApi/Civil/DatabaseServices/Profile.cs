@@ -74,6 +74,13 @@ namespace Autodesk.Civil.DatabaseServices
             return id;
         }
 
+        /// <summary>As above, at the alignment itself, over its whole length.</summary>
+        public static ObjectId CreateFromSurface(string profileName, ObjectId alignmentId, ObjectId surfaceId, ObjectId layerId, ObjectId styleId, ObjectId labelSetId)
+        {
+            var alignment = CivilHost.Get<Alignment>(alignmentId);
+            return CreateFromSurface(profileName, alignmentId, surfaceId, layerId, styleId, labelSetId, 0, alignment.StartingStation, alignment.EndingStation);
+        }
+
         protected internal override void WriteXml(XElement e)
         {
             base.WriteXml(e);
@@ -216,6 +223,12 @@ namespace Autodesk.Civil.DatabaseServices
             if (style != null) view.StyleId = style.ObjectId;
             return CivilHost.Add(alignmentId.Database, view);
         }
+
+        /// <summary>The start of the view's base line: its lower left corner.</summary>
+        public Point3d StartPoint => Location;
+
+        /// <summary>Drawing units per station (X) and per elevation (Y, the vertical exaggeration).</summary>
+        public Vector2d ViewScale => new Vector2d(1, Exaggeration);
 
         public bool FindXYAtStationAndElevation(double station, double elevation, ref double x, ref double y)
         {

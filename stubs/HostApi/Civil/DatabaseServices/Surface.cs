@@ -286,6 +286,9 @@ namespace Autodesk.Civil.DatabaseServices
             return CivilHost.Add(db, surface);
         }
 
+        public static ObjectId Create(string surfaceName, ObjectId baseSurfaceId, ObjectId comparisonSurfaceId) =>
+            Create(surfaceName, baseSurfaceId, comparisonSurfaceId, ObjectId.Null);
+
         internal override TinMesh BuildMesh() => VolumeMesh.Build(baseSurfaceId, comparisonSurfaceId, out _, out _);
 
         public TinSurfaceProperties GetTinProperties() => new TinSurfaceProperties(Mesh);
@@ -324,6 +327,9 @@ namespace Autodesk.Civil.DatabaseServices
             };
             return CivilHost.Add(db, surface);
         }
+
+        public static ObjectId Create(string surfaceName, ObjectId baseSurfaceId, ObjectId comparisonSurfaceId, double spacingX, double spacingY, double orientation) =>
+            Create(surfaceName, baseSurfaceId, comparisonSurfaceId, spacingX, spacingY, orientation, ObjectId.Null);
 
         internal override TinMesh BuildMesh() => VolumeMesh.Build(baseSurfaceId, comparisonSurfaceId, out _, out _);
 

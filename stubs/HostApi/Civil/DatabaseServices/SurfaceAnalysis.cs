@@ -5,6 +5,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.Civil.DatabaseServices.Styles;
 
 namespace Autodesk.Civil.DatabaseServices
 {
@@ -101,26 +102,6 @@ namespace Autodesk.Civil.DatabaseServices
         }
     }
 
-    public sealed partial class ContourValues
-    {
-        public ContourValues(Color majorColor, Color minorColor, ObjectId majorLineTypeId, ObjectId minorLineTypeId, LineWeight majorLineWeight, LineWeight minorLineWeight)
-        {
-            MajorColor = majorColor;
-            MinorColor = minorColor;
-            MajorLineTypeId = majorLineTypeId;
-            MinorLineTypeId = minorLineTypeId;
-            MajorLineWeight = majorLineWeight;
-            MinorLineWeight = minorLineWeight;
-        }
-
-        public Color MajorColor { get; set; }
-        public Color MinorColor { get; set; }
-        public ObjectId MajorLineTypeId { get; set; }
-        public ObjectId MinorLineTypeId { get; set; }
-        public LineWeight MajorLineWeight { get; set; }
-        public LineWeight MinorLineWeight { get; set; }
-    }
-
     public sealed partial class SurfaceAnalysisContourData
     {
         public SurfaceAnalysisContourData(double minimumElevation, double maximumElevation, ContourValues contourValue)
@@ -211,5 +192,28 @@ namespace Autodesk.Civil.DatabaseServices
         public Color Color { get; set; }
         public ObjectId LineTypeId { get; set; }
         public LineWeight LineWeight { get; set; }
+    }
+}
+
+namespace Autodesk.Civil.DatabaseServices.Styles
+{
+    public sealed partial class ContourValues
+    {
+        public ContourValues(Color majorColor, Color minorColor, ObjectId majorLineTypeId, ObjectId minorLineTypeId, LineWeight majorLineWeight, LineWeight minorLineWeight)
+        {
+            MajorColor = majorColor;
+            MinorColor = minorColor;
+            MajorLineTypeId = majorLineTypeId;
+            MinorLineTypeId = minorLineTypeId;
+            MajorLineWeight = majorLineWeight;
+            MinorLineWeight = minorLineWeight;
+        }
+
+        public Color MajorColor { get; set; }
+        public Color MinorColor { get; set; }
+        public ObjectId MajorLineTypeId { get; set; }
+        public ObjectId MinorLineTypeId { get; set; }
+        public LineWeight MajorLineWeight { get; set; }
+        public LineWeight MinorLineWeight { get; set; }
     }
 }
