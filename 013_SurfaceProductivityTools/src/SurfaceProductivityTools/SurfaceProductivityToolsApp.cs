@@ -134,7 +134,7 @@ namespace SurfaceProductivityTools
                 else
                 {
                     // create blank default settings
-                    settings = CreateNewSettingsCollection();
+                    settings = CreateNewSettingsCollection(true);
                     // On first run a default collection is created and saved, so later calls find
                     // a file.
                     GenSettingsFunctions.SaveSettings(appData, settings);
