@@ -1380,10 +1380,10 @@ namespace BelteRix
                         StatLabel.ID = long.Parse(typedVal.Value.ToString().Trim("ID=".ToCharArray()));
                     // The name is read from the "Name" entry.
                     if (typedVal.Value.ToString().StartsWith("Name"))
-                        StatLabel.Name = typedVal.Value.ToString().Trim("Name=".ToCharArray());
-                    // Keys beginning with "Description" are read into Description.
-                    if (typedVal.Value.ToString().StartsWith("Description"))
-                        StatLabel.Description = typedVal.Value.ToString().Trim("Desc=".ToCharArray());
+                        StatLabel.Name = typedVal.Value.ToString().Substring("Name=".Length);
+                    // The "Desc" entry is read into Description.
+                    if (typedVal.Value.ToString().StartsWith("Desc="))
+                        StatLabel.Description = typedVal.Value.ToString().Substring("Desc=".Length);
                     // The text after "AppliesTo=" must be an exact SurfaceSelectionType member
                     // name. Enum.Parse throws ArgumentException for any other value. This differs
                     // from the XML and list readers, which leave AppliesTo unchanged when nothing
@@ -1400,10 +1400,10 @@ namespace BelteRix
                         StatLabel.LabelType = int.Parse(typedVal.Value.ToString().Trim("LabelType=".ToCharArray()));
                     // The layer name is read from the "Layer" entry.
                     if (typedVal.Value.ToString().StartsWith("Layer"))
-                        StatLabel.SelectedLabelLayerName = typedVal.Value.ToString().Trim("Layer=".ToCharArray());
+                        StatLabel.SelectedLabelLayerName = typedVal.Value.ToString().Substring("Layer=".Length);
                     // The text style name is read from the "Style" entry.
                     if (typedVal.Value.ToString().StartsWith("Style"))
-                        StatLabel.SelectedLabelStyleName = typedVal.Value.ToString().Trim("Style=".ToCharArray());
+                        StatLabel.SelectedLabelStyleName = typedVal.Value.ToString().Substring("Style=".Length);
                     // The Contents entry can only switch flags on. A flag missing from the list
                     // keeps the default set in the field initialisers. So ShowSurfaceName stays
                     // true even when the saved list leaves it out, and every other flag stays

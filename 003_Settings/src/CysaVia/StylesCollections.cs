@@ -245,6 +245,9 @@ namespace CysaVia
 
         protected override ICollectible ConvertXrecordToCollectible(object xrecord, KeyValuePair<string, Type> contentKeyPair)
         {
+            // Records stored under another collection's key are not statistic label styles; the
+            // type filter of ReadFromDrawing drops the plain collectible returned for them.
+            if (contentKeyPair.Value != typeof(SurfaceStatisticLabelStyle)) return new CollectibleBase();
             return (SurfaceStatisticLabelStyle)(AcCoreDb.Xrecord)xrecord;
         }
     }

@@ -180,11 +180,10 @@ namespace Settings
             }
             if (removeXmlTag)
             {
-                // This assumes the declaration line ends in a two-character CRLF; removing length
-                // + 2 drops the declaration and its line break.
+                // Drops the declaration line and the line break after it.
                 string[] lines = res.Split(Environment.NewLine.ToCharArray());
                 string firstLine = lines[0];
-                res = res.Remove(0, firstLine.Length + 2);
+                res = res.Remove(0, firstLine.Length + Environment.NewLine.Length);
             }
             return res;
         }

@@ -34,9 +34,8 @@ public static partial class Civil3D
                 Autodesk.Civil.DatabaseServices.ProfileView proView = tr.GetObject(profileViewId,
                 OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.ProfileView;
 
-                // A value of 0 here means "not found yet", so a match at index 0 for end is never
-                // recorded and the scan keeps looking.
-                int start = 0; int end = 0;
+                // A value of -1 here means "not found yet".
+                int start = -1; int end = -1;
 
                 if (startStation < prof.StartingStation)
                 {
@@ -54,14 +53,14 @@ public static partial class Civil3D
                 {
                     // start becomes the index just before the first PVI at or after startStation.
                     // With PVIs at 0, 100, 200 and startStation 150, start is 1 (the PVI at 100).
-                    if (prof.PVIs[i].Station >= startStation & start == 0)
+                    if (prof.PVIs[i].Station >= startStation & start == -1)
                     {
                         start = i - 1;
                     }
 
                     // end is the first PVI at or after endStation. With PVIs at 0, 100, 200 and
                     // endStation 150, end is 2.
-                    if (prof.PVIs[i].Station >= endStation & end == 0)
+                    if (prof.PVIs[i].Station >= endStation & end == -1)
                     {
                         end = i;
                     }

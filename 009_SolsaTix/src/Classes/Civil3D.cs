@@ -165,9 +165,9 @@ namespace SolsaTix.Classes
                     {
                         var profileView = AutoCAD.GetDBObject(profId, OpenMode.ForRead, null) as Autodesk.Civil.DatabaseServices.ProfileView;
 
-                        // allowExaggerated picks one set exactly: true returns only exaggerated
-                        // views and false only the others, not both.
-                        if (allowExaggerated == ProfileView.IsExaggerated(profileView.ObjectId))
+                        // allowExaggerated true lists every view; false leaves the exaggerated
+                        // ones out.
+                        if (allowExaggerated || !ProfileView.IsExaggerated(profileView.ObjectId))
                         {
                             profileViewNames.Add(profileView.Name);
                         }

@@ -256,7 +256,7 @@ namespace SurfaceProductivityTools
                                                                                             appCommon.software.Updates.UpdateAvailable,
                                                                                             appCommon.software.Updates.NewVersion.ToString(),
                                                                                             MELMEVEX_AppCoreResources.Localization.UIStrings.MessageUpdatesNewVersion,
-                                                                                            string.Format(CalviVex.Localization.Commands.Btn_Updates_Command, "Sppt"));
+                                                                                            string.Format(CalviVex.Localization.Commands.Btn_Updates_Command, "Spt"));
                 }
             }
             catch (System.Exception)

@@ -278,9 +278,9 @@ namespace SurfaceProductivityTools
 
                   // deserialize the object from a file
                   XmlSerializer xmls = new XmlSerializer(typeof(SurfaceStatisticLabelStyleCollection));
-                  // DTDs are prohibited and external entity resolution is disabled while the XML
-                  // is read.
-                  XmlReaderSettings readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
+                  // DTDs are prohibited, external entity resolution is disabled and the whitespace
+                  // between elements is skipped while the XML is read.
+                  XmlReaderSettings readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null, IgnoreWhitespace = true };
                   // The whole style collection is replaced by the file's contents. If the root is
                   // not this type, the cast yields null and the following Count throws into the
                   // catch.

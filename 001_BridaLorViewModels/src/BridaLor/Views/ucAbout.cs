@@ -8,7 +8,7 @@ using static BridaLor.Views.ViewParts;
 namespace BridaLor.Views
 {
     /// <summary>
-    /// The product's title, version, description and links, read from the AppCommon's software.
+    /// The product's title, version, description, links and acknowledgement, read from the AppCommon's software.
     /// </summary>
     public class ucAbout : UserControl
     {
@@ -25,6 +25,8 @@ namespace BridaLor.Views
             root.Children.Add(Link("Training videos", software.VideoLink));
             root.Children.Add(Link("End user license agreement", software.EndUserLicenseAgreementLink));
             root.Children.Add(Link("Privacy statement", software.PrivacyStatementLink));
+            root.Children.Add(new TextBlock { Text = software.SpecialAcknowledgement, TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 6, 0, 2) });
+            root.Children.Add(Link(software.SpecialAcknowledgementLink, software.SpecialAcknowledgementLink));
         }
 
         private static TextBlock Link(string text, string url)

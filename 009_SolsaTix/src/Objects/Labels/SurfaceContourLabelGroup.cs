@@ -30,7 +30,7 @@ using CivilContourLabelGroup = Autodesk.Civil.DatabaseServices.SurfaceContourLab
 
 namespace SolsaTix.Objects.Labels
 {
-    public class SurfaceContourLabelGroup : LabelBase, ISurfaceContourLabelGroup
+    public class SurfaceContourLabelGroup : LabelBase, ISurfaceContourLabelGroup, IXmlSerializable
     {
         #region Properties
         private IStyle _style;

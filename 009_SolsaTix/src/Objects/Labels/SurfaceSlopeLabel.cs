@@ -26,7 +26,7 @@ namespace SolsaTix.Objects.Labels
     /// Wraps a Civil 3D slope label. Until a label id is set, properties hold local values for a
     /// later Create; once it is set, getters read the drawing object and setters are ignored.
     /// </summary>
-    public class SurfaceSlopeLabel : LabelBase, ISurfaceSlopeLabel
+    public class SurfaceSlopeLabel : LabelBase, ISurfaceSlopeLabel, System.Xml.Serialization.IXmlSerializable
     {
         #region Fields
 

@@ -85,6 +85,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             {
                 if (!(GetObjectInternal(id) is Entity source)) continue;
                 var copy = (Entity)Drawing.DrawingXml.Copy(source, outputDatabase, space);
+                var layers = (LayerTable)outputDatabase.GetObjectInternal(outputDatabase.LayerTableId);
+                if (!layers.Has(source.Layer) && GetObjectInternal(source.LayerId) is LayerTableRecord layer)
+                    layers.Add(new LayerTableRecord { Name = layer.Name, Color = layer.Color });
                 copy.Layer = source.Layer;
                 if (basePoint != Point3d.Origin) copy.TransformBy(move);
             }

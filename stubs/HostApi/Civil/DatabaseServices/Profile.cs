@@ -241,9 +241,10 @@ namespace Autodesk.Civil.DatabaseServices
         public bool FindStationAndElevationAtXY(double x, double y, ref double station, ref double elevation)
         {
             double s = StationStart + (x - Location.X);
-            if (s < StationStart - 1e-9 || s > StationEnd + 1e-9) return false;
+            double e = ElevationMin + (y - Location.Y) / Exaggeration;
+            if (s < StationStart - 1e-9 || s > StationEnd + 1e-9 || e < ElevationMin - 1e-9 || e > ElevationMax + 1e-9) return false;
             station = s;
-            elevation = ElevationMin + (y - Location.Y) / Exaggeration;
+            elevation = e;
             return true;
         }
 

@@ -84,14 +84,14 @@ namespace Autodesk.Civil.DatabaseServices
 
         public TerrainSurfaceProperties GetTerrainProperties() => new TerrainSurfaceProperties(Mesh);
 
-        /// <summary>Polylines along the surface's outer edges.</summary>
+        /// <summary>3D polylines along the surface's outer edges (flat in plan).</summary>
         public ObjectIdCollection ExtractBorder(SurfaceExtractionSettingsType settingsType)
         {
             var ids = new ObjectIdCollection();
             foreach (var loop in Mesh.Border())
             {
                 var pts = settingsType == SurfaceExtractionSettingsType.Plan ? loop.Select(p => new[] { p[0], p[1], 0.0 }).ToList() : loop;
-                ids.Add(CivilHost.AddPolyline(Database, pts, settingsType != SurfaceExtractionSettingsType.Plan));
+                ids.Add(CivilHost.AddPolyline(Database, pts, true));
             }
             return ids;
         }
@@ -555,6 +555,9 @@ namespace Autodesk.Civil.DatabaseServices
         internal TinSurfaceTriangle(TinMesh mesh, int index)
         {
             double[] a = mesh.P(index, 0), b = mesh.P(index, 1), c = mesh.P(index, 2);
+            // The corners run clockwise seen from above: the normal of the plane through them
+            // points down, so its plan projection points uphill, as the plug-in reads it.
+            if ((b[0] - a[0]) * (c[1] - a[1]) - (b[1] - a[1]) * (c[0] - a[0]) > 0) { var t = b; b = c; c = t; }
             Vertex1 = new TinSurfaceVertex(a);
             Vertex2 = new TinSurfaceVertex(b);
             Vertex3 = new TinSurfaceVertex(c);

@@ -151,5 +151,6 @@ namespace Autodesk.Civil.DatabaseServices.Styles
 
 namespace Autodesk.Civil.DatabaseServices.Styles
 {
-    public enum SurfaceDisplayStyleType { Boundary, MajorContour, MinorContour, UserContours, Grid, Points, Triangles, Watersheds, Elevations, Slopes, SlopeArrows, Directions }
+    // in the order of the numbers the plug-in passes for each component (2 is the border)
+    public enum SurfaceDisplayStyleType { Points, Triangles, Boundary, MajorContour, MinorContour, UserContours, Grid, Directions, Elevations, Slopes, SlopeArrows, Watersheds }
 }

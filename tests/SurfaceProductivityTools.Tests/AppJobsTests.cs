@@ -1,0 +1,238 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Autodesk.Internal.Windows;
+using Autodesk.Windows;
+using CalviVex.Localization;
+using MELMEVEX_AppCoreResources.Core;
+using Microsoft.Win32;
+using PelriFen;
+using Settings;
+using Xunit;
+using ZaldeRia.PaletteSet;
+using CoreApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+
+namespace SurfaceProductivityTools.Tests
+{
+    // About, Settings, Ribbon and the ribbon's update identifier go through WPF, which Mono cannot
+    // load: for those the logic behind the view is tested.
+    public class AppJobsTests
+    {
+        private static string DataFile(string name) =>
+            Path.Combine(Path.GetDirectoryName(typeof(AppJobsTests).Assembly.Location), "Data", name);
+
+        /// <summary>Runs the host with the given user interface language, as a user of that language starts it.</summary>
+        private static string RunInLanguage(string language, string[] lines)
+        {
+            var culture = Thread.CurrentThread.CurrentUICulture;
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo(language);
+            try
+            {
+                return HostSession.Run(HostSession.CopyOfDrawing("App.xml"), lines);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = culture;
+            }
+        }
+
+        [Fact]
+        public void About_LogicBehindTheDialog_TheSuitesDefinitionWithLinksInTheUsersLanguage()
+        {
+            RunInLanguage("de-DE", new string[0]);
+
+            var software = SurfaceProductivityCommands.appCommon.software;
+            Assert.Equal(Product.SurfaceProductivityTools, software.LongTitle);
+            Assert.Equal(UIStrings.AppDescription_SurfaceTools, software.Description);
+            Assert.Equal(typeof(SurfaceProductivityCommands).Assembly.GetName().Version, software.CurrentVersion);
+            Assert.Equal("https://toolvendor.example/support/?lang=de", software.HelpDeskLink);
+            Assert.EndsWith("?lang=de", software.VersionHistoryLink);
+            Assert.StartsWith("Special thanks", software.SpecialAcknowledgement);
+        }
+
+        [Fact]
+        public void Help_OpensTheHelpFileBesideTheInstall()
+        {
+            var helpFile = SurfaceProductivityCommands.GetHelpFileLocation().LocalPath;
+            var folder = Path.GetDirectoryName(helpFile);
+            var madeFolder = !Directory.Exists(folder);
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(helpFile, "<html></html>");
+            string output;
+            try
+            {
+                output = HostSession.Run(HostSession.CopyOfDrawing("App.xml"), new[] { "MELMEVEX_SptHelp" });
+            }
+            finally
+            {
+                File.Delete(helpFile);
+                if (madeFolder) Directory.Delete(folder);
+            }
+
+            Assert.Contains("Help: " + helpFile, output);
+            Assert.Empty(HostSession.MessageBoxTexts);
+        }
+
+        [Fact]
+        public void Help_WithoutTheHelpFile_TellsTheUserItIsMissing()
+        {
+            var helpFile = SurfaceProductivityCommands.GetHelpFileLocation().LocalPath;
+            Assert.False(File.Exists(helpFile));
+
+            var output = HostSession.Run(HostSession.CopyOfDrawing("App.xml"), new[] { "MELMEVEX_SptHelp" }, "OK");
+
+            var text = Assert.Single(HostSession.MessageBoxTexts);
+            Assert.Contains("Unable to locate the help file", text);
+            Assert.Contains(helpFile, text);
+            Assert.DoesNotContain("Help: ", output);
+        }
+
+        [Fact]
+        public void Support_ShowsTheHelpDeskPageInTheUsersLanguage()
+        {
+            try
+            {
+                RunInLanguage("de-DE", new[] { "MELMEVEX_SptSupport" });
+
+                var form = System.Windows.Forms.Application.OpenForms.Cast<Form>().Single(f => f.Visible && f.Text == Product.SurfaceProductivityTools);
+                var pages = form.Controls.OfType<TabControl>().Single().TabPages.Cast<TabPage>().ToList();
+                Assert.Equal(new[] { "Website", "YouTube", "Support Page" }, pages.Select(p => p.Text));
+                Assert.Equal("https://toolvendor.example/support/?lang=de", pages[2].Controls[0].Text);
+            }
+            finally
+            {
+                SurfaceToolsPaletteSet.Create().Visible = false;
+            }
+        }
+
+        [Fact]
+        public void Updates_ShowsTheNewerVersionTheUpdateSourceHolds()
+        {
+            var source = Environment.GetEnvironmentVariable(SoftwareDefinition.UpdateSourceSetting);
+            Environment.SetEnvironmentVariable(SoftwareDefinition.UpdateSourceSetting, DataFile("AppVersions.txt"));
+            try
+            {
+                HostSession.Run(HostSession.CopyOfDrawing("App.xml"), new[] { "MELMEVEX_SptUpdates" }, "OK");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(SoftwareDefinition.UpdateSourceSetting, source);
+            }
+
+            var text = Assert.Single(HostSession.MessageBoxTexts);
+            Assert.StartsWith(Commands.Btn_Updates_DescriptionOutdated, text);
+            Assert.Contains(string.Format(MELMEVEX_AppCoreResources.Localization.UIStrings.MessageUpdatesNewVersion, "2.5.0.0"), text);
+        }
+
+        [Fact]
+        public void ToggleUpdateIdentifier_LogicBehindTheRibbon_SwitchesTheNewCommandsHighlightOnAndOff()
+        {
+            // The release's command list stands in the folder above the install.
+            var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            var install = Path.Combine(root, "bin");
+            Directory.CreateDirectory(install);
+            File.WriteAllText(Path.Combine(root, "VersionUpdates.xml"),
+                "<Commands><Command><Global>ID_SptTraceProfile</Global><IsNew>true</IsNew><Description>New: trace a profile.</Description></Command></Commands>");
+            var button = new RibbonButton { Id = "ID_SptTraceProfile", CommandParameter = "MELMEVEX_SptTraceProfile " };
+            var tab = new RibbonTab();
+            tab.Panels.Add(new RibbonPanel { Source = new RibbonPanelSource { Name = "Profiles" } });
+            tab.Panels[0].Source.Items.Add(button);
+
+            // Each toggle sets the wanted state opposite to what the tab shows, as the command does.
+            foreach (var expected in new[] { HighlightMode.New, HighlightMode.None })
+            {
+                string savedVersion = "1.0.0.0";
+                var firstSeen = DateTime.Today;
+                var show = !Notifications.AreCommandUpdatesOn(install, "Spt", tab);
+                Notifications.NotifyOfCommandUpdateCommand(install, new Version(1, 0, 0, 0), "Spt", tab, ref savedVersion, ref firstSeen, ref show);
+
+                Assert.Equal(expected, button.Highlight);
+                Assert.Equal(expected == HighlightMode.New, show);
+            }
+            Assert.Equal("New: trace a profile.", button.Description);
+        }
+
+        [Fact]
+        public void NetworkBorrowLicense_UtilityMissing_WritesThatItCannotBeFound()
+        {
+            // A network licence: the licence file setting names a server, not a folder.
+            const string keyName = @"SOFTWARE\FLEXlm License Manager", valueName = "FLEXRTC_LICENSE_FILE";
+            string output;
+            var keyExisted = Registry.CurrentUser.OpenSubKey(keyName) != null;
+            using (var key = Registry.CurrentUser.CreateSubKey(keyName))
+            {
+                var before = key.GetValue(valueName);
+                key.SetValue(valueName, "27000@licence-server");
+                try
+                {
+                    output = HostSession.Run(HostSession.CopyOfDrawing("App.xml"), new[] { "MELMEVEX_SptNetworkBorrowLicense" });
+                }
+                finally
+                {
+                    if (before == null) key.DeleteValue(valueName);
+                    else key.SetValue(valueName, before);
+                }
+            }
+            if (!keyExisted) Registry.CurrentUser.DeleteSubKey(keyName);
+
+            Assert.False(File.Exists(CalviVex.Modules.Globals.Application.GetAppPath("Network", "MELMEVEX_NetworkBorrowLicenseUtility.exe")));
+            Assert.Contains(MessageStrings.MessageUnableToLocateExe, output);
+            Assert.False(FlexLicense.FlexAppProgram.allow);
+        }
+
+        [Fact]
+        public void Settings_LogicBehindTheDialog_WhatIsAppliedGoesToTheDrawingOrToTheSettingsFile()
+        {
+            var drawing = HostSession.CopyOfDrawing("App.xml");
+            HostSession.Run(drawing, new string[0]);
+            var app = SurfaceProductivityCommands.appDataObject;
+            var settings = app.CreateNewSettingsCollection();
+            var original = File.Exists(settings.FileName) ? File.ReadAllBytes(settings.FileName) : null;
+            try
+            {
+                // Applied with the settings kept in the drawing: the saved drawing holds them.
+                ((SettingsTraceProfileSection)settings.GetSettingsByType(typeof(SettingsTraceProfileSection))).PolylineLayer = "TRACE";
+                GenSettingsFunctions.SaveSettings(app.appData, settings);
+                CoreApplication.DocumentManager.MdiActiveDocument.Database.Save(drawing);
+                HostSession.Run(drawing, new string[0]);
+                var inDrawing = XDocument.Parse(GenSettingsFunctions.ReadSettingsFromDrawing(app.appData)).Root;
+                Assert.Equal("TRACE", (string)inDrawing.Element("SettingsTraceProfileSection").Element("PolylineLayer"));
+
+                // Applied with the settings kept in the file: the file holds them, the drawing no longer.
+                ((SettingsStartup)settings.GetSettingsByType(typeof(SettingsStartup))).StoreInDrawing = false;
+                GenSettingsFunctions.SaveSettings(app.appData, settings);
+                Assert.Null(GenSettingsFunctions.ReadSettingsFromDrawing(app.appData));
+                var inFile = XDocument.Parse(File.ReadAllText(settings.FileName)).Root;
+                Assert.Equal("TRACE", (string)inFile.Element("SettingsTraceProfileSection").Element("PolylineLayer"));
+                Assert.Equal("false", (string)inFile.Element("SettingsStartup").Element("StoreInDrawing"));
+            }
+            finally
+            {
+                if (original != null) File.WriteAllBytes(settings.FileName, original);
+                else File.Delete(settings.FileName);
+            }
+        }
+
+        [Fact]
+        public void ResetPalette_ShowsTheOnePaletteSet()
+        {
+            try
+            {
+                HostSession.Run(HostSession.CopyOfDrawing("App.xml"), new[] { "MELMEVEX_SptResetPalette", "MELMEVEX_SptResetPalette" });
+
+                var paletteSet = SurfaceToolsPaletteSet.Create();
+                Assert.True(paletteSet.Visible);
+                Assert.Equal(new System.Drawing.Size(825, 300), paletteSet.Size);
+                Assert.Single(System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Text == Product.SurfaceProductivityTools));
+            }
+            finally
+            {
+                SurfaceToolsPaletteSet.Create().Visible = false;
+            }
+        }
+    }
+}

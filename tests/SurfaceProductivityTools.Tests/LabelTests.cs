@@ -1,0 +1,182 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using SolsaTix.Classes;
+using Xunit;
+using CivilElevationLabel = Autodesk.Civil.DatabaseServices.SurfaceElevationLabel;
+using CivilSlopeLabel = Autodesk.Civil.DatabaseServices.SurfaceSlopeLabel;
+using CivilContourLabelGroup = Autodesk.Civil.DatabaseServices.SurfaceContourLabelGroup;
+
+namespace SurfaceProductivityTools.Tests
+{
+    /// <summary>
+    /// Surface labels (export, import), spot label rotation and surface statistics labels on Labels.xml: a TIN
+    /// surface EG (0..20 square) with two spot elevation labels (one at 18,18), a slope label and a contour label
+    /// group, and a smaller TIN surface FG (0..12 square).
+    /// </summary>
+    public class LabelTests
+    {
+        /// <summary>Calls a static method of the plug-in's internal modules (ZaldeRia.Modules).</summary>
+        private static object Module(string type, string method, params object[] args) =>
+            typeof(SurfaceProductivityCommands).Assembly.GetType(type)
+                .GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                .Single(m => m.Name == method && m.GetParameters().Length == args.Length)
+                .Invoke(null, args);
+
+        private static T Open<T>(ObjectId id) where T : DBObject
+        {
+            T obj = null;
+            AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr => obj = (T)tr.GetObject(id, OpenMode.ForRead));
+            return obj;
+        }
+
+        // The export and import dialogs are WPF: their commands stop here when Mono loads them. The test runs what
+        // the commands do behind them: the export gathers each surface's labels (Reference mode) and writes them
+        // with SurfaceLabels.WriteLabelFile; the import reads the file, places each label whose point is on the
+        // chosen surface and sends the others to the report.
+        [Fact]
+        public void ExportThenImportLabels_LogicBehindTheDialogs_SameLabelsOnAnotherSurface_OffSurfaceToTheReport()
+        {
+            var drawing = HostSession.CopyOfDrawing("Labels.xml");
+            HostSession.Run(drawing, new string[0]);
+            var file = Path.Combine(Path.GetDirectoryName(drawing), "ExportLabels.xml");
+
+            var eg = Civil3D.SurfaceByName("EG", false);
+            var labels = new ZaldeRia.Objects.SurfaceLabels();
+            foreach (var label in eg.ElevationLabels) labels.SurfaceElevationLabels.Add((SolsaTix.Objects.Labels.SurfaceElevationLabel)label);
+            foreach (var label in eg.SlopeLabels) labels.SurfaceSlopeLabels.Add((SolsaTix.Objects.Labels.SurfaceSlopeLabel)label);
+            foreach (var label in eg.ContourLabelGroups) labels.SurfaceContourLabelsGroup.Add((SolsaTix.Objects.Labels.SurfaceContourLabelGroup)label);
+            Assert.True((bool)Module("ZaldeRia.Modules.SurfaceLabels", "WriteLabelFile", file, labels));
+
+            var read = (ZaldeRia.Objects.SurfaceLabels)Module("ZaldeRia.Modules.SurfaceLabels", "ReadLabelFile", file);
+            Assert.Equal(4, read.Count);
+            var fg = (SolsaTix.Objects.Surface)Civil3D.SurfaceByName("FG", false);
+            var offSurface = 0;
+            foreach (var label in read.SurfaceElevationLabels)
+            {
+                var row = new BridaLor.ViewModels.VmImportElevationLabel(label);
+                if (fg.PointIsOnSurface(row.InsertionLocation)) Assert.True(row.OriginalLabel.Create(fg));
+                else offSurface++;
+            }
+            foreach (var label in read.SurfaceSlopeLabels)
+            {
+                var row = new BridaLor.ViewModels.VmImportSlopeLabel(label);
+                Assert.True(fg.PointIsOnSurface(row.Point1));
+                Assert.True(row.OriginalLabel.Create(fg));
+            }
+            foreach (var label in read.SurfaceContourLabelsGroup)
+                Assert.True(new BridaLor.ViewModels.VmImportContourGroup(label).OriginalLabel.Create(fg));
+
+            Assert.Equal(1, offSurface);
+            var spot = Assert.Single(CivilElevationLabel.GetAvailableSurfaceElevationLabelIds(fg.ObjectId).Cast<ObjectId>().Select(Open<CivilElevationLabel>));
+            Assert.Equal(new Point2d(5, 5), spot.Location);
+            Assert.Equal("Spot Large", spot.StyleName);
+            var slope = Assert.Single(CivilSlopeLabel.GetAvailableSurfaceSlopeLabelIds(fg.ObjectId).Cast<ObjectId>().Select(Open<CivilSlopeLabel>));
+            Assert.Equal(new Point2d(8, 4), slope.Location);
+            Assert.Equal(Autodesk.Civil.DatabaseServices.SurfaceSlopeLabelType.OnePoint, slope.SlopeLabelType);
+            Assert.Equal("Slope Percent", slope.StyleName);
+            var group = Assert.Single(CivilContourLabelGroup.GetAvailableLabelGroupIds(fg.ObjectId).Cast<ObjectId>().Select(Open<CivilContourLabelGroup>));
+            Assert.Equal(new[] { new Point2d(2, 2), new Point2d(10, 3) }, group.LabelLinePoints.Cast<Point2d>());
+            Assert.Equal("Contour Elevation", Open<Autodesk.Civil.DatabaseServices.Styles.StyleBase>(group.MajorContourLabelStyleId).Name);
+        }
+
+        [Fact]
+        public void ImportLabels_LogicBehindTheDialog_AStyleMissingFromTheDrawingIsSwappedAndReported()
+        {
+            var drawing = HostSession.CopyOfDrawing("Labels.xml");
+            HostSession.Run(drawing, new string[0]);
+            var log = CalviVex.Modules.Globals.Application.Logger.CreateLog();
+
+            var read = (ZaldeRia.Objects.SurfaceLabels)Module("ZaldeRia.Modules.SurfaceLabels", "ReadLabelFile",
+                Path.Combine(Path.GetDirectoryName(typeof(LabelTests).Assembly.Location), "Data", "LabelsUnknownStyle.xml"));
+
+            Assert.Equal("Spot Large", Assert.Single(read.SurfaceElevationLabels).Style.Name);
+            var entry = Assert.Single(log.LogData);
+            Assert.Equal(MELMEVEX_Logger.Enums.LogLevel.Info, entry.LogLevel);
+            Assert.Contains("Spot Missing", entry.Contents);
+        }
+
+        [Fact]
+        public void SpotLabelRotation_SetsThePickedOrTheExistingAngle_ResetClearsIt()
+        {
+            var drawing = HostSession.CopyOfDrawing("Labels.xml");
+            var rotated = drawing + ".rotated.xml";
+            var reset = drawing + ".reset.xml";
+
+            HostSession.RunLicensed(drawing, new[]
+            {
+                "MELMEVEX_SptSurfaceSpotLabelRotation", "40", "40", "10,10",
+                "MELMEVEX_SptSurfaceSpotLabelRotation", "41", "40", "Yes",
+                "SAVE " + rotated,
+                "MELMEVEX_SptSurfaceSpotLabelRotationReset", "40 41",
+                "SAVE " + reset
+            });
+
+            Func<string, string, double> rotation = (file, handle) => (double)XDocument.Load(file).Root.Elements("SurfaceElevationLabel").Single(e => (string)e.Attribute("handle") == handle).Attribute("rotation");
+            Assert.Equal(Math.PI / 4, rotation(rotated, "40"), 9);
+            Assert.Equal(Math.PI / 4, rotation(rotated, "41"), 9);
+            Assert.Equal(0, rotation(reset, "40"));
+            Assert.Equal(0, rotation(reset, "41"));
+        }
+
+        // MELMEVEX_SptSurfStatLabel's method names a WPF dialog (the surface list it offers when nothing is
+        // picked), and the update commands read the settings through the path that fails under Mono: the test
+        // places an MText and a table label with the module the commands use and updates them after the surface
+        // changes.
+        [Fact]
+        public void SurfStatLabel_LogicBehindTheDialog_TextCarriesTheStatisticsAndChangesAfterAnUpdate()
+        {
+            var drawing = HostSession.CopyOfDrawing("Labels.xml");
+            HostSession.Run(drawing, new string[0]);
+            var db = AutoCAD.Active.Database;
+            var style = (BelteRix.SurfaceStatisticLabelStyle)CysaVia.StylesCollections.SurfaceStatisticLabels["Mtext - Tin Surface"];
+            var eg = (SolsaTix.Objects.Surface)Civil3D.SurfaceByName("EG", false);
+
+            var tableStyle = new BelteRix.SurfaceStatisticLabelStyle(style) { LabelType = 2 };
+            Func<string> tableArea = () => db.Objects.OfType<Table>().Single(t => !t.IsErased).Cells[4, 1].TextString;
+
+            Assert.True((bool)Module("ZaldeRia.Modules.SurfaceStatLabels", "CreateLabel", new SolsaTix.Objects.Point(30, 5, 0), eg, style, false));
+            var label = Assert.Single(db.Objects.OfType<MText>());
+            Assert.True((bool)Module("ZaldeRia.Modules.SurfaceStatLabels", "CreateLabel", new SolsaTix.Objects.Point(30, 15, 0), eg, tableStyle, false));
+            Assert.Contains("SURFACE NAME: EG", label.Contents);
+            Assert.Contains("MEAN ELEVATION: 103", label.Contents);
+            Assert.Contains("2D SURFACE AREA: 400", label.Contents);
+            Assert.Equal("400", tableArea());
+
+            AutoCAD.UsingTransactionCommit(db, tr =>
+                ((Autodesk.Civil.DatabaseServices.TinSurface)tr.GetObject(eg.ObjectId, OpenMode.ForWrite)).AddVertices(new Point3dCollection { new Point3d(25, 10, 120) }));
+            Module("ZaldeRia.Modules.SurfaceStatLabels", "UpdateLabels", new ObjectIdCollection { label.ObjectId }, style);
+            Module("ZaldeRia.Modules.SurfaceStatLabels", "UpdateLabels", new ObjectIdCollection { db.Objects.OfType<Table>().Single(t => !t.IsErased).ObjectId }, tableStyle);
+
+            Assert.Contains("2D SURFACE AREA: 450", label.Contents);
+            Assert.DoesNotContain("MEAN ELEVATION: 103", label.Contents);
+            Assert.Equal("450", tableArea());
+        }
+
+        // Labels.xml also holds a feature line offsets preset ("Curb") in the plug-in's dictionary: it is no
+        // statistics label style.
+        [Fact]
+        public void SurfaceStatisticsStyles_ExportThenImport_AddsTheSameStylesUnderNewNames()
+        {
+            var drawing = HostSession.CopyOfDrawing("Labels.xml");
+            var file = Path.Combine(Path.GetDirectoryName(drawing), "ExportSurfStatLabels.xml");
+
+            var output = HostSession.RunLicensed(drawing, new[] { "MELMEVEX_ExportSurfaceStatisticsStyles", "MELMEVEX_ImportSurfaceStatisticsStyles", "SAVE" }, file, file);
+
+            Assert.Equal(new[] { "Mtext - All Surface Coords", "Mtext - Tin Surface", "Mtext - Tin Volume" },
+                XDocument.Load(file).Root.Elements().Select(e => (string)e.Attribute("Name")));
+            Assert.Contains("Imported 3 styles.", output);
+            var styles = XDocument.Load(drawing).Root.Elements("Xrecord").Where(x => x.Descendants("TypedValue").Any(v => ((string)v.Attribute("value")).StartsWith("AppliesTo=")))
+                .Select(x => x.Descendants("TypedValue").Select(v => (string)v.Attribute("value")).Where(v => !v.StartsWith("ID=")).ToList()).ToList();
+            Assert.Equal(6, styles.Count);
+            var original = styles.Single(s => s.Contains("Name=Mtext - Tin Surface"));
+            var copy = styles.Single(s => s.Contains("Name=Mtext - Tin Surface - (1)"));
+            Assert.Contains("Style=Standard", original);
+            Assert.Equal(original.Skip(1), copy.Skip(1));
+        }
+    }
+}
