@@ -471,7 +471,7 @@ namespace ZaldeRia.Modules
             string line = sr.ReadLine();
             // Lines starting with ";" right after the header are skipped as comments. Only a block
             // directly below the header is skipped.
-            while (line.StartsWith(";"))
+            while (line != null && line.StartsWith(";"))
             {
                 line = sr.ReadLine();
             }
