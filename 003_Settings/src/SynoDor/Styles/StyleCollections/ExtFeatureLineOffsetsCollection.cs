@@ -106,9 +106,9 @@ namespace SynoDor.Styles.StyleCollections
 
         protected override ICollectible ConvertXrecordToCollectible(object xrecord, KeyValuePair<string, Type> contentKeyPair)
         {
-            // Presets are read through other paths, so this conversion is never reached for this
-            // collection.
-            throw new NotSupportedException();
+            // Presets are read through the name=value reader of ReadFromDrawing, which takes over
+            // on the not-implemented exception.
+            throw new NotImplementedException();
         }
 
         /// <summary>

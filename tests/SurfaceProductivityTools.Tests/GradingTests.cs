@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using LorroRen.Interfaces;
+using Settings;
+using Settings.Enums;
+using SolsaTix.Classes;
+using Xunit;
+using CoreApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+using Point = SolsaTix.Objects.Point;
+
+namespace SurfaceProductivityTools.Tests
+{
+    public class GradingTests
+    {
+        private static object Module(string name, params object[] args) =>
+            typeof(SurfaceProductivityCommands).Assembly.GetType("ZaldeRia.Modules.GradeSlopeAlongSurface")
+                .GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+
+        private static double GradeAngle(ISurface surface, ISurfaceTriangle triangle, IPoint from) =>
+            (double)Module("GetSlopeAngle", surface, triangle, from, 0.02, true, false);
+
+        private static List<XElement> SavedFeatureLines(string drawing)
+        {
+            CoreApplication.DocumentManager.MdiActiveDocument.Database.Save(drawing);
+            return XDocument.Load(drawing).Root.Elements("FeatureLine").ToList();
+        }
+
+        private static List<Point3d> Points(XElement line) =>
+            line.Elements("P").Select(p => new Point3d((double)p.Attribute("x"), (double)p.Attribute("y"), (double)p.Attribute("z"))).ToList();
+
+        // The command names WPF types, so it doesn't run under Mono: its trace is followed here with
+        // the calls it makes, from a start point up the surface at 2 %, out to the feature line.
+        [Fact]
+        public void GradeSlopeAlongSurface_LogicBehindTheCommand_VerticesOnTheSurfaceAtTheSetGradeUpToTheEdge()
+        {
+            var drawing = HostSession.CopyOfDrawing("Grading.xml");
+            HostSession.Run(drawing, new string[0]);
+            ISurface surface = new SolsaTix.Objects.Surface(Civil3D.SurfaceIdByName("EG"));
+
+            IPoint start = new Point(3, 6, 0);
+            start.Z = surface.ElevationAtLocation(start);
+            var triangle = surface.TriangleAtPoint(start);
+            var angle = GradeAngle(surface, triangle, start);
+            var points = new List<IPoint> { start };
+            while (true)
+            {
+                var crossing = triangle.GetIntersectionAlongLine(points.Last(), SolsaTix.Modules.Math.PolarPoint(points.Last(), angle, triangle.MaximumLength + 1));
+                points.Add(new Point(crossing.X, crossing.Y, surface.ElevationAtLocation(crossing)));
+                try
+                {
+                    triangle = triangle.GetNeighboringTriangle(points.Last());
+                    angle = GradeAngle(surface, triangle, triangle.CenterPoint);
+                }
+                catch (Exception) { break; }
+            }
+            var coordinates = new Point3dCollection(points.Select(p => ((Point)p).AsPoint3d).ToArray());
+            new SolsaTix.Objects.FeatureLine(Civil3D.CreateFeatureLine(coordinates)).Style =
+                new SolsaTix.Objects.Styles.FeatureLineStyle(Civil3D.Styles.FeatureLineStyleId("Standard"));
+
+            var line = Points(SavedFeatureLines(drawing).Last());
+            Assert.True(line.Count > 3);
+            Assert.All(line, p => Assert.Equal(surface.ElevationAtLocation(p.X, p.Y), p.Z, 6));
+            for (int i = 1; i < line.Count; i++)
+                Assert.Equal(0.02, (line[i].Z - line[i - 1].Z) / new Point2d(line[i].X, line[i].Y).GetDistanceTo(new Point2d(line[i - 1].X, line[i - 1].Y)), 6);
+            Assert.Equal(30, line.Last().Y, 6);
+        }
+
+        // The vertex count ends the line on the new point; the length clips it back to the maximum
+        // along the line.
+        [Fact]
+        public void GradeSlopeAlongSurface_ControlCreationCheck_EndsTheLineAtTheVertexCountOrTheLength()
+        {
+            HostSession.Run(HostSession.CopyOfDrawing("Grading.xml"), new string[0]);
+            var points = new List<IPoint> { new Point(0, 0, 100), new Point(30, 0, 100) };
+            IPoint last = new Point(30, 40, 100);
+
+            var settings = new SettingsGradeSlopeAlongSurface { MaximumVertices = 3, UseMaxLength = false, UseMaxElevChange = false };
+            var args = new object[] { settings, points, last, null };
+            Assert.False((bool)Module("ControlCreationCheck", args));
+            Assert.Same(last, args[3]);
+
+            settings = new SettingsGradeSlopeAlongSurface { MaximumLength = 50, UseMaxVertices = false, UseMaxElevChange = false };
+            args = new object[] { settings, points, last, null };
+            Assert.False((bool)Module("ControlCreationCheck", args));
+            Assert.Equal(new Point3d(30, 20, 100), ((Point)args[3]).AsPoint3d);
+        }
+
+        // The command opens the WPF dialog before offsetting, so what its OK hands on is offset here.
+        [Fact]
+        public void FLStepOffsetExtended_LogicBehindTheDialog_LinesAtTheSetDistancesAndElevations()
+        {
+            var drawing = HostSession.CopyOfDrawing("Grading.xml");
+            HostSession.Run(drawing, new string[0]);
+            var style = new FLStepOffsetExtended_Offsets { Name = "Test" };
+            style.Offsets.Add(new FLStepOffsetExtended_Offset { SourceFeatureLine = FLStepOffsetSourceType.Selected, OffsetDistance = 2, ElevationControl = FLStepOffsetElevationControlType.ElevationDifference, ElevationFactor = 0.5, Style = "Curb", Site = "Road", Layer = "C-GRAD" });
+            style.Offsets.Add(new FLStepOffsetExtended_Offset { SourceFeatureLine = FLStepOffsetSourceType.Previous, OffsetDistance = 4, ElevationControl = FLStepOffsetElevationControlType.Grade, ElevationFactor = 5 });
+            style.Offsets.Add(new FLStepOffsetExtended_Offset { SourceFeatureLine = FLStepOffsetSourceType.Selected, OffsetDistance = -3, ElevationControl = FLStepOffsetElevationControlType.Slope, ElevationFactor = 2 });
+
+            var created = new SolsaTix.Objects.FeatureLine(AutoCAD.GetObjectId(new Handle(0x40))).StepOffset(style);
+
+            Assert.Equal(3, created.Count);
+            var lines = SavedFeatureLines(drawing).Skip(1).ToList();
+            Assert.Equal(new[] { new Point3d(5, 3, 100.5), new Point3d(27, 3, 101.5), new Point3d(27, 25, 102.5) }, Points(lines[0]));
+            Assert.Equal(new[] { new Point3d(5, -1, 100.7), new Point3d(31, -1, 101.7), new Point3d(31, 25, 102.7) }, Points(lines[1]));
+            Assert.Equal(new[] { new Point3d(5, 8, 101.5), new Point3d(22, 8, 102.5), new Point3d(22, 25, 103.5) }, Points(lines[2]));
+            Assert.Equal(new[] { "21", "25", "11" }, new[] { "style", "site", "layer" }.Select(a => (string)lines[0].Attribute(a)));
+            Assert.Equal("20", (string)lines[1].Attribute("style"));
+        }
+
+        [Fact]
+        public void ExtendTrimFeatureLineToSurface_WithoutASurface_SaysSo()
+        {
+            var output = HostSession.RunLicensed(HostSession.CopyOfDrawing("Empty.xml"), new[] { "MELMEVEX_SptExtendTrimFeatureLineToSurface" });
+
+            Assert.Contains(CalviVex.Localization.ErrorMessages.ErrorNoSurfacesInDrawingExitCommand, output);
+        }
+
+        [Fact]
+        public void ExportThenImportExtendStepOffStyles_TheRowsComeBackUnderNewNames()
+        {
+            var drawing = HostSession.CopyOfDrawing("Grading.xml");
+            var file = Path.Combine(Path.GetDirectoryName(drawing), "ExportFLExtendedOffsets.xml");
+
+            var output = HostSession.RunLicensed(drawing, new[] { "MELMEVEX_ExportExtendStepOffStyles", "MELMEVEX_ImportExtendStepOffStyles", "SAVE" }, file, file);
+
+            Assert.Equal(new[] { "Curb", "Stairs" }, XDocument.Load(file).Root.Elements().Select(e => (string)e.Attribute("Name")));
+            Assert.Contains("Imported 2 styles.", output);
+            var styles = XDocument.Load(drawing).Root.Elements("Xrecord")
+                .Select(x => x.Descendants("TypedValue").Select(v => (string)v.Attribute("value")).ToList())
+                .Where(v => v.Any(s => s.StartsWith("Offsets=")))
+                .ToDictionary(v => v.Single(s => s.StartsWith("Name=")), v => v.Single(s => s.StartsWith("Offsets=")));
+            Assert.Equal(4, styles.Count);
+            Assert.Equal("Offsets={(Selected,0.01,ElevationDifference,0.5,,,)(Previous,0.49,ElevationDifference,0,,,)(Selected,-1.5,Grade,1,,,)}", styles["Name=Curb - (1)"]);
+            Assert.Equal(styles["Name=Stairs"], styles["Name=Stairs - (1)"]);
+        }
+    }
+}
