@@ -8,6 +8,7 @@ namespace LorroRen.Enums
         TinSurface = 0,
         GridSurface = 1,
         TinVolumeSurface = 2,
-        GridVolumeSurface = 3
+        GridVolumeSurface = 3,
+        Top_Soil_Strip_Surface = 4
     }
 }

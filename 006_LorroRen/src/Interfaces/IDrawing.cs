@@ -9,10 +9,7 @@ namespace LorroRen.Interfaces
     /// <summary>
     /// Contract for one open drawing in the host program. Equality comes from both IEquatable and
     /// IEqualityComparer, so a drawing can be compared directly or used as the comparer for hashed
-    /// collections of drawings. Most members return fresh name lists or object lists; PipeNetworks
-    /// filters by network kind and, with includeXrefs, also reaches networks in external
-    /// references. Pipe crossings, crossing label styles, expressions and profile view parts sets
-    /// are exposed as ICollectionBase stores of collectibles keyed by name and ID.
+    /// collections of drawings. Most members return fresh name lists or object lists.
     /// ActiveDrawingChanged lets listeners react when another drawing takes focus.
     /// </summary>
     public interface IDrawing : IEquatable<IDrawing>, IEqualityComparer<IDrawing>

@@ -103,7 +103,7 @@ namespace SurfaceProductivityTools
                     // otherwise the paste surface is copied into it.
                     if (vm.FlatSurfaceMethod) { if (polyline != null) surfaceStage.AddContours(new List<LorroRen.Interfaces.IPolyline>() { polyline }, 0.1, 10, 5, 4); }
                     else surfaceStage.PasteSurface(surfacePaste);
-                    // The erase boundary is applied for both methods, using the boundary copy.
+                    // The boundary copy is applied as an outer boundary for both methods.
                     surfaceStage.AddBoundary(polyline, SurfaceBoundaryType.Outer, 0.1);
                     var surfaceVolume = new SolsaTix.Objects.VolumeSurface("CALC-STAGE-STORAGE-" + cElev, SurfaceType.TinVolumeSurface, SolsaTix.Classes.AutoCAD.Active.Database, surfaceDtm, surfaceStage);
                     issvd.ContourElevation = cElev;

@@ -149,7 +149,7 @@ namespace SurfaceProductivityTools
                             else if (style.AppliesTo == SurfaceSelectionType.TinVolumeOnly) styleName = MessageStrings.MessageTinVolumeSurface;
                             else if (style.AppliesTo == SurfaceSelectionType.GridVolumeOnly) styleName = MessageStrings.MessageGridVolumeSurface;
                             // A style whose name matches the settings is still skipped when it
-                            // targets a different surface type; only a matching type or SurfaceAll
+                            // targets a different surface type; only a matching type or AllSurfaces
                             // is accepted, so the search goes on for another style of the same
                             // name.
                             if (style.AppliesTo != surfaceType &&

@@ -120,6 +120,10 @@ namespace SurfaceProductivityTools
                                 // objects already added to newBorders.
                                 newSurface.Erase();
                                 break;
+                            // Top soil strip surfaces produce no borders, so boundaries stays
+                            // empty and the message reports zero for them.
+                            case SurfaceType.Top_Soil_Strip_Surface:
+                                break;
                         }
                         var boundaries = new ObjectIdCollection();
                         if (vm.Use3DPolyline)

@@ -153,8 +153,8 @@ namespace SolsaTix.Objects.Labels
                     AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, ((transaction) =>
                     {
                         Civil.SurfaceSlopeLabel baselabel = transaction.GetObject(_labelId, OpenMode.ForRead) as Civil.SurfaceSlopeLabel;
-                        // Only TwoPoints maps to TwoPointSlope; any other Civil type reads as
-                        // PointSlope.
+                        // Only TwoPoints maps to SurfaceSlopeTwoPoint; any other Civil type reads as
+                        // SurfaceSlopeOnePoint.
                         if (baselabel.SlopeLabelType == Civil.SurfaceSlopeLabelType.TwoPoints) { retVal = LabelType.SurfaceSlopeTwoPoint; }
                     }));
                 }
@@ -269,7 +269,7 @@ namespace SolsaTix.Objects.Labels
 
             AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, ((transaction) =>
             {
-                // Any type other than PointSlope takes the two-point path, so Point2 must be set.
+                // Any type other than SurfaceSlopeOnePoint takes the two-point path, so Point2 must be set.
                 if (labelData.LabelType == LabelType.SurfaceSlopeOnePoint)
                 {
                     newLabelid = Civil.SurfaceSlopeLabel.Create(surfaceId, new Point2d(labelData.Point1.X, labelData.Point1.Y), styleId);
