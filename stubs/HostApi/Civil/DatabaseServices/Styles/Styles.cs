@@ -114,7 +114,6 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         public StyleCollectionBase SurfaceStyles => StyleCollectionBase.Of<SurfaceStyle>(db);
         public StyleCollectionBase AlignmentStyles => StyleCollectionBase.Of<AlignmentStyle>(db);
         public StyleCollectionBase ProfileStyles => StyleCollectionBase.Of<ProfileStyle>(db);
-        public StyleCollectionBase ProfileViewStyles => StyleCollectionBase.Of<ProfileViewStyle>(db);
         public StyleCollectionBase SectionStyles => StyleCollectionBase.Of<SectionStyle>(db);
         public StyleCollectionBase FeatureLineStyles => StyleCollectionBase.Of<FeatureLineStyle>(db);
         public StyleCollectionBase MarkerStyles => StyleCollectionBase.Of<MarkerStyle>(db);
