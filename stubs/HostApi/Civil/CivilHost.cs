@@ -99,3 +99,17 @@ namespace Autodesk.Civil
         }
     }
 }
+
+namespace Autodesk.Civil.DatabaseServices
+{
+    /// <summary>A read-only list of the items a civil object hands out.</summary>
+    public abstract partial class ItemCollection<T> : IEnumerable<T>
+    {
+        private readonly List<T> items;
+        internal ItemCollection(List<T> items) { this.items = items; }
+        public int Count => items.Count;
+        public T this[int index] => items[index];
+        public IEnumerator<T> GetEnumerator() => items.GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}

@@ -116,14 +116,9 @@ namespace Autodesk.Civil.DatabaseServices
         public double Elevation { get; set; }
     }
 
-    public sealed partial class ProfilePVICollection : IEnumerable<ProfilePVI>
+    public sealed partial class ProfilePVICollection : ItemCollection<ProfilePVI>
     {
-        private readonly List<ProfilePVI> items;
-        internal ProfilePVICollection(List<ProfilePVI> items) { this.items = items.OrderBy(p => p.Station).ToList(); }
-        public int Count => items.Count;
-        public ProfilePVI this[int index] => items[index];
-        public IEnumerator<ProfilePVI> GetEnumerator() => items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        internal ProfilePVICollection(List<ProfilePVI> items) : base(items.OrderBy(p => p.Station).ToList()) { }
     }
 
     /// <summary>Whether a profile is drawn in a profile view.</summary>
@@ -139,14 +134,9 @@ namespace Autodesk.Civil.DatabaseServices
         public string ProfileName => CivilHost.Get<Profile>(ProfileId)?.Name ?? "";
     }
 
-    public sealed partial class ProfileOverrideCollection : IEnumerable<ProfileOverride>
+    public sealed partial class ProfileOverrideCollection : ItemCollection<ProfileOverride>
     {
-        private readonly List<ProfileOverride> items;
-        internal ProfileOverrideCollection(List<ProfileOverride> items) { this.items = items; }
-        public int Count => items.Count;
-        public ProfileOverride this[int index] => items[index];
-        public IEnumerator<ProfileOverride> GetEnumerator() => items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        internal ProfileOverrideCollection(List<ProfileOverride> items) : base(items) { }
     }
 
     /// <summary>

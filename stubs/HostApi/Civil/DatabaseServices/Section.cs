@@ -111,14 +111,9 @@ namespace Autodesk.Civil.DatabaseServices
         public Point2d Location { get; }
     }
 
-    public sealed partial class SectionPointCollection : IEnumerable<SectionPoint>
+    public sealed partial class SectionPointCollection : ItemCollection<SectionPoint>
     {
-        private readonly List<SectionPoint> items;
-        internal SectionPointCollection(List<SectionPoint> items) { this.items = items; }
-        public int Count => items.Count;
-        public SectionPoint this[int index] => items[index];
-        public IEnumerator<SectionPoint> GetEnumerator() => items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        internal SectionPointCollection(List<SectionPoint> items) : base(items) { }
     }
 
     /// <summary>
@@ -232,13 +227,8 @@ namespace Autodesk.Civil.DatabaseServices
         }
     }
 
-    public sealed partial class SectionSourceCollection : IEnumerable<SectionSource>
+    public sealed partial class SectionSourceCollection : ItemCollection<SectionSource>
     {
-        private readonly List<SectionSource> items;
-        internal SectionSourceCollection(List<SectionSource> items) { this.items = items; }
-        public int Count => items.Count;
-        public SectionSource this[int index] => items[index];
-        public IEnumerator<SectionSource> GetEnumerator() => items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        internal SectionSourceCollection(List<SectionSource> items) : base(items) { }
     }
 }
