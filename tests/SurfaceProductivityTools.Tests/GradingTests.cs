@@ -113,6 +113,39 @@ namespace SurfaceProductivityTools.Tests
             Assert.Equal("20", (string)lines[1].Attribute("style"));
         }
 
+        // Each line is picked near the end to move: the first ends short of the surface and is
+        // extended at its grade, the second crosses it and is trimmed there, "Edge" never meets it.
+        [Fact]
+        public void ExtendTrimFeatureLineToSurface_PickedEndsMeetTheSurface()
+        {
+            var drawing = HostSession.CopyOfDrawing("Grading.xml");
+            var xml = XDocument.Load(drawing);
+            xml.Root.Add(XElement.Parse("<FeatureLine handle='41' name='Short' style='21' layer='11' site='25'><P x='2' y='15' z='110' /><P x='8' y='15' z='108' /></FeatureLine>"),
+                         XElement.Parse("<FeatureLine handle='42' name='Long' style='20'><P x='2' y='25' z='95' /><P x='28' y='25' z='110' /></FeatureLine>"));
+            xml.Save(drawing);
+
+            var output = HostSession.RunLicensed(drawing, new[] { "MELMEVEX_SptExtendTrimFeatureLineToSurface", "30", "41 7,15", "42 27,25", "40 24,25", "", "SAVE" });
+
+            ISurface surface = new SolsaTix.Objects.Surface(Civil3D.SurfaceIdByName("EG"));
+            var lines = XDocument.Load(drawing).Root.Elements("FeatureLine").ToDictionary(e => (string)e.Attribute("name"));
+            Assert.Contains(CalviVex.Localization.MessageStrings.MessageFeatureLineDoesNotMeetSurface, output);
+            Assert.Equal(new[] { new Point3d(5, 5, 100), new Point3d(25, 5, 101), new Point3d(25, 25, 102) }, Points(lines["Edge"]));
+            Assert.DoesNotContain(lines.Values, e => (string)e.Attribute("handle") == "41" || (string)e.Attribute("handle") == "42");
+            Assert.Equal(new[] { "21", "11", "25" }, new[] { "style", "layer", "site" }.Select(a => (string)lines["Short"].Attribute(a)));
+
+            var extended = Points(lines["Short"]);
+            Assert.Equal(new Point3d(2, 15, 110), extended[0]);
+            Assert.True(extended[1].X > 8);
+            Assert.Equal(110 - (extended[1].X - 2) / 3, extended[1].Z, 6);
+            Assert.Equal(surface.ElevationAtLocation(extended[1].X, extended[1].Y), extended[1].Z, 6);
+
+            var trimmed = Points(lines["Long"]);
+            Assert.Equal(new Point3d(2, 25, 95), trimmed[0]);
+            Assert.True(trimmed[1].X < 28);
+            Assert.Equal(95 + 15 * (trimmed[1].X - 2) / 26, trimmed[1].Z, 6);
+            Assert.Equal(surface.ElevationAtLocation(trimmed[1].X, trimmed[1].Y), trimmed[1].Z, 6);
+        }
+
         [Fact]
         public void ExtendTrimFeatureLineToSurface_WithoutASurface_SaysSo()
         {

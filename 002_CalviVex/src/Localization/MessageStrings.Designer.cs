@@ -221,6 +221,12 @@ namespace CalviVex.Localization {
             }
         }
         
+        public static string MessageFeatureLineDoesNotMeetSurface {
+            get {
+                return ResourceManager.GetString("MessageFeatureLineDoesNotMeetSurface", resourceCulture);
+            }
+        }
+        
         public static string MessageFileHasSurfaceCountMultiple {
             get {
                 return ResourceManager.GetString("MessageFileHasSurfaceCountMultiple", resourceCulture);

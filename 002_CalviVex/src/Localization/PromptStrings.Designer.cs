@@ -227,6 +227,12 @@ namespace CalviVex.Localization {
             }
         }
         
+        public static string PromptSelectFeatureLineEndToExtendTrim {
+            get {
+                return ResourceManager.GetString("PromptSelectFeatureLineEndToExtendTrim", resourceCulture);
+            }
+        }
+        
         public static string PromptSelectFeatureLinesToOffset {
             get {
                 return ResourceManager.GetString("PromptSelectFeatureLinesToOffset", resourceCulture);

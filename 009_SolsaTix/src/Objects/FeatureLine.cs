@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil;
@@ -152,6 +153,100 @@ namespace SolsaTix.Objects
                 previousPoints = newPoints;
             }
             return retVal;
+        }
+
+        /// <summary>
+        /// Moves the end of the feature line nearer the picked point onto the surface, and returns
+        /// false, leaving the line as it is, when that end can't be brought to it. When the line
+        /// crosses the surface, the crossing nearest that end becomes the end and the part beyond
+        /// it is trimmed; else the end segment is extended, in plan and at its grade, to where it
+        /// meets the surface. The line is replaced by a new one with the same name, style, site and
+        /// layer.
+        /// </summary>
+        public bool ExtendTrimToSurface(ISurface surface, Point3d pickedPoint)
+        {
+            List<Point3d> vertices = new List<Point3d>(Points.Cast<Point3d>());
+            if (vertices.Count < 2)
+                return false;
+            bool atStart = new Point2d(pickedPoint.X, pickedPoint.Y).GetDistanceTo(new Point2d(vertices[0].X, vertices[0].Y))
+                < new Point2d(pickedPoint.X, pickedPoint.Y).GetDistanceTo(new Point2d(vertices[vertices.Count - 1].X, vertices[vertices.Count - 1].Y));
+            if (atStart)
+                vertices.Reverse();
+
+            // Height of a point above the surface, NaN off it.
+            Func<Point3d, double> height = p => p.Z - surface.ElevationAtLocation(p.X, p.Y);
+            bool moved = false;
+            for (int i = vertices.Count - 1; i > 0 && !moved; i--)
+            {
+                if (FindCrossing(vertices[i], (vertices[i - 1] - vertices[i]) * (1.0 / Samples), height, out Point3d crossing))
+                {
+                    vertices.RemoveRange(i, vertices.Count - i);
+                    vertices.Add(crossing);
+                    moved = true;
+                }
+            }
+            if (!moved)
+            {
+                Point3d end = vertices[vertices.Count - 1];
+                Vector3d direction = end - vertices[vertices.Count - 2];
+                double planLength = System.Math.Sqrt(direction.X * direction.X + direction.Y * direction.Y);
+                // Far enough to pass the farthest corner of the surface's extents.
+                double reach = System.Math.Sqrt(System.Math.Pow(System.Math.Max(System.Math.Abs(surface.MinXCoordinate - end.X), System.Math.Abs(surface.MaxXCoordinate - end.X)), 2)
+                                              + System.Math.Pow(System.Math.Max(System.Math.Abs(surface.MinYCoordinate - end.Y), System.Math.Abs(surface.MaxYCoordinate - end.Y)), 2));
+                if (planLength == 0 || !FindCrossing(end, direction * (reach / planLength / Samples), height, out Point3d meeting))
+                    return false;
+                vertices[vertices.Count - 1] = meeting;
+            }
+            if (atStart)
+                vertices.Reverse();
+
+            string name = Name;
+            IFeatureLineStyle style = Style;
+            ILayer layer = Layer;
+            ObjectId siteId = Site is Objects.Site site ? site.ObjectId : ObjectId.Null;
+            FeatureLine newLine = new FeatureLine(CreateFeatureLine(new Point3dCollection(vertices.ToArray()), siteId));
+            Erase();
+            newLine.Name = name;
+            newLine.Style = style;
+            newLine.Layer = layer;
+            return true;
+        }
+
+        private const int Samples = 200;
+
+        /// <summary>
+        /// Walks Samples steps from the start and returns, found by halving, the first point where
+        /// the height changes sign between two points on the surface.
+        /// </summary>
+        private static bool FindCrossing(Point3d start, Vector3d step, Func<Point3d, double> height, out Point3d crossing)
+        {
+            Point3d previous = start;
+            double previousHeight = height(start);
+            for (int k = 1; k <= Samples && previousHeight != 0; k++)
+            {
+                Point3d current = start + step * k;
+                double currentHeight = height(current);
+                if (previousHeight * currentHeight < 0)
+                {
+                    for (int halving = 0; halving < 50; halving++)
+                    {
+                        Point3d middle = previous + (current - previous) * 0.5;
+                        if (previousHeight * height(middle) <= 0)
+                            current = middle;
+                        else
+                            previous = middle;
+                    }
+                    crossing = current;
+                    return true;
+                }
+                if (!double.IsNaN(currentHeight))
+                {
+                    previous = current;
+                    previousHeight = currentHeight;
+                }
+            }
+            crossing = previous;
+            return previousHeight == 0;
         }
 
         private static bool IsAssigned(string name)

@@ -43,7 +43,7 @@ namespace SolsaTix.Objects
             {
                 // Writes happen only in the active drawing and never to referenced objects; in any
                 // other case the value is dropped without notice.
-                if (ParentDrawing == AutoCAD.Active.Drawing && !ObjectId.IsNull && !IsInXRef)
+                if (ParentDrawing.Equals(AutoCAD.Active.Drawing) && !ObjectId.IsNull && !IsInXRef)
                 {
                     AutoCAD.UsingTransactionCommit(ParentDrawing, tr =>
                     {

@@ -406,6 +406,23 @@ namespace SurfaceProductivityTools
             {
                 AutoCAD.Active.WriteMessage(Environment.NewLine + ErrorMessages.ErrorNoSurfacesInDrawingExitCommand);
             }
+            else
+            {
+                bool? useDialog = false;
+                Point3d pickedPoint = default;
+                ObjectId surfaceId = Selections.PromptForEntityByType<Autodesk.Civil.DatabaseServices.Surface>(AutoCAD.Active.Editor,
+                    PromptStrings.PromptSelectSurfaceSingle, ref pickedPoint, ref useDialog);
+                // Feature lines are picked one at a time, each near the end to move, until Enter or Escape.
+                while (!surfaceId.IsNull)
+                {
+                    ObjectId featureLineId = Selections.PromptForEntityByType<Autodesk.Civil.DatabaseServices.FeatureLine>(AutoCAD.Active.Editor,
+                        PromptStrings.PromptSelectFeatureLineEndToExtendTrim, ref pickedPoint, ref useDialog);
+                    if (featureLineId.IsNull)
+                        break;
+                    if (!new SolsaTix.Objects.FeatureLine(featureLineId).ExtendTrimToSurface(new SolsaTix.Objects.Surface(surfaceId), pickedPoint))
+                        AutoCAD.Active.WriteMessage(Environment.NewLine + MessageStrings.MessageFeatureLineDoesNotMeetSurface);
+                }
+            }
 
         }
 
