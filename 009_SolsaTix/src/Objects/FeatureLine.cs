@@ -168,8 +168,9 @@ namespace SolsaTix.Objects
             List<Point3d> vertices = new List<Point3d>(Points.Cast<Point3d>());
             if (vertices.Count < 2)
                 return false;
-            bool atStart = new Point2d(pickedPoint.X, pickedPoint.Y).GetDistanceTo(new Point2d(vertices[0].X, vertices[0].Y))
-                < new Point2d(pickedPoint.X, pickedPoint.Y).GetDistanceTo(new Point2d(vertices[vertices.Count - 1].X, vertices[vertices.Count - 1].Y));
+            Point2d Plan(Point3d p) => new Point2d(p.X, p.Y);
+            bool atStart = Modules.Math.LengthBetweenPoints(Plan(pickedPoint), Plan(vertices[0]))
+                < Modules.Math.LengthBetweenPoints(Plan(pickedPoint), Plan(vertices[vertices.Count - 1]));
             if (atStart)
                 vertices.Reverse();
 
@@ -189,7 +190,7 @@ namespace SolsaTix.Objects
             {
                 Point3d end = vertices[vertices.Count - 1];
                 Vector3d direction = end - vertices[vertices.Count - 2];
-                double planLength = System.Math.Sqrt(direction.X * direction.X + direction.Y * direction.Y);
+                double planLength = Modules.Math.LengthBetweenPoints(Plan(end), Plan(vertices[vertices.Count - 2]));
                 // Far enough to pass the farthest corner of the surface's extents.
                 double reach = System.Math.Sqrt(System.Math.Pow(System.Math.Max(System.Math.Abs(surface.MinXCoordinate - end.X), System.Math.Abs(surface.MaxXCoordinate - end.X)), 2)
                                               + System.Math.Pow(System.Math.Max(System.Math.Abs(surface.MinYCoordinate - end.Y), System.Math.Abs(surface.MaxYCoordinate - end.Y)), 2));
