@@ -225,10 +225,7 @@ namespace BridaLor.ViewModels
                                     
                                     if (newVolumeSurface.Type.Contains(UIStrings.DataGridAppendForReferenceOnly))
                                     {
-                                        // TrimEnd removes any trailing characters found in that
-                                        // suffix text, not the exact suffix, so the end of the
-                                        // type name itself can be cut off as well.
-                                        newVolumeSurface.Type = newVolumeSurface.Type.TrimEnd((" - " + UIStrings.DataGridAppendForReferenceOnly).ToCharArray());
+                                        newVolumeSurface.Type = newVolumeSurface.Type.Replace(" - " + UIStrings.DataGridAppendForReferenceOnly, "");
                                     }
 
                                     // Add it, then confirm changes to get it into a valid state

@@ -467,9 +467,9 @@ namespace BridaLor.ViewModels
                 var dllDir2 = System.IO.Directory.GetParent(dllDir.FullName);
                 var appDir = dllDir2.FullName;
                 var helpFile = "";
-                // Only the "SPT" feature has a help file; for any other feature the command does
+                // Only the "SPPT" feature has a help file; for any other feature the command does
                 // nothing.
-                if (Globals.Application.AppData.FeatureName == "SPT")
+                if (Globals.Application.AppData.FeatureName == "SPPT")
                 {
                     helpFile = appDir + @"\Resources\RalvaBex.html";
                 }

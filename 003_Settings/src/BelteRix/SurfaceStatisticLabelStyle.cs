@@ -718,7 +718,8 @@ namespace BelteRix
                             SelectedLabelStyleName = kvp.Value.ToString();
                         // Contents is a comma list of the enabled option names, as built by the
                         // Xrecord conversion. Each option is set to true when its name occurs
-                        // anywhere in the value. Options not named keep their current values, so
+                        // in the value (a volume flag only as a whole name, not as the start of
+                        // its adjusted flag). Options not named keep their current values, so
                         // this entry never turns an option off.
                         if (kvp.Key.StartsWith("Contents"))
                         {
@@ -742,7 +743,7 @@ namespace BelteRix
                                 ShowCurrentStyleName = true;
                             if (kvp.Value.ToString().Contains("ShowCutFactor"))
                                 ShowCutFactor = true;
-                            if (kvp.Value.ToString().Contains("ShowCutVol"))
+                            if ((kvp.Value.ToString() + ",").Contains("ShowCutVol,"))
                                 ShowCutVol = true;
                             if (kvp.Value.ToString().Contains("ShowCutVolAdj"))
                                 ShowCutVolAdj = true;
@@ -750,7 +751,7 @@ namespace BelteRix
                                 ShowFillFactor = true;
                             if (kvp.Value.ToString().Contains("ShowFillVolAdj"))
                                 ShowFillVolAdj = true;
-                            if (kvp.Value.ToString().Contains("ShowFillVol"))
+                            if ((kvp.Value.ToString() + ",").Contains("ShowFillVol,"))
                                 ShowFillVol = true;
                             if (kvp.Value.ToString().Contains("ShowGridSpacingX"))
                                 ShowGridSpacingX = true;
@@ -784,7 +785,7 @@ namespace BelteRix
                                 ShowMinXCoord = true;
                             if (kvp.Value.ToString().Contains("ShowMinYCoord"))
                                 ShowMinYCoord = true;
-                            if (kvp.Value.ToString().Contains("ShowNetVol"))
+                            if ((kvp.Value.ToString() + ",").Contains("ShowNetVol,"))
                                 ShowNetVol = true;
                             if (kvp.Value.ToString().Contains("ShowNetVolAdj"))
                                 ShowNetVolAdj = true;
@@ -1410,8 +1411,9 @@ namespace BelteRix
                     // false.
                     if (typedVal.Value.ToString().StartsWith("Contents"))
                     {
-                        // Each flag is tested by name against the whole entry text. Only matches
-                        // set a flag to true, and no flag is cleared here.
+                        // Each flag is tested by name against the whole entry text (a volume flag
+                        // only as a whole name, not as the start of its adjusted flag). Only
+                        // matches set a flag to true, and no flag is cleared here.
                         if (typedVal.Value.ToString().Contains("AllCaps"))
                             StatLabel.AllCaps = true;
                         // LinesAsRow is true by default, so this has no visible effect on a fresh
@@ -1432,7 +1434,7 @@ namespace BelteRix
                             StatLabel.ShowCurrentStyleName = true;
                         if (typedVal.Value.ToString().Contains("ShowCutFactor"))
                             StatLabel.ShowCutFactor = true;
-                        if (typedVal.Value.ToString().Contains("ShowCutVol"))
+                        if ((typedVal.Value.ToString() + ",").Contains("ShowCutVol,"))
                             StatLabel.ShowCutVol = true;
                         if (typedVal.Value.ToString().Contains("ShowCutVolAdj"))
                             StatLabel.ShowCutVolAdj = true;
@@ -1440,7 +1442,7 @@ namespace BelteRix
                             StatLabel.ShowFillFactor = true;
                         if (typedVal.Value.ToString().Contains("ShowFillVolAdj"))
                             StatLabel.ShowFillVolAdj = true;
-                        if (typedVal.Value.ToString().Contains("ShowFillVol"))
+                        if ((typedVal.Value.ToString() + ",").Contains("ShowFillVol,"))
                             StatLabel.ShowFillVol = true;
                         if (typedVal.Value.ToString().Contains("ShowGridSpacingX"))
                             StatLabel.ShowGridSpacingX = true;
@@ -1474,7 +1476,7 @@ namespace BelteRix
                             StatLabel.ShowMinXCoord = true;
                         if (typedVal.Value.ToString().Contains("ShowMinYCoord"))
                             StatLabel.ShowMinYCoord = true;
-                        if (typedVal.Value.ToString().Contains("ShowNetVol"))
+                        if ((typedVal.Value.ToString() + ",").Contains("ShowNetVol,"))
                             StatLabel.ShowNetVol = true;
                         if (typedVal.Value.ToString().Contains("ShowNetVolAdj"))
                             StatLabel.ShowNetVolAdj = true;

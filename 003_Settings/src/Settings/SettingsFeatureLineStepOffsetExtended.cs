@@ -163,6 +163,7 @@ namespace Settings
                     // leaves a partly filled object, possibly with Offsets still null.
                     Name = (string)data.Where(s => s.Key == "Name").First().Value;
                     ID = long.Parse((string)data.Where(s => s.Key == "ID").First().Value);
+                    Description = (string)data.Where(s => s.Key == "Desc").FirstOrDefault().Value;
                     Offsets = new List<FLStepOffsetExtended_Offset>();
                     string offsets = (string)data.Where(s => s.Key == "Offsets").First().Value;
                     if (offsets.Length > 0)
@@ -418,12 +419,11 @@ namespace Settings
                 { return CurrentStyle.Name; }
                 return "";
             }
-            // While no style is selected, setting the name is silently ignored. This matters when
-            // XML deserialization assigns the name before a style exists.
+            // Selects the stored style of that name; a name no stored style has is ignored.
             set
             {
-                if (CurrentStyle != null)
-                { CurrentStyle.Name = value; }
+                if (StylesCollections.ExtendedFeatureLineOffsetsCollection.Contains(value))
+                { CurrentStyle = StylesCollections.ExtendedFeatureLineOffsetsCollection[value] as FLStepOffsetExtended_Offsets; }
             }
         }
         private int _orderId = 1;

@@ -20,8 +20,8 @@ namespace BridaLor.Views
             var spots = Grid("ElevationLabelList");
             spots.Columns.Add(TextColumn("Style", "StyleName"));
             spots.Columns.Add(TextColumn("Marker", "MarkerName"));
-            spots.Columns.Add(TextColumn("X", "InsertionLocationX"));
-            spots.Columns.Add(TextColumn("Y", "InsertionLocationY"));
+            spots.Columns.Add(TextColumn("X", "InsertionLocationX", true));
+            spots.Columns.Add(TextColumn("Y", "InsertionLocationY", true));
             spots.Columns.Add(TextColumn("Rotation", "Rotation"));
             spots.SetBinding(VisibilityProperty, Bind("ShowSpotElevationPanel", System.Windows.Data.BindingMode.OneWay));
             root.Children.Add(spots);
@@ -30,10 +30,10 @@ namespace BridaLor.Views
             var slopes = Grid("SlopeLabelList");
             slopes.Columns.Add(TextColumn("Style", "StyleName"));
             slopes.Columns.Add(TextColumn("Type", "Type", true));
-            slopes.Columns.Add(TextColumn("X 1", "Point1X"));
-            slopes.Columns.Add(TextColumn("Y 1", "Point1Y"));
-            slopes.Columns.Add(TextColumn("X 2", "Point2X"));
-            slopes.Columns.Add(TextColumn("Y 2", "Point2Y"));
+            slopes.Columns.Add(TextColumn("X 1", "Point1X", true));
+            slopes.Columns.Add(TextColumn("Y 1", "Point1Y", true));
+            slopes.Columns.Add(TextColumn("X 2", "Point2X", true));
+            slopes.Columns.Add(TextColumn("Y 2", "Point2Y", true));
             slopes.SetBinding(VisibilityProperty, Bind("ShowSlopeLabelPanel", System.Windows.Data.BindingMode.OneWay));
             root.Children.Add(slopes);
 

@@ -222,10 +222,9 @@ namespace Autodesk.Civil.DatabaseServices
 
         public bool FindXYAtStationAndElevation(double station, double elevation, ref double x, ref double y)
         {
-            if (station < StationStart - 1e-9 || station > StationEnd + 1e-9) return false;
             x = Location.X + (station - StationStart);
             y = Location.Y + (elevation - ElevationMin) * Exaggeration;
-            return true;
+            return station >= StationStart - 1e-9 && station <= StationEnd + 1e-9 && elevation >= ElevationMin - 1e-9 && elevation <= ElevationMax + 1e-9;
         }
 
         public bool FindStationAndElevationAtXY(double x, double y, ref double station, ref double elevation)
