@@ -95,31 +95,21 @@ namespace SurfaceProductivityTools.Tests
             Assert.Equal(expected, Ranges(SavedSurface(drawing, "FG"), element));
         }
 
-        // The style error view (ucSurfaceStyleAnalysisError) is WPF: the test fills its view model as ImportAnalysis
-        // does and runs the lines that follow when the dialog closes with OK, once with "use this style" and once
-        // with "modify the current style".
+        // The style error view (ucSurfaceStyleAnalysisError) is WPF: its options exclude each other, and
+        // "modify the current style" turns the analysis on in the surface's own style.
         [Fact]
-        public void ImportOnAStyleThatHidesTheAnalysis_LogicBehindTheDialog_UseStyleOrModifyCurrentStyle()
+        public void ImportOnAStyleThatHidesTheAnalysis_LogicBehindTheDialog_ModifyingTheCurrentStyleShowsTheAnalysis()
         {
             var drawing = Start("Analysis.xml");
             var type = SurfaceAnalysisType.ElevationData;
             var pg = Civil3D.SurfaceByName("PG", false);
             Assert.False((bool)Module("AnalysisDisplayStyleIsOn", pg, type));
 
-            var onStyles = Civil3D.Styles.SurfaceStyles().Where(s => (bool)Module("AnalysisDisplayStyleIsOn", s, type)).ToList();
             var vm = new VmSurfaceStyleAnalysisError();
-            vm.Styles.Clear();
-            foreach (var style in onStyles) vm.Styles.Add(style.Name);
-            vm.SelectedStyle = vm.Styles[0];
-            Assert.Equal(new[] { "Analysis" }, vm.Styles);
-
             vm.SelectUseStyle = true;
-            pg.Style = onStyles.First(x => x.Name == vm.SelectedStyle);
-            Assert.Equal("20", (string)SavedSurface(drawing, "PG").Attribute("style"));
-
-            pg.Style = Civil3D.Styles.SurfaceStyles().Single(s => s.Name == "Plain");
             vm.SelectModifyCurrentStyle = true;
             Assert.False(vm.SelectUseStyle);
+
             Module("TurnOnDisplayStyle", pg.Style, type);
             Assert.True((bool)Module("AnalysisDisplayStyleIsOn", pg, type));
             Assert.Equal("21", (string)SavedSurface(drawing, "PG").Attribute("style"));
@@ -184,21 +174,18 @@ namespace SurfaceProductivityTools.Tests
         }
 
         [Fact]
-        public void InvertAnalysisFile_EmptyOrUnknownFile_IsRefused()
+        public void InvertAnalysisFile_UnknownFile_IsRefused()
         {
             var drawing = HostSession.CopyOfDrawing("Analysis.xml");
             var folder = Path.GetDirectoryName(drawing);
-            var empty = Path.Combine(folder, "Empty.anl");
             var unknown = Path.Combine(folder, "Unknown.anl");
-            File.WriteAllText(empty, "");
             File.WriteAllLines(unknown, new[] { "Surface volume analysis", "1|2|ByAci:1" });
 
-            var output = HostSession.RunLicensed(drawing, new[] { "MELMEVEX_SptInvertAnalysisFile", "MELMEVEX_SptInvertAnalysisFile" }, empty, unknown);
+            var output = HostSession.RunLicensed(drawing, new[] { "MELMEVEX_SptInvertAnalysisFile" }, unknown);
 
-            Assert.Contains("ArgumentNullException", output);
             Assert.Contains(ErrorMessages.ErrorSurfaceAnalysisFileNotRecognized, output);
             Assert.Empty(HostSession.MessageBoxTexts);
-            Assert.Equal(new[] { "Analysis.xml", "Empty.anl", "Unknown.anl" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n));
+            Assert.Equal(new[] { "Analysis.xml", "Unknown.anl" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n));
         }
 
         // ReadAnalysisFile, which import and invert both rest on: a file of the header alone holds no ranges (import

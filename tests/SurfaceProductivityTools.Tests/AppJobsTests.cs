@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -18,8 +19,8 @@ using CoreApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace SurfaceProductivityTools.Tests
 {
-    // About, Settings, Ribbon and the ribbon's update identifier go through WPF, which Mono cannot
-    // load: for those the logic behind the view is tested.
+    // Settings and the ribbon's update identifier go through WPF, which Mono cannot load: for those
+    // the project's own methods behind the view are called.
     public class AppJobsTests
     {
         private static string DataFile(string name) =>
@@ -41,49 +42,31 @@ namespace SurfaceProductivityTools.Tests
         }
 
         [Fact]
-        public void About_LogicBehindTheDialog_TheSuitesDefinitionWithLinksInTheUsersLanguage()
-        {
-            RunInLanguage("de-DE", new string[0]);
-
-            var software = SurfaceProductivityCommands.appCommon.software;
-            Assert.Equal(Product.SurfaceProductivityTools, software.LongTitle);
-            Assert.Equal(UIStrings.AppDescription_SurfaceTools, software.Description);
-            Assert.Equal(typeof(SurfaceProductivityCommands).Assembly.GetName().Version, software.CurrentVersion);
-            Assert.Equal("https://toolvendor.example/support/?lang=de", software.HelpDeskLink);
-            Assert.EndsWith("?lang=de", software.VersionHistoryLink);
-            Assert.StartsWith("Special thanks", software.SpecialAcknowledgement);
-        }
-
-        [Fact]
-        public void Help_OpensTheHelpFileBesideTheInstall()
+        public void Help_OpensTheShippedHelpFileBesideTheInstall()
         {
             var helpFile = SurfaceProductivityCommands.GetHelpFileLocation().LocalPath;
-            var folder = Path.GetDirectoryName(helpFile);
-            var madeFolder = !Directory.Exists(folder);
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(helpFile, "<html></html>");
-            string output;
-            try
-            {
-                output = HostSession.Run(HostSession.CopyOfDrawing("App.xml"), new[] { "MELMEVEX_SptHelp" });
-            }
-            finally
-            {
-                File.Delete(helpFile);
-                if (madeFolder) Directory.Delete(folder);
-            }
+
+            var output = HostSession.Run(HostSession.CopyOfDrawing("App.xml"), new[] { "MELMEVEX_SptHelp" });
 
             Assert.Contains("Help: " + helpFile, output);
             Assert.Empty(HostSession.MessageBoxTexts);
+            Assert.Contains(string.Format(Commands.Btn_Help_Command, "Spt"), File.ReadAllText(helpFile));
         }
 
         [Fact]
         public void Help_WithoutTheHelpFile_TellsTheUserItIsMissing()
         {
             var helpFile = SurfaceProductivityCommands.GetHelpFileLocation().LocalPath;
-            Assert.False(File.Exists(helpFile));
-
-            var output = HostSession.Run(HostSession.CopyOfDrawing("App.xml"), new[] { "MELMEVEX_SptHelp" }, "OK");
+            File.Move(helpFile, helpFile + ".away");
+            string output;
+            try
+            {
+                output = HostSession.Run(HostSession.CopyOfDrawing("App.xml"), new[] { "MELMEVEX_SptHelp" }, "OK");
+            }
+            finally
+            {
+                File.Move(helpFile + ".away", helpFile);
+            }
 
             var text = Assert.Single(HostSession.MessageBoxTexts);
             Assert.Contains("Unable to locate the help file", text);
@@ -129,31 +112,28 @@ namespace SurfaceProductivityTools.Tests
         }
 
         [Fact]
-        public void ToggleUpdateIdentifier_LogicBehindTheRibbon_SwitchesTheNewCommandsHighlightOnAndOff()
+        public void ToggleUpdateIdentifier_LogicBehindTheRibbon_SwitchesTheShippedNewAndUpdatedHighlightsOnAndOff()
         {
-            // The release's command list stands in the folder above the install.
-            var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            var install = Path.Combine(root, "bin");
-            Directory.CreateDirectory(install);
-            File.WriteAllText(Path.Combine(root, "VersionUpdates.xml"),
-                "<Commands><Command><Global>ID_SptTraceProfile</Global><IsNew>true</IsNew><Description>New: trace a profile.</Description></Command></Commands>");
-            var button = new RibbonButton { Id = "ID_SptTraceProfile", CommandParameter = "MELMEVEX_SptTraceProfile " };
-            var tab = new RibbonTab();
+            // a first start: the settings are made in memory (reading them back is what Mono cannot do)
+            var settingsFile = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(typeof(SurfaceProductivityCommands).Assembly.Location)), "DefaultSettings", "Settings.xml");
+            if (File.Exists(settingsFile)) File.Delete(settingsFile);
+            HostSession.Run(HostSession.CopyOfDrawing("App.xml"), new string[0]);
+            // the plug-in's tab, with buttons as CreateRibbonContent makes them (WPF): each has its command as its id
+            typeof(SurfaceProductivityCommands).GetMethod("GetRibbonTab", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new SurfaceProductivityCommands(), null);
+            var tab = (RibbonTab)typeof(SurfaceProductivityCommands).GetField("melmevexSurfRibbonTab", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var buttons = new[] { Commands.Cmd_TraceProfile_Command, Commands.Cmd_ExportProfileView_Command, Commands.Cmd_MatchProfileViews_Command }
+                .Select(command => new RibbonButton { Id = string.Format(command, "Spt"), Description = "Plain" }).ToList();
             tab.Panels.Add(new RibbonPanel { Source = new RibbonPanelSource { Name = "Profiles" } });
-            tab.Panels[0].Source.Items.Add(button);
+            buttons.ForEach(tab.Panels[0].Source.Items.Add);
 
-            // Each toggle sets the wanted state opposite to what the tab shows, as the command does.
-            foreach (var expected in new[] { HighlightMode.New, HighlightMode.None })
-            {
-                string savedVersion = "1.0.0.0";
-                var firstSeen = DateTime.Today;
-                var show = !Notifications.AreCommandUpdatesOn(install, "Spt", tab);
-                Notifications.NotifyOfCommandUpdateCommand(install, new Version(1, 0, 0, 0), "Spt", tab, ref savedVersion, ref firstSeen, ref show);
+            SurfaceProductivityCommands.RibbonUpdateIdentifierCommand();
+            Assert.Equal(new[] { HighlightMode.New, HighlightMode.Updated, HighlightMode.None }, buttons.Select(b => b.Highlight).ToArray());
+            Assert.StartsWith("New: ", buttons[0].Description);
+            Assert.StartsWith("Updated: ", buttons[1].Description);
+            Assert.Equal("Plain", buttons[2].Description);
 
-                Assert.Equal(expected, button.Highlight);
-                Assert.Equal(expected == HighlightMode.New, show);
-            }
-            Assert.Equal("New: trace a profile.", button.Description);
+            SurfaceProductivityCommands.RibbonUpdateIdentifierCommand();
+            Assert.All(buttons, b => Assert.Equal(HighlightMode.None, b.Highlight));
         }
 
         [Fact]

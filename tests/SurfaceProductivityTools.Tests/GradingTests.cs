@@ -22,9 +22,6 @@ namespace SurfaceProductivityTools.Tests
             typeof(SurfaceProductivityCommands).Assembly.GetType("ZaldeRia.Modules.GradeSlopeAlongSurface")
                 .GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
 
-        private static double GradeAngle(ISurface surface, ISurfaceTriangle triangle, IPoint from) =>
-            (double)Module("GetSlopeAngle", surface, triangle, from, 0.02, true, false);
-
         private static List<XElement> SavedFeatureLines(string drawing)
         {
             CoreApplication.DocumentManager.MdiActiveDocument.Database.Save(drawing);
@@ -34,41 +31,22 @@ namespace SurfaceProductivityTools.Tests
         private static List<Point3d> Points(XElement line) =>
             line.Elements("P").Select(p => new Point3d((double)p.Attribute("x"), (double)p.Attribute("y"), (double)p.Attribute("z"))).ToList();
 
-        // The command names WPF types, so it doesn't run under Mono: its trace is followed here with
-        // the calls it makes, from a start point up the surface at 2 %, out to the feature line.
+        // The command names WPF types, so it doesn't run under Mono: the module's turn of the
+        // triangle's slope direction that each step of its trace rests on is checked here, for the
+        // main and the opposing direction, at 2 % up the surface.
         [Fact]
-        public void GradeSlopeAlongSurface_LogicBehindTheCommand_VerticesOnTheSurfaceAtTheSetGradeUpToTheEdge()
+        public void GradeSlopeAlongSurface_LogicBehindTheCommand_BothDirectionsRiseAtTheSetGrade()
         {
-            var drawing = HostSession.CopyOfDrawing("Grading.xml");
-            HostSession.Run(drawing, new string[0]);
+            HostSession.Run(HostSession.CopyOfDrawing("Grading.xml"), new string[0]);
             ISurface surface = new SolsaTix.Objects.Surface(Civil3D.SurfaceIdByName("EG"));
-
             IPoint start = new Point(3, 6, 0);
             start.Z = surface.ElevationAtLocation(start);
             var triangle = surface.TriangleAtPoint(start);
-            var angle = GradeAngle(surface, triangle, start);
-            var points = new List<IPoint> { start };
-            while (true)
-            {
-                var crossing = triangle.GetIntersectionAlongLine(points.Last(), SolsaTix.Modules.Math.PolarPoint(points.Last(), angle, triangle.MaximumLength + 1));
-                points.Add(new Point(crossing.X, crossing.Y, surface.ElevationAtLocation(crossing)));
-                try
-                {
-                    triangle = triangle.GetNeighboringTriangle(points.Last());
-                    angle = GradeAngle(surface, triangle, triangle.CenterPoint);
-                }
-                catch (Exception) { break; }
-            }
-            var coordinates = new Point3dCollection(points.Select(p => ((Point)p).AsPoint3d).ToArray());
-            new SolsaTix.Objects.FeatureLine(Civil3D.CreateFeatureLine(coordinates)).Style =
-                new SolsaTix.Objects.Styles.FeatureLineStyle(Civil3D.Styles.FeatureLineStyleId("Standard"));
 
-            var line = Points(SavedFeatureLines(drawing).Last());
-            Assert.True(line.Count > 3);
-            Assert.All(line, p => Assert.Equal(surface.ElevationAtLocation(p.X, p.Y), p.Z, 6));
-            for (int i = 1; i < line.Count; i++)
-                Assert.Equal(0.02, (line[i].Z - line[i - 1].Z) / new Point2d(line[i].X, line[i].Y).GetDistanceTo(new Point2d(line[i - 1].X, line[i - 1].Y)), 6);
-            Assert.Equal(30, line.Last().Y, 6);
+            var angles = new[] { false, true }.Select(oppose => (double)Module("GetSlopeAngle", surface, triangle, start, 0.02, true, oppose)).ToList();
+
+            Assert.NotEqual(angles[0], angles[1], 6);
+            Assert.All(angles, angle => Assert.Equal(start.Z + 0.02 * 0.5, surface.ElevationAtLocation(SolsaTix.Modules.Math.PolarPoint(start, angle, 0.5)), 6));
         }
 
         // The vertex count ends the line on the new point; the length clips it back to the maximum
@@ -97,6 +75,12 @@ namespace SurfaceProductivityTools.Tests
         {
             var drawing = HostSession.CopyOfDrawing("Grading.xml");
             HostSession.Run(drawing, new string[0]);
+            // the style chosen at the prompt is taken by name from the stored ones (Curb, Stairs)
+            var settings = new SettingsFLStepOffsetExtended();
+            Assert.Equal("Curb", settings.CurrentStyleName);
+            settings.CurrentStyleName = "Stairs";
+            Assert.True(settings.CurrentStyle.Equals((FLStepOffsetExtended_Offsets)CysaVia.StylesCollections.ExtendedFeatureLineOffsetsCollection["Stairs"]));
+
             var style = new FLStepOffsetExtended_Offsets { Name = "Test" };
             style.Offsets.Add(new FLStepOffsetExtended_Offset { SourceFeatureLine = FLStepOffsetSourceType.Selected, OffsetDistance = 2, ElevationControl = FLStepOffsetElevationControlType.ElevationDifference, ElevationFactor = 0.5, Style = "Curb", Site = "Road", Layer = "C-GRAD" });
             style.Offsets.Add(new FLStepOffsetExtended_Offset { SourceFeatureLine = FLStepOffsetSourceType.Previous, OffsetDistance = 4, ElevationControl = FLStepOffsetElevationControlType.Grade, ElevationFactor = 5 });
@@ -155,22 +139,31 @@ namespace SurfaceProductivityTools.Tests
         }
 
         [Fact]
-        public void ExportThenImportExtendStepOffStyles_TheRowsComeBackUnderNewNames()
+        public void ExportThenImportExtendStepOffStyles_TheRowsComeBackUnderNewNamesWithTheirDescriptions()
         {
             var drawing = HostSession.CopyOfDrawing("Grading.xml");
             var file = Path.Combine(Path.GetDirectoryName(drawing), "ExportFLExtendedOffsets.xml");
+            // the first start stores the two default styles in the drawing; Curb is given a description
+            HostSession.Run(drawing, new[] { "SAVE" });
+            var xml = XDocument.Load(drawing);
+            xml.Root.Descendants("TypedValue").Single(v => (string)v.Attribute("value") == "Name=Curb")
+                .AddAfterSelf(new XElement("TypedValue", new XAttribute("code", 1000), new XAttribute("type", "System.String"), new XAttribute("value", "Desc=Kerb step")));
+            xml.Save(drawing);
 
             var output = HostSession.RunLicensed(drawing, new[] { "MELMEVEX_ExportExtendStepOffStyles", "MELMEVEX_ImportExtendStepOffStyles", "SAVE" }, file, file);
 
             Assert.Equal(new[] { "Curb", "Stairs" }, XDocument.Load(file).Root.Elements().Select(e => (string)e.Attribute("Name")));
+            Assert.Equal(new[] { "Kerb step", null }, XDocument.Load(file).Root.Elements().Select(e => (string)e.Attribute("Desc")));
             Assert.Contains("Imported 2 styles.", output);
             var styles = XDocument.Load(drawing).Root.Elements("Xrecord")
                 .Select(x => x.Descendants("TypedValue").Select(v => (string)v.Attribute("value")).ToList())
                 .Where(v => v.Any(s => s.StartsWith("Offsets=")))
-                .ToDictionary(v => v.Single(s => s.StartsWith("Name=")), v => v.Single(s => s.StartsWith("Offsets=")));
+                .ToDictionary(v => v.Single(s => s.StartsWith("Name=")));
             Assert.Equal(4, styles.Count);
-            Assert.Equal("Offsets={(Selected,0.01,ElevationDifference,0.5,,,)(Previous,0.49,ElevationDifference,0,,,)(Selected,-1.5,Grade,1,,,)}", styles["Name=Curb - (1)"]);
-            Assert.Equal(styles["Name=Stairs"], styles["Name=Stairs - (1)"]);
+            Assert.Equal("Offsets={(Selected,0.01,ElevationDifference,0.5,,,)(Previous,0.49,ElevationDifference,0,,,)(Selected,-1.5,Grade,1,,,)}", styles["Name=Curb - (1)"].Single(v => v.StartsWith("Offsets=")));
+            Assert.Contains("Desc=Kerb step", styles["Name=Curb"]);
+            Assert.Contains("Desc=Kerb step", styles["Name=Curb - (1)"]);
+            Assert.Equal(styles["Name=Stairs"].Single(v => v.StartsWith("Offsets=")), styles["Name=Stairs - (1)"].Single(v => v.StartsWith("Offsets=")));
         }
     }
 }

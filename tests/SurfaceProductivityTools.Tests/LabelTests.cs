@@ -160,15 +160,25 @@ namespace SurfaceProductivityTools.Tests
         // Labels.xml also holds a feature line offsets preset ("Curb") in the plug-in's dictionary: it is no
         // statistics label style.
         [Fact]
-        public void SurfaceStatisticsStyles_ExportThenImport_AddsTheSameStylesUnderNewNames()
+        public void SurfaceStatisticsStyles_ExportThenImport_AddsTheSameStylesUnderNewNames_EachVolumeFlagByItsOwnName()
         {
             var drawing = HostSession.CopyOfDrawing("Labels.xml");
             var file = Path.Combine(Path.GetDirectoryName(drawing), "ExportSurfStatLabels.xml");
+            // a first export stores the default styles in the drawing; the volume style then shows the adjusted volumes only
+            HostSession.RunLicensed(drawing, new[] { "MELMEVEX_ExportSurfaceStatisticsStyles", "SAVE" }, file + ".first");
+            var xml = XDocument.Load(drawing);
+            xml.Root.Elements("Xrecord").Single(x => x.Descendants("TypedValue").Any(v => (string)v.Attribute("value") == "Name=Mtext - Tin Volume"))
+                .Descendants("TypedValue").Single(v => ((string)v.Attribute("value")).StartsWith("Contents="))
+                .SetAttributeValue("value", "Contents=ShowCutVolAdj,ShowFillVolAdj,ShowNetVolAdj");
+            xml.Save(drawing);
 
             var output = HostSession.RunLicensed(drawing, new[] { "MELMEVEX_ExportSurfaceStatisticsStyles", "MELMEVEX_ImportSurfaceStatisticsStyles", "SAVE" }, file, file);
 
-            Assert.Equal(new[] { "Mtext - All Surface Coords", "Mtext - Tin Surface", "Mtext - Tin Volume" },
-                XDocument.Load(file).Root.Elements().Select(e => (string)e.Attribute("Name")));
+            var exported = XDocument.Load(file).Root.Elements().ToList();
+            Assert.Equal(new[] { "Mtext - All Surface Coords", "Mtext - Tin Surface", "Mtext - Tin Volume" }, exported.Select(e => (string)e.Attribute("Name")));
+            // a flag that is off is left out
+            Assert.Equal(new[] { "ShowCutVolAdj", "ShowFillVolAdj", "ShowNetVolAdj" },
+                exported[2].Attributes().Select(a => a.Name.LocalName).Where(n => n.Contains("Vol")));
             Assert.Contains("Imported 3 styles.", output);
             var styles = XDocument.Load(drawing).Root.Elements("Xrecord").Where(x => x.Descendants("TypedValue").Any(v => ((string)v.Attribute("value")).StartsWith("AppliesTo=")))
                 .Select(x => x.Descendants("TypedValue").Select(v => (string)v.Attribute("value")).Where(v => !v.StartsWith("ID=")).ToList()).ToList();
@@ -177,6 +187,8 @@ namespace SurfaceProductivityTools.Tests
             var copy = styles.Single(s => s.Contains("Name=Mtext - Tin Surface - (1)"));
             Assert.Contains("Style=Standard", original);
             Assert.Equal(original.Skip(1), copy.Skip(1));
+            var volumeContents = styles.Single(s => s.Contains("Name=Mtext - Tin Volume - (1)")).Single(v => v.StartsWith("Contents=")).Split('=', ',');
+            Assert.Equal(new[] { "ShowCutVolAdj", "ShowFillVolAdj", "ShowNetVolAdj" }, volumeContents.Where(n => n.Contains("Vol")));
         }
     }
 }

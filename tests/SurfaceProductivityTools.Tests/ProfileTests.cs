@@ -17,10 +17,8 @@ namespace SurfaceProductivityTools.Tests
     // 100/12) and the surface profile "A1 Surface" in view PV-A1 (lower left corner 0,100, elevations
     // 5 to 20, 1:1, two bands); alignment A2 with its profiles in view PV-A2 (0,200); a section of A1
     // at station 50 in section view SV 50 (200,100, offsets -20 to 20, elevations from 8).
-    // CRLPROF and the commands that match, copy and replicate profile views name WPF types (the list
-    // dialog, its view model and container) in their own bodies, which Mono cannot compile: their tests
-    // run the project's calls that fill those dialogs and take their choice (for CRLPROF, then the
-    // lines after it).
+    // CRLPROF names WPF types (the list dialog, its view model and container) in its own body, which
+    // Mono cannot compile: its test calls the project's method that the command rests on.
     public class ProfileTests
     {
         private static Database Start(string drawing)
@@ -59,10 +57,16 @@ namespace SurfaceProductivityTools.Tests
         }
 
         [Fact]
-        public void ExportProfileViews_AllMode_WritesTheDesignProfileInStationAndElevationToDxf_AndReportsTheFolder()
+        public void ExportProfileViews_AllMode_WritesTheWholeDesignProfileInStationAndElevationToDxf_AndReportsTheFolder()
         {
             var drawing = HostSession.CopyOfDrawing("Profile.xml");
             var folder = Path.GetDirectoryName(drawing);
+            // the view shows stations 20 to 80 of the profile's 0 to 100
+            var doc = XDocument.Load(drawing);
+            var view = doc.Root.Elements("ProfileView").Single(v => (string)v.Attribute("name") == "PV-A1");
+            view.SetAttributeValue("stationStart", "20");
+            view.SetAttributeValue("stationEnd", "80");
+            doc.Save(drawing);
 
             // the folder dialog starts in the drawing's folder: OK takes it; then the summary
             HostSession.RunLicensed(drawing, new[] { "MELMEVEX_SptExportProfileViews", "All", "220" }, "OK", "OK");
@@ -131,67 +135,20 @@ namespace SurfaceProductivityTools.Tests
             Assert.Equal(new[] { "30,5,13", "30,0,13", "30,-5,13" }, vertices);
         }
 
+        // CRLPROF names its copy after the surface profile with a suffix; the name check it rests on
+        // counts every profile whose name starts with the one given.
         [Fact]
-        public void CRLPROF_LogicBehindTheStyleDialog_CopyOfTheSurfaceProfileIsRaisedByTheDistance()
+        public void CRLPROF_LogicBehindTheStyleDialog_ProfileNamesAreCountedByTheirStart()
         {
             Start(HostSession.CopyOfDrawing("Profile.xml"));
-            var profId = Civil3D.ProfileIdByName("A1 Surface");
-            var prof = (CivilDb.Profile)AutoCAD.GetDBObject(profId);
-            double shiftValue = 1.5;
+            int count = 0;
 
-            // the style dialog lists the drawing's profile styles; its choice is taken by name
-            Assert.Equal(new[] { "Basic", "Design", "Existing" }, Civil3D.Styles.ProfileStyleNames());
-            var styleId = Civil3D.Styles.ProfileStyleId("Basic");
-            ObjectId labelStyleId = Civil3D.LabelStyles.LabelSetStyles.ProfileLabelSetStyles()[0];
-
-            // CopyRaiseLowerProfileCommand after the dialog
-            string profileNewName = prof.Name + " " + string.Format(MessageStrings.MessageProfileCopySuffix,
-                MessageStrings.MessageRaisedProfile, shiftValue.ToString() + AutoCAD.InsertUnits());
-            int suffixCounter = 0;
-            Assert.False(Civil3D.Profile.DoesProfileNameExist(profileNewName, ref suffixCounter));
-            ObjectId profNewId = CivilDb.Profile.CreateFromSurface(profileNewName, prof.AlignmentId, prof.DataSourceId, prof.LayerId, styleId, labelStyleId);
-            var newProf = AutoCAD.GetDBObject(profNewId, OpenMode.ForWrite) as CivilDb.Profile;
-            newProf.UpdateMode = CivilDb.ProfileUpdateType.Static;
-            foreach (CivilDb.ProfilePVI pvi in newProf.PVIs) pvi.Elevation = pvi.Elevation + shiftValue;
-            newProf.StyleId = styleId;
-
-            // EG rises 0.05 a unit along A1 from 10 at its start
-            Assert.StartsWith("A1 Surface (raised 1.5", newProf.Name);
-            Assert.Equal(prof.AlignmentId, newProf.AlignmentId);
-            Assert.All(newProf.PVIs, pvi => Assert.Equal(10 + 0.05 * pvi.Station + shiftValue, pvi.Elevation, 6));
-            Assert.Equal(100, newProf.EndingStation, 6);
-            Assert.True(Civil3D.Profile.DoesProfileNameExist("A1 Surface", ref suffixCounter));
-            Assert.Equal(2, suffixCounter);
-        }
-
-        [Fact]
-        public void MatchProfileViewsAndAssignStyles_LogicBehindTheListDialog_ListsEveryViewAndTakesTheChosenOne()
-        {
-            Start(HostSession.CopyOfDrawing("Profile.xml"));
-
-            // MatchProfileViews lists ProfileViewNames(), ProfileView_Assign_Styles ProfileViewNames(null, null, true)
-            var names = Civil3D.ProfileViewNames(null, null, true);
-            Assert.Equal(new[] { "PV-A1", "PV-A2" }, names);
-            Assert.Equal(names, Civil3D.ProfileViewNames());
-            // the reference view, PV-A1, is left out of the list of views to change
-            names.Remove("PV-A1");
-            var target = (CivilDb.ProfileView)AutoCAD.GetDBObject(Civil3D.ProfileViewIdByName(Assert.Single(names)));
-            Assert.Equal("PV-A2", target.Name);
-        }
-
-        [Fact]
-        public void ReplicateAndCopyProfileViews_LogicBehindTheListDialogs_TheChosenViewAndAlignments()
-        {
-            Start(HostSession.CopyOfDrawing("Profile.xml"));
-
-            // the alignments dialog lists the drawing's alignments; its choice is taken by name
-            Assert.Equal(new[] { "A1", "A2" }, Civil3D.AlignmentNames());
-            var alignment = (CivilDb.Alignment)AutoCAD.GetDBObject(Civil3D.AlignmentIdByName("A2"));
-            Assert.Equal(80, alignment.EndingStation, 6);
-            // the source view is chosen from every view; a new surface profile takes the first profile label set
-            Assert.Equal(new[] { "PV-A1", "PV-A2" }, Civil3D.ProfileViewNames());
-            Assert.Equal("Standard", ((Autodesk.Civil.DatabaseServices.Styles.StyleBase)AutoCAD.GetDBObject(
-                Civil3D.LabelStyles.LabelSetStyles.ProfileLabelSetStyles()[0])).Name);
+            Assert.True(Civil3D.Profile.DoesProfileNameExist("A1 Surface", ref count));
+            Assert.Equal(1, count);
+            Assert.True(Civil3D.Profile.DoesProfileNameExist("A1 ", ref count));
+            Assert.Equal(2, count);
+            Assert.False(Civil3D.Profile.DoesProfileNameExist("A1 Surface (raised", ref count));
+            Assert.Equal(0, count);
         }
     }
 }

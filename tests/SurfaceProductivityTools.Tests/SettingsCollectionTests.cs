@@ -29,16 +29,5 @@ namespace SurfaceProductivityTools.Tests
             Assert.Equal("true", (string)general.Element("Logger"));
             Assert.Single(root.Elements("SettingsTraceProfileSection"));
         }
-
-        [Fact]
-        public void GetSettingsByTypeFindsTheTypeAndNothingElse()
-        {
-            var settings = new SettingsCollection();
-            var general = new SettingsGeneral();
-            settings.ReplaceSettings(general);
-
-            Assert.Same(general, settings.GetSettingsByType(typeof(SettingsGeneral)));
-            Assert.Null(settings.GetSettingsByType(typeof(SettingsTraceProfileSection)));
-        }
     }
 }

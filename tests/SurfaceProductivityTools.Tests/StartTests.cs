@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using Autodesk.AutoCAD.Runtime;
 using FlexLicense;
 using Xunit;
@@ -55,7 +54,7 @@ namespace SurfaceProductivityTools.Tests
 
             Assert.DoesNotContain(CalviVex.Localization.PromptStrings.PromptSelectSurfaceSingle.Trim(), output);
             Assert.False(FlexAppProgram.allow);
-            Assert.Matches(new Regex("-5"), FlexAppProgram.flexMsg);
+            Assert.Contains(FlexAppProgram.flexMsg, Assert.Single(HostSession.MessageBoxTexts));
         }
     }
 }
