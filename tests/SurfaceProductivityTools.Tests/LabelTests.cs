@@ -34,10 +34,9 @@ namespace SurfaceProductivityTools.Tests
             return obj;
         }
 
-        // The export and import dialogs are WPF: their commands stop here when Mono loads them. The test runs what
-        // the commands do behind them: the export gathers each surface's labels (Reference mode) and writes them
-        // with SurfaceLabels.WriteLabelFile; the import reads the file, places each label whose point is on the
-        // chosen surface and sends the others to the report.
+        // The export and import dialogs are WPF: their commands stop here when Mono loads them. The test calls
+        // what the commands call behind them: SurfaceLabels.WriteLabelFile and ReadLabelFile, the surface's check
+        // that a label's point is on it (else the label goes to the report), and each row's label Create.
         [Fact]
         public void ExportThenImportLabels_LogicBehindTheDialogs_SameLabelsOnAnotherSurface_OffSurfaceToTheReport()
         {
@@ -47,31 +46,23 @@ namespace SurfaceProductivityTools.Tests
 
             var eg = Civil3D.SurfaceByName("EG", false);
             var labels = new ZaldeRia.Objects.SurfaceLabels();
-            foreach (var label in eg.ElevationLabels) labels.SurfaceElevationLabels.Add((SolsaTix.Objects.Labels.SurfaceElevationLabel)label);
-            foreach (var label in eg.SlopeLabels) labels.SurfaceSlopeLabels.Add((SolsaTix.Objects.Labels.SurfaceSlopeLabel)label);
-            foreach (var label in eg.ContourLabelGroups) labels.SurfaceContourLabelsGroup.Add((SolsaTix.Objects.Labels.SurfaceContourLabelGroup)label);
+            labels.SurfaceElevationLabels.AddRange(eg.ElevationLabels.Cast<SolsaTix.Objects.Labels.SurfaceElevationLabel>());
+            labels.SurfaceSlopeLabels.AddRange(eg.SlopeLabels.Cast<SolsaTix.Objects.Labels.SurfaceSlopeLabel>());
+            labels.SurfaceContourLabelsGroup.AddRange(eg.ContourLabelGroups.Cast<SolsaTix.Objects.Labels.SurfaceContourLabelGroup>());
             Assert.True((bool)Module("ZaldeRia.Modules.SurfaceLabels", "WriteLabelFile", file, labels));
 
             var read = (ZaldeRia.Objects.SurfaceLabels)Module("ZaldeRia.Modules.SurfaceLabels", "ReadLabelFile", file);
             Assert.Equal(4, read.Count);
             var fg = (SolsaTix.Objects.Surface)Civil3D.SurfaceByName("FG", false);
-            var offSurface = 0;
-            foreach (var label in read.SurfaceElevationLabels)
-            {
-                var row = new BridaLor.ViewModels.VmImportElevationLabel(label);
-                if (fg.PointIsOnSurface(row.InsertionLocation)) Assert.True(row.OriginalLabel.Create(fg));
-                else offSurface++;
-            }
-            foreach (var label in read.SurfaceSlopeLabels)
-            {
-                var row = new BridaLor.ViewModels.VmImportSlopeLabel(label);
-                Assert.True(fg.PointIsOnSurface(row.Point1));
-                Assert.True(row.OriginalLabel.Create(fg));
-            }
-            foreach (var label in read.SurfaceContourLabelsGroup)
-                Assert.True(new BridaLor.ViewModels.VmImportContourGroup(label).OriginalLabel.Create(fg));
+            var spots = read.SurfaceElevationLabels.Select(label => new BridaLor.ViewModels.VmImportElevationLabel(label)).ToList();
+            Assert.Equal(new[] { true, false }, spots.Select(row => fg.PointIsOnSurface(row.InsertionLocation)));
+            var slopeRow = new BridaLor.ViewModels.VmImportSlopeLabel(Assert.Single(read.SurfaceSlopeLabels));
+            Assert.True(fg.PointIsOnSurface(slopeRow.Point1));
 
-            Assert.Equal(1, offSurface);
+            Assert.True(spots[0].OriginalLabel.Create(fg));
+            Assert.True(slopeRow.OriginalLabel.Create(fg));
+            Assert.True(new BridaLor.ViewModels.VmImportContourGroup(Assert.Single(read.SurfaceContourLabelsGroup)).OriginalLabel.Create(fg));
+
             var spot = Assert.Single(CivilElevationLabel.GetAvailableSurfaceElevationLabelIds(fg.ObjectId).Cast<ObjectId>().Select(Open<CivilElevationLabel>));
             Assert.Equal(new Point2d(5, 5), spot.Location);
             Assert.Equal("Spot Large", spot.StyleName);
