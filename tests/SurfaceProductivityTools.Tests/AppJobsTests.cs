@@ -115,8 +115,7 @@ namespace SurfaceProductivityTools.Tests
         public void ToggleUpdateIdentifier_LogicBehindTheRibbon_SwitchesTheShippedNewAndUpdatedHighlightsOnAndOff()
         {
             // a first start: the settings are made in memory (reading them back is what Mono cannot do)
-            var settingsFile = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(typeof(SurfaceProductivityCommands).Assembly.Location)), "DefaultSettings", "Settings.xml");
-            if (File.Exists(settingsFile)) File.Delete(settingsFile);
+            if (File.Exists(StartTests.SettingsFile)) File.Delete(StartTests.SettingsFile);
             HostSession.Run(HostSession.CopyOfDrawing("App.xml"), new string[0]);
             // the plug-in's tab, with buttons as CreateRibbonContent makes them (WPF): each has its command as its id
             typeof(SurfaceProductivityCommands).GetMethod("GetRibbonTab", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new SurfaceProductivityCommands(), null);

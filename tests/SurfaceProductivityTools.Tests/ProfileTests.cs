@@ -4,12 +4,9 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using Autodesk.AutoCAD.DatabaseServices;
 using CalviVex.Localization;
 using SolsaTix.Classes;
 using Xunit;
-using CivilDb = Autodesk.Civil.DatabaseServices;
-using CoreApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace SurfaceProductivityTools.Tests
 {
@@ -21,11 +18,7 @@ namespace SurfaceProductivityTools.Tests
     // Mono cannot compile: its test calls the project's method that the command rests on.
     public class ProfileTests
     {
-        private static Database Start(string drawing)
-        {
-            HostSession.Run(drawing, new string[0]);
-            return CoreApplication.DocumentManager.MdiActiveDocument.Database;
-        }
+        private static void Start(string drawing) => HostSession.Run(drawing, new string[0]);
 
         private static double Num(XElement e, string name) => double.Parse((string)e.Attribute(name), CultureInfo.InvariantCulture);
 

@@ -10,7 +10,8 @@ namespace SurfaceProductivityTools.Tests
 {
     public class StartTests
     {
-        private static string SettingsFile => Path.Combine(
+        /// <summary>The default settings file the plug-in writes on its first start.</summary>
+        internal static string SettingsFile => Path.Combine(
             Path.GetDirectoryName(Path.GetDirectoryName(typeof(SurfaceProductivityCommands).Assembly.Location)), "DefaultSettings", "Settings.xml");
 
         [Fact]

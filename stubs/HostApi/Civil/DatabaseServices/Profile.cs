@@ -224,18 +224,22 @@ namespace Autodesk.Civil.DatabaseServices
         {
             x = Location.X + (station - StationStart);
             y = Location.Y + (elevation - ElevationMin) * Exaggeration;
-            return station >= StationStart - 1e-9 && station <= StationEnd + 1e-9 && elevation >= ElevationMin - 1e-9 && elevation <= ElevationMax + 1e-9;
+            return InGraph(station, elevation);
         }
 
         public bool FindStationAndElevationAtXY(double x, double y, ref double station, ref double elevation)
         {
             double s = StationStart + (x - Location.X);
             double e = ElevationMin + (y - Location.Y) / Exaggeration;
-            if (s < StationStart - 1e-9 || s > StationEnd + 1e-9 || e < ElevationMin - 1e-9 || e > ElevationMax + 1e-9) return false;
+            if (!InGraph(s, e)) return false;
             station = s;
             elevation = e;
             return true;
         }
+
+        /// <summary>Whether a station and elevation lie within the view's graph.</summary>
+        private bool InGraph(double station, double elevation) =>
+            station >= StationStart - 1e-9 && station <= StationEnd + 1e-9 && elevation >= ElevationMin - 1e-9 && elevation <= ElevationMax + 1e-9;
 
         protected internal override void WriteXml(XElement e)
         {
