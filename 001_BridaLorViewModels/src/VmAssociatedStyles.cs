@@ -222,7 +222,7 @@ namespace BridaLor.ViewModels
         /// <summary>
         /// Starting folder; the constructor replaces it with the settings storage folder.
         /// </summary>
-        private string _standardsFileLocation = Path.Combine(Globals.Application.AppData.AppPath, "Associated Styles");
+        private string _standardsFileLocation = Globals.Application != null ? Path.Combine(Globals.Application.AppData.AppPath, "Associated Styles") : null;
         private ListItem _noSavedSettings = new ListItem("<" + UIStrings.ListItemNoSavedSettings + ">");
         private string _selectedSettingsFile;
         private AssociatedStyles _styleSettings;
