@@ -122,9 +122,10 @@ namespace BridaLor.ViewModels
                                     }
                                 }
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
-                                
+                                System.Windows.MessageBox.Show((Window)x, ex.Message, UIStrings.WindowTitleSaveFileAs, MessageBoxButton.OK, MessageBoxImage.Error);
+                                return;
                             }
 
                             ((Window)x).DialogResult = true;
