@@ -347,6 +347,7 @@ namespace BridaLor.ViewModels
                                     {
                                         if(lbSurfaces.SelectedItems.Count > 0)
                                         {
+                                            SelectedSurfaces = new List<ISurface>();
                                             foreach (ListItem lItem in lbSurfaces.SelectedItems)
                                             {
                                                 // When referenced surfaces are shown, both lists are
@@ -373,7 +374,7 @@ namespace BridaLor.ViewModels
                                             // With no surface picked, the export covers every
                                             // surface of the drawing. Referenced surfaces are not
                                             // part of this default, even when they are listed.
-                                            SelectedSurfaces = Surfaces;
+                                            SelectedSurfaces = new List<ISurface>(Surfaces);
                                         }                                      
                                     }
 
