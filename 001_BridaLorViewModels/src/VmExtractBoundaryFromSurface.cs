@@ -273,12 +273,9 @@ namespace BridaLor.ViewModels
 
                                                  foreach ( ListItem surfItem in listBoxSurfaces.SelectedItems )
                                                  {
-                                                     // The surface is matched by checking that the list
-                                                     // text contains its name, and the first match wins.
-                                                     // If one surface name is part of another, e.g. "Top"
-                                                     // inside "Top2", the picked item can resolve to the
-                                                     // earlier surface in the drawing.
-                                                     SelectedSurfaces.Add( _surfacesInDrawing.First( s => surfItem.Text.Contains( s.Name ) ) );
+                                                     // The surface is matched by rebuilding its list
+                                                     // text and comparing it whole, and the first match wins.
+                                                     SelectedSurfaces.Add( _surfacesInDrawing.First( s => surfItem.Text == string.Format( UIStrings.ListItemSurfaceWithMinMaxElevations, s.Name, s.MinElevation, s.MaxElevation ) ) );
                                                  }
                                                  
                                                  // find the radio buttons and combo box of the layer options

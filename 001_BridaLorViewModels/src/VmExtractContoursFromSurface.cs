@@ -350,7 +350,7 @@ namespace BridaLor.ViewModels
                                                          
                                                          foreach ( ListItem surfItem in listBoxSurfaces.SelectedItems )
                                                          {
-                                                             SelectedSurfaces.Add( _surfacesInDrawing.First( s => surfItem.Text.Contains( s.Name ) ) );
+                                                             SelectedSurfaces.Add( _surfacesInDrawing.First( s => surfItem.Text == string.Format( UIStrings.ListItemSurfaceWithMinMaxElevations, s.Name, s.MinElevation, s.MaxElevation ) ) );
                                                          }
 
                                                          var listBoxElevations = userControl.FindName( "lbElevations" ) as ListBox;
