@@ -209,8 +209,8 @@ namespace BridaLor.ViewModels
 
         /// <summary>
         /// Records a pending edit under a key, which defaults to the calling member's name. A
-        /// second call with a key that is already present removes that entry, and so does a null
-        /// value. Two calls under one key therefore cancel out. While the constructors run,
+        /// second call with a key that is already present replaces that entry's value, and a null
+        /// value removes the entry. While the constructors run,
         /// _isLoading makes this a no-op, so building the dialog never counts as an edit.
         /// </summary>
         private void TrackStyleChange([CallerMemberName] string propertyName = "", object value = null)
@@ -220,10 +220,10 @@ namespace BridaLor.ViewModels
                 return;
             }
 
-            if (StyleChanges.ContainsKey(propertyName) || value == null)
+            if (value == null)
                 StyleChanges.Remove(propertyName);
             else
-                StyleChanges.Add(propertyName, value);
+                StyleChanges[propertyName] = value;
         }
 
         private void ClearTracking()
@@ -376,8 +376,8 @@ namespace BridaLor.ViewModels
                         if (result == MelmevexMessageBox.MelmevexMessageBoxResults.Yes)
                         {
                             // The loop runs backwards and replaces every entry with the same name,
-                            // so duplicates are all overwritten. This branch does not change the
-                            // current selection.
+                            // so duplicates are all overwritten. If the current set is replaced,
+                            // the current selection moves to the imported set.
                             for (var i = _offsetCol.Count - 1; i >= 0; i--)
                             {
                                 if (_offsetCol[i].Name == settingsOffsets.Name)
@@ -385,6 +385,8 @@ namespace BridaLor.ViewModels
                                     _offsetCol[i] = settingsOffsets;
                                 }
                             }
+                            if (_currentOffsetsData != null && _currentOffsetsData.Name == settingsOffsets.Name)
+                                ExtendedOffsetSettings = settingsOffsets;
                             TrackStyleChange(nameof(ImportOffsetData), settingsOffsets);
                         }
                         else
@@ -453,7 +455,7 @@ namespace BridaLor.ViewModels
                 if (OffsetStandardsFiles.Count > 0)
                     SelectedStandardsFile = OffsetStandardsFiles[0].Text;
 
-                TrackStyleChange(nameof(AddOffsetData), _currentOffsetsData);
+                TrackStyleChange(nameof(RemoveOffsetData), _currentOffsetsData);
             }
         }
 
@@ -667,10 +669,9 @@ namespace BridaLor.ViewModels
                                 for (var i = dg.SelectedItems.Count-1; i >=0; i--)
                                     viewModel.StepOffsetRows.Remove((VmFLStepOffsetRow)dg.SelectedItems[i]);
 
-                                // No value is passed here, so the key is removed rather than
-                                // added. If no earlier remove was recorded, no pending edit is
-                                // tracked.
-                                TrackStyleChange(nameof(CommandRemove));
+                                // The rows collection is passed as the value, so the removal is
+                                // tracked as a pending edit.
+                                TrackStyleChange(nameof(CommandRemove), _offsetRows);
                             }
                         }
                     });
