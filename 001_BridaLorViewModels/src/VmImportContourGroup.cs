@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using LorroRen.Interfaces;
 using LorroRen.Interfaces.Labels;
 using LorroRen.Interfaces.Styles;
@@ -120,11 +121,11 @@ namespace BridaLor.ViewModels
             for (int i = 1; i < strings.Length; i++)
             {
                 var bits = strings[i].Split(",".ToCharArray());
-                var x = Double.Parse(bits[0]);
-                var y = Double.Parse(bits[1]);
+                var x = Double.Parse(bits[0], CultureInfo.InvariantCulture);
+                var y = Double.Parse(bits[1], CultureInfo.InvariantCulture);
                 var z = 0.0;
                 if (bits.Length == 3)
-                    z = Double.Parse(bits[2]);
+                    z = Double.Parse(bits[2], CultureInfo.InvariantCulture);
 
                 IPoint point = new Objects.Point(x, y, z);
                 Points.Add(point);

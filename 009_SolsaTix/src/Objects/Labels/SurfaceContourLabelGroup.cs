@@ -397,7 +397,7 @@ namespace SolsaTix.Objects.Labels
             // and rebuilds the list.
             for(var i = 0; i < Points.Count; i++)
             {
-                builder += Points[i].X.ToString() + "," + Points[i].Y.ToString();
+                builder += Points[i].X.ToString(CultureInfo.InvariantCulture) + "," + Points[i].Y.ToString(CultureInfo.InvariantCulture);
                 if(i < Points.Count - 1) { builder += "|"; }
             }
             return builder;
