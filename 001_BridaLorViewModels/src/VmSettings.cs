@@ -358,10 +358,10 @@ namespace BridaLor.ViewModels
                 saveFileDialog1.FileName = _settingsCollection.FileName;
             }
 
-            saveFileDialog1.ShowDialog();
-            // Only a non-empty name triggers a write; because FileName is pre-filled, it can still
-            // be set after a cancel.
-            if (saveFileDialog1.FileName != "")
+            var saveResult = saveFileDialog1.ShowDialog();
+            // Only an OK result with a non-empty name triggers a write; because FileName is
+            // pre-filled, it can still be set after a cancel.
+            if (saveResult == System.Windows.Forms.DialogResult.OK && saveFileDialog1.FileName != "")
             {
                 SettingsCollection.WriteSettingsFile(saveFileDialog1.FileName);
             }
@@ -390,11 +390,11 @@ namespace BridaLor.ViewModels
                 openFileDialog1.FileName = _settingsCollection.FileName;
             }
 
-            openFileDialog1.ShowDialog();
-            // Requires the file to exist and the dialog container as parameter; the first child of
-            // the content grid is then swapped for a new tab control built on the reloaded
-            // settings.
-            if (System.IO.File.Exists(openFileDialog1.FileName) && x != null)
+            var openResult = openFileDialog1.ShowDialog();
+            // Requires an OK result, the file to exist and the dialog container as parameter; the
+            // first child of the content grid is then swapped for a new tab control built on the
+            // reloaded settings.
+            if (openResult == System.Windows.Forms.DialogResult.OK && System.IO.File.Exists(openFileDialog1.FileName) && x != null)
             {
                 SettingsCollection.ReadSettingsFile(openFileDialog1.FileName);
                 var dlgContainer = x as Dlg_Container;
