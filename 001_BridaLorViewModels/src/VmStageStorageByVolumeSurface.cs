@@ -374,6 +374,8 @@ namespace BridaLor.ViewModels
             TriggerChanged(nameof(ReportCutVolumeIndex));
             TriggerChanged(nameof(ReportFillVolumeIndex));
             TriggerChanged(nameof(ReportIncrementIndex));
+            TriggerChanged(nameof(ReportCutVolumeCumulativeIndex));
+            TriggerChanged(nameof(ReportFillVolumeCumulativeIndex));
         }
 
         public ICommand CommandSelectPolyline
