@@ -497,8 +497,8 @@ namespace BridaLor.ViewModels
         private ICommand _trainingClick;
 
         /// <summary>
-        /// Opens the video link with the default handler, retrying with the browser executable if
-        /// that start throws.
+        /// Opens the video link with the default handler, retrying once with shell execution
+        /// requested explicitly if that start throws; a failure there is ignored.
         /// </summary>
         public ICommand TrainingClick => _trainingClick ?? (_trainingClick = new RelayCommand(x =>
         {
@@ -511,7 +511,13 @@ namespace BridaLor.ViewModels
                 }
                 catch
                 {
-                    System.Diagnostics.Process.Start("IExplorer", webPage);
+                    try
+                    {
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(webPage) { UseShellExecute = true });
+                    }
+                    catch
+                    {
+                    }
                 }
             }
         }));

@@ -143,13 +143,19 @@ namespace BridaLor.ViewModels
                         try
                         {
                             // Opens the link with the shell's default handler; if that throws, the
-                            // browser executable is tried with the same link, and a failure there
-                            // is not caught.
+                            // link is opened again with shell execution requested explicitly, and a
+                            // failure there is ignored.
                             System.Diagnostics.Process.Start(url);
                         }
                         catch 
                         {
-                            System.Diagnostics.Process.Start("IExplorer", url);
+                            try
+                            {
+                                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
+                            }
+                            catch
+                            {
+                            }
                         }
                     }
                 }, null));
