@@ -116,9 +116,9 @@ namespace BridaLor.ViewModels
             SetDefaults();
             
             SetValuesFromSettings();
+            LoadStyleState();
             Surface = surface;
             SetSurfaceType();
-            LoadStyleState();
 
             ShowPreview = Visibility.Visible;
             UpdateLabelText();
@@ -155,8 +155,8 @@ namespace BridaLor.ViewModels
             _isLoading = true;
             SetDefaults();
             SetValuesFromSettings();
-            Surface = surface;
             _currentStyle = style.Clone();
+            Surface = surface;
             LoadStyleState();
             SetSurfaceType();
             TriggerOptionUpdates();
@@ -170,7 +170,7 @@ namespace BridaLor.ViewModels
         /// <summary>
         /// Picks a starting style when there is none or it has no name. It takes the first entry of
         /// AvailableStyles, and if that still gives nothing it falls back to SetStyleDefault. The
-        /// style from the lookup is the stored instance, not a clone.
+        /// style from the lookup is cloned.
         /// </summary>
         private void LoadStyleState()
         {
@@ -182,8 +182,8 @@ namespace BridaLor.ViewModels
                 if (!string.IsNullOrEmpty(name))
                 {
                     _currentStyle =
-                        (SurfaceStatisticLabelStyle)StylesCollections.SurfaceStatisticLabels.FirstOrDefault(x =>
-                            x.Name == name);
+                        ((SurfaceStatisticLabelStyle)StylesCollections.SurfaceStatisticLabels.FirstOrDefault(x =>
+                            x.Name == name))?.Clone();
                 }
             }
             if (_currentStyle == null)
@@ -210,8 +210,8 @@ namespace BridaLor.ViewModels
         #region Style Change Track
         private bool CurrentStyleHasChanged => StyleChanges.Count > 0;
         /// <summary>
-        /// Toggle bookkeeping. A property that already has an entry is removed on its next change,
-        /// and any other change adds an entry. For example, ticking ShowCutVol adds it and
+        /// Toggle bookkeeping. A boolean property that already has an entry is removed on its next
+        /// change, and any other change adds or replaces an entry. For example, ticking ShowCutVol adds it and
         /// unticking it again removes it, so flipping a checkbox back leaves no pending edit. A
         /// null value always removes the entry. The single '|' evaluates both sides, but since
         /// neither has side effects the result is the same as '||'.
@@ -221,10 +221,10 @@ namespace BridaLor.ViewModels
         {
             if (!_isLoading)
             {
-                if (StyleChanges.ContainsKey(propertyName) | (value == null))
+                if ((StyleChanges.ContainsKey(propertyName) && value is bool) | (value == null))
                     StyleChanges.Remove(propertyName);
                 else
-                    StyleChanges.Add(propertyName, value);
+                    StyleChanges[propertyName] = value;
             }
         }
 
@@ -2179,6 +2179,7 @@ namespace BridaLor.ViewModels
                     if (thisStyle.Name == oldStyleName)
                     {
                         thisStyle.Name = _newStyleName;
+                        _currentStyle.Name = _newStyleName;
                         StylesCollections.SurfaceStatisticLabels.Update(thisStyle);
                         break;
                     }
