@@ -122,7 +122,7 @@ namespace BelteRix
 
 		public virtual void Add(ICollectible style)
 		{
-			IsModifying = true;
+			IsModifying = false;
 			GetStyles();
 
 			if (style != null)
@@ -150,7 +150,7 @@ namespace BelteRix
 
         public virtual void Remove(int index, string styleKey = "")
         {
-            IsModifying = true;
+            IsModifying = false;
             GetStyles();
 
             styles.RemoveAt(index);
@@ -161,7 +161,7 @@ namespace BelteRix
 
         public virtual void Remove(string styleName, string styleKey = "")
 		{
-            IsModifying = true;
+            IsModifying = false;
 			GetStyles();
 			
 			// Only the last entry with a matching name is removed. A notification is raised even
@@ -205,8 +205,19 @@ namespace BelteRix
                     IsModifying = !IsModifying;
                     OnModified();
                     // The list saved here is the one GetStyles loaded last. The target dictionary
-                    // comes from the event's key, not from this instance's key.
-                    SaveStylesToDrawing(styles, e.KeyName);
+                    // comes from the event's key, not from this instance's key. An empty key saves
+                    // each style type under its own key.
+                    if (string.IsNullOrEmpty(e.KeyName))
+                    {
+                        foreach (KeyValuePair<string, Type> k in SurfaceStyleKeys)
+                        {
+                            SaveStylesToDrawing(styles.Where(s => s.GetType() == k.Value).ToList(), k.Key);
+                        }
+                    }
+                    else
+                    {
+                        SaveStylesToDrawing(styles, e.KeyName);
+                    }
                 }
                 else
                 {
@@ -313,10 +324,15 @@ namespace BelteRix
 
 								// All existing Xrecords under this key are erased, so the saved
 								// set matches allStyles exactly.
+								List<ObjectId> oldIds = new List<ObjectId>();
 								DbDictionaryEnumerator itr = curStyleD.GetEnumerator();
 								while (itr.MoveNext())
 								{
-									Xrecord xrec = (Xrecord)transaction.GetObject(itr.Current.Value, OpenMode.ForWrite);
+									oldIds.Add(itr.Current.Value);
+								}
+								foreach (ObjectId oldId in oldIds)
+								{
+									Xrecord xrec = (Xrecord)transaction.GetObject(oldId, OpenMode.ForWrite);
 									curStyleD.Remove(xrec.ObjectId);
 									xrec.Erase();
 								}
