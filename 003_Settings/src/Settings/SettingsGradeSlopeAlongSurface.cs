@@ -81,7 +81,7 @@ namespace Settings
             SetDefaults();
         }
 
-        public void SetDefaults()
+        public override void SetDefaults()
         { 
             base.Description = Commands.Cmd_GradeSlopeAlongSurface_Desc; 
         }
