@@ -67,7 +67,7 @@ namespace Settings
             SetDefaults();
         }
 
-        public void SetDefaults()
+        public override void SetDefaults()
         {
             base.Description = CalviVex.Localization.Commands.Cmd_SurfaceStatisticsLabelStyle_Desc;
 
