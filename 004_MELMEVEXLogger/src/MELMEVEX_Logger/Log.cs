@@ -11,7 +11,7 @@ namespace MELMEVEX_Logger
 		/// Entries stay in insertion order; Remove drops only the first equal entry.
 		/// </summary>
 		private readonly List<ILogData> _data = new List<ILogData>();
-		private Guid _id;
+		private Guid _id = Guid.NewGuid();
 		public Guid ID => _id;
 		public List<ILogData> LogData => _data;
 
