@@ -120,6 +120,18 @@ namespace SurfaceProductivityTools
                 // A fresh copy is read here rather than the static collection. The local variable
                 // hides the static field for the rest of the method.
                 SettingsCollection settingsCollection = appDataObject.ReadSettings(false);
+
+                if (settingsCollection == null)
+                {
+                    UiUtility.ShowMessageBoxError(
+                        appDataObject.appData.AppName,
+                        Translation.Error_ReadingSettings,
+                        string.Format(Translation.Error_ReadingSettings_Resolution,
+                            appDataObject.settingsFileName));
+
+                    return;
+                }
+
                 SettingsGradeSlopeAlongSurface settings = settingsCollection.GetSettingsByType(typeof(SettingsGradeSlopeAlongSurface)) as SettingsGradeSlopeAlongSurface;
 
                 // Missing grade settings are replaced with defaults, so the command can still run.
@@ -251,6 +263,7 @@ namespace SurfaceProductivityTools
                                         settings.UseMaxVertices = false;
                                         break;
                                     }
+                                    settings.UseMaxVertices = true;
                                 }
                                 if (settings.UseMaxVertices)
                                     Active.WriteMessage(Environment.NewLine +
@@ -281,6 +294,7 @@ namespace SurfaceProductivityTools
                                         settings.UseMaxLength = false;
                                         break;
                                     }
+                                    settings.UseMaxLength = true;
                                 }
                                 if (settings.UseMaxLength)
                                     Active.WriteMessage(Environment.NewLine +
@@ -310,6 +324,7 @@ namespace SurfaceProductivityTools
                                         settings.UseMaxElevChange = false;
                                         break;
                                     }
+                                    settings.UseMaxElevChange = true;
                                 }
                                 if (settings.UseMaxElevChange)
                                     Active.WriteMessage(Environment.NewLine +
@@ -451,6 +466,8 @@ namespace SurfaceProductivityTools
                             // treatment.
                             if (g1.Z == 0) g1.Z = surface.ElevationAtLocation(g1);
                         }
+
+                        if (repeat1) continue;
 
                         if (!commandOnSurface)
                         {
@@ -978,11 +995,12 @@ namespace SurfaceProductivityTools
             }
             else
             {
-                // A new tab is only configured here. Nothing in this method adds it to the ribbon.
+                // A new tab is configured here and added to the ribbon.
                 melmevexSurfRibbonTab = new RibbonTab();
                 melmevexSurfRibbonTab.Id = GetRibbonTabId();
                 melmevexSurfRibbonTab.Name = GetRibbonTabName();
                 melmevexSurfRibbonTab.Title = GetRibbonTabTitle();
+                ComponentManager.Ribbon.Tabs.Add(melmevexSurfRibbonTab);
             }
         }
 

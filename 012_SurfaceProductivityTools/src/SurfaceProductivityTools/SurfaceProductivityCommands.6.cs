@@ -477,7 +477,14 @@ namespace SurfaceProductivityTools
         public static void RibbonCommand()
         {
             if (settingsRibbon != null)
+            {
+                // Read again so values saved by other commands since startup are kept.
+                if (!LoadSettings())
+                {
+                    return;
+                }
                 settingsRibbon.ShowRibbon = !settingsRibbon.ShowRibbon;
+            }
             else
             {
                 if (!LoadSettings())
