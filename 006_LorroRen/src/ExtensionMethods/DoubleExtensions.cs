@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace LorroRen.ExtensionMethods
 {
@@ -26,22 +27,22 @@ namespace LorroRen.ExtensionMethods
 
                 if( precision > 0)
                 {
-                    // This only finds ".". In a culture that uses a comma, a value like 1,5 gets
-                    // ".0" appended and then padded.
-                    int indexOfDec = precisionString.IndexOf(".");
+                    // The current culture's decimal separator is used to find and append decimals.
+                    string decSep = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+                    int indexOfDec = precisionString.IndexOf(decSep, StringComparison.Ordinal);
                     if( indexOfDec < 0)
                     {
                         //expand the working string to have a decimal value appended to the end
-                        precisionString = precisionString + ".0";
-                        indexOfDec = precisionString.IndexOf(".");
+                        precisionString = precisionString + decSep + "0";
+                        indexOfDec = precisionString.IndexOf(decSep, StringComparison.Ordinal);
                     }
-                    int numOfDecimalValues = precisionString.Substring(indexOfDec + 1).Length;
+                    int numOfDecimalValues = precisionString.Substring(indexOfDec + decSep.Length).Length;
                     // Example: 2.5 with precision 3 becomes "2.5", then "2.50", then "2.500".
                     while (numOfDecimalValues < precision)
                     {
                         precisionString = precisionString + "0";
-                        indexOfDec = precisionString.IndexOf(".");
-                        numOfDecimalValues = precisionString.Substring(indexOfDec + 1).Length;
+                        indexOfDec = precisionString.IndexOf(decSep, StringComparison.Ordinal);
+                        numOfDecimalValues = precisionString.Substring(indexOfDec + decSep.Length).Length;
 
                     }
 
@@ -72,14 +73,14 @@ namespace LorroRen.ExtensionMethods
                 // against the mantissa's dot or the whole length.
                 if (absValue.ToString().Contains("."))
                 {
-                    while (leadingCount >= workingStr.IndexOf("."))
+                    while (leadingCount > workingStr.IndexOf("."))
                     {
                         workingStr = "0" + workingStr;
                     }
                 }
                 else
                 {
-                    while (leadingCount >= (workingStr.Length))
+                    while (leadingCount > (workingStr.Length))
                     {
                         workingStr = "0" + workingStr;
                     }
@@ -152,15 +153,15 @@ namespace LorroRen.ExtensionMethods
                     var roundedLeft = Math.Round((stationValue - feetPart) * 100.0, 2);
 
                     // Below 10 a zero is inserted so the part after the plus sign keeps two
-                    // integer digits. Example: 1205 gives "12+05.00". Negative values always take
-                    // this branch and print as "-12+0-5.00".
-                    if (roundedLeft >= 10.0)
+                    // integer digits. Example: 1205 gives "12+05.00". Negative values use the
+                    // magnitude of the remainder, so -1205 gives "-12+05.00".
+                    if (Math.Abs(roundedLeft) >= 10.0)
                     {
-                        stationString = feetPart.ToString() + "+" + String.Format("{0:F" + precision.ToString() + "}", Math.Round(roundedLeft, precision));
+                        stationString = (roundedValue < 0 ? "-" : "") + Math.Abs(feetPart).ToString() + "+" + String.Format("{0:F" + precision.ToString() + "}", Math.Round(Math.Abs(roundedLeft), precision));
                     }
                     else
                     {
-                        stationString = feetPart.ToString() + "+0" + String.Format("{0:F" + precision.ToString() + "}", Math.Round(roundedLeft, precision));
+                        stationString = (roundedValue < 0 ? "-" : "") + Math.Abs(feetPart).ToString() + "+0" + String.Format("{0:F" + precision.ToString() + "}", Math.Round(Math.Abs(roundedLeft), precision));
                     }
                 }
             }
