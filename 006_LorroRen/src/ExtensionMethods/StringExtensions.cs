@@ -24,17 +24,18 @@ namespace LorroRen.ExtensionMethods
                 }
                 else
                 {
-                    var stationValue = roundedValue / 100.0;
+                    var stationValue = Math.Abs(roundedValue) / 100.0;
+                    var sign = roundedValue < 0 ? "-" : "";
                     var feetPart = Math.Truncate(stationValue);
                     var roundedLeft = Math.Round((stationValue - feetPart) * 100.0, 2);
 
                     if (roundedLeft >= 10.0)
                     {
-                        stationString = feetPart.ToString() + "+" + String.Format("{0:F" + precision.ToString() + "}", Math.Round(roundedLeft, precision));
+                        stationString = sign + feetPart.ToString() + "+" + String.Format("{0:F" + precision.ToString() + "}", Math.Round(roundedLeft, precision));
                     }
                     else
                     {
-                        stationString = feetPart.ToString() + "+0" + String.Format("{0:F" + precision.ToString() + "}", Math.Round(roundedLeft, precision));
+                        stationString = sign + feetPart.ToString() + "+0" + String.Format("{0:F" + precision.ToString() + "}", Math.Round(roundedLeft, precision));
                     }
                 }
             }
