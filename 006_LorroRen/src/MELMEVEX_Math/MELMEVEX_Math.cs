@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace MELMEVEX_Math
@@ -76,20 +77,20 @@ namespace MELMEVEX_Math
 
         public static double Round(double number, int decimalCount, bool roundUp)
         {
-            string numberString = number.ToString();
+            string numberString = number.ToString(CultureInfo.InvariantCulture);
+            if (!numberString.Contains('.')) numberString += ".";
 
-            numberString = numberString.Substring(0, numberString.IndexOf(".")) + numberString.Substring(numberString.IndexOf("."), decimalCount);
+            int cut = numberString.IndexOf('.') + (decimalCount > 0 ? decimalCount + 1 : 0);
+            numberString = numberString.PadRight(cut, '0').Substring(0, cut);
 
             if (roundUp == true)
             {
-                int lastDecimal = int.Parse(numberString.Substring(numberString.Length - 1));
+                decimal step = (decimal)System.Math.Pow(10, -decimalCount);
 
-                lastDecimal++;
-
-                numberString = numberString.Substring(0, numberString.Length - 1) + lastDecimal.ToString();
+                return (double)(decimal.Parse(numberString, CultureInfo.InvariantCulture) + (number < 0 ? -step : step));
             }
 
-            return double.Parse(numberString);
+            return double.Parse(numberString, CultureInfo.InvariantCulture);
         }
 
         public static double AreaOfTriangle(LorroRen.Interfaces.IPoint pt1, LorroRen.Interfaces.IPoint pt2, LorroRen.Interfaces.IPoint pt3)
@@ -735,6 +736,12 @@ namespace MELMEVEX_Math
 
         private void SplitNode(RTreeNode<T> node)
         {
+            if (!node.IsLeaf)
+            {
+                SplitInternalNode(node);
+                return;
+            }
+
             // Simple linear split algorithm
             var items = new List<T>(node.Items);
             // SplitNode is reached only when a node holds more than MAX_CAPACITY items, so
@@ -825,6 +832,36 @@ namespace MELMEVEX_Math
             }
         }
 
+        private void SplitInternalNode(RTreeNode<T> node)
+        {
+            var box = node.Children.Skip(1).Aggregate(node.Children[0].BoundingBox, (acc, c) => acc.ExpandToContain(c.BoundingBox));
+            double xSize = box.MaxX - box.MinX;
+            double ySize = box.MaxY - box.MinY;
+            double zSize = box.MaxZ - box.MinZ;
+            int axis = xSize >= ySize && xSize >= zSize ? 0 : ySize >= zSize ? 1 : 2;
+
+            var sorted = node.Children.OrderBy(c => axis == 0 ? c.BoundingBox.MinX + c.BoundingBox.MaxX :
+                                                    axis == 1 ? c.BoundingBox.MinY + c.BoundingBox.MaxY :
+                                                    c.BoundingBox.MinZ + c.BoundingBox.MaxZ).ToList();
+            int splitIndex = sorted.Count / 2;
+            node.Children = sorted.Take(splitIndex).ToList();
+            var newNode = new RTreeNode<T> { IsLeaf = false, Children = sorted.Skip(splitIndex).ToList() };
+
+            AdjustTree(node);
+            AdjustTree(newNode);
+
+            var parent = FindParent(_root, node);
+            if (parent == null)
+            {
+                _root = new RTreeNode<T> { IsLeaf = false, Children = [node, newNode], BoundingBox = node.BoundingBox.ExpandToContain(newNode.BoundingBox) };
+            }
+            else
+            {
+                parent.Children.Add(newNode);
+                if (parent.Children.Count > MAX_CAPACITY) SplitNode(parent); else AdjustTree(parent);
+            }
+        }
+
         private void Reinsert(RTreeNode<T> node)
         {
             var parent = FindParent(_root, node);
@@ -836,6 +873,7 @@ namespace MELMEVEX_Math
                 {
                     foreach (T item in node.Items)
                     {
+                        _count--;
                         Insert(item);
                     }
                 }
