@@ -1,5 +1,6 @@
 using LorroRen.Interfaces.Collections;
 using System;
+using System.Threading;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -28,7 +29,20 @@ namespace CysaVia
         #endregion
         #region Private Data
         private long _id;
+        private static long _lastId;
         #endregion
+
+        private static long NextId()
+        {
+            long now = DateTime.Now.Ticks;
+            long last, next;
+            do
+            {
+                last = Interlocked.Read(ref _lastId);
+                next = now > last ? now : last + 1;
+            } while (Interlocked.CompareExchange(ref _lastId, next, last) != last);
+            return next;
+        }
 
         [DataSerialize]
         public virtual string Name
@@ -81,7 +95,7 @@ namespace CysaVia
         private string _desc = "";
         public CollectibleBase()
         {
-            ID = DateTime.Now.Ticks;
+            ID = NextId();
         }
 
         #region Public Collectible Methods
@@ -110,8 +124,25 @@ namespace CysaVia
 
         public virtual void ReadXml(XmlReader reader)
         {
+            reader.MoveToContent();
             string sName = reader.GetAttribute("Name");
             string sDesc = reader.GetAttribute("Desc");
+            bool isEmpty = reader.IsEmptyElement;
+            reader.ReadStartElement();
+            if (!isEmpty)
+            {
+                reader.MoveToContent();
+                if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "ElementName")
+                {
+                    sName = reader.GetAttribute("Name");
+                    sDesc = reader.GetAttribute("Desc");
+                }
+                while (reader.MoveToContent() != XmlNodeType.EndElement && !reader.EOF)
+                {
+                    reader.Skip();
+                }
+                reader.ReadEndElement();
+            }
             // Reading XML gives a new ID, so an imported item never matches an existing one by ID.
             ID = DateTime.Now.Ticks;
             Name = sName;
