@@ -76,6 +76,7 @@ namespace CysaVia
             }
             set
             {
+                IsModifying = true;
                 GetCollectibles();
                 // Reloading first means the replaced item is the freshly read object, so the
                 // reference check is against that copy.
@@ -86,6 +87,7 @@ namespace CysaVia
                     collectibles[index].Modified += ItemModified;
                     OnModified();
                 }
+                IsModifying = false;
             }
         }
 
@@ -102,6 +104,7 @@ namespace CysaVia
             }
             set
             {
+                IsModifying = true;
                 GetCollectibles();
                 for (int i = collectibles.Count - 1; i >= 0; i--)
                 {
@@ -114,6 +117,7 @@ namespace CysaVia
                         break;
                     }
                 }
+                IsModifying = false;
             }
         }
 
@@ -378,15 +382,21 @@ namespace CysaVia
                                     {
                                         // Leaving here disposes the transaction without a commit,
                                         // so nothing from this save is kept.
+                                        db.DisableUndoRecording(false);
                                         return;
                                     }
                                 }
                                 // Each Xrecord is removed from the dictionary and erased so the
                                 // list written next fully replaces the old contents.
                                 DbDictionaryEnumerator movehere = appDictContent.GetEnumerator();
+                                var oldEntryIds = new List<ObjectId>();
                                 while (movehere.MoveNext())
                                 {
-                                    Xrecord commitData = transaction.GetObject(movehere.Current.Value, OpenMode.ForWrite) as Xrecord;
+                                    oldEntryIds.Add(movehere.Current.Value);
+                                }
+                                foreach (ObjectId oldEntryId in oldEntryIds)
+                                {
+                                    Xrecord commitData = transaction.GetObject(oldEntryId, OpenMode.ForWrite) as Xrecord;
                                     appDictContent.Remove(commitData.ObjectId);
                                     commitData.Erase();
                                 }
@@ -478,6 +488,8 @@ namespace CysaVia
                 }
                 catch (Exception ex)
                 {
+                    Console.WriteLine($"Error in SaveToDrawing: {ex.Message}");
+                    currentDocument.Editor.WriteMessage($"\nError in SaveToDrawing: {ex.Message}");
                 }
                 db.DisableUndoRecording(false);
             }
