@@ -189,7 +189,7 @@ namespace Settings
             }
             catch (Exception e)
             {
-
+                throw;
             }
         }
 
