@@ -48,7 +48,7 @@ namespace Settings
                 }
                 return _useGlobals.ToString();
             }
-            // Text "false" is stored as null, not false, so a saved false reads back as "not set".
+            // Text "false" is stored as false, so a saved false reads back as false.
             // A null value leaves the current state unchanged. Text that is not a boolean makes
             // bool.Parse throw.
             set
@@ -61,7 +61,7 @@ namespace Settings
                     }
                     else
                     {
-                        _useGlobals = null;
+                        _useGlobals = false;
                     }
                 }
             }
