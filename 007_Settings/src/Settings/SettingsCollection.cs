@@ -140,9 +140,11 @@ namespace Settings
             }
             catch (Exception e)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached)
+                    System.Diagnostics.Debugger.Break();
+                return false;
             }
-            // This also returns true when an older file exists but the write failed.
+            // A failed write returns false above; otherwise this reports whether the file exists.
             return File.Exists(fileName);
         }
 
@@ -274,7 +276,17 @@ namespace Settings
             XmlAttributeOverrides or = new XmlAttributeOverrides();
             using (StringReader trDoc = new StringReader(settingsData))
             {
-                var root = XDocument.Load(trDoc).Root;
+                XDocument doc;
+                try
+                {
+                    doc = XDocument.Load(trDoc);
+                }
+                catch (XmlException ex)
+                {
+                    MessageBox.Show(ex.Message + Environment.NewLine + "Please update the selected file and try again.", "Error importing settings file");
+                    return;
+                }
+                var root = doc.Root;
                 List<XName> names = root.Elements().Select(element => element.Name).ToList();
                 XmlAttributes settingsAttributes = new XmlAttributes();
                 for (int i = 0; i < names.Count; i++)
