@@ -551,9 +551,9 @@ namespace SolsaTix.Classes
                             blockTable = ModelSpace(null, OpenMode.ForWrite);
                     }
                     MLeader mLeader = new MLeader();
-                    // The style is assigned before SetDatabaseDefaults.
-                    mLeader.MLeaderStyle = mLeaderStyleId;
+                    // The style is assigned after SetDatabaseDefaults.
                     mLeader.SetDatabaseDefaults();
+                    mLeader.MLeaderStyle = mLeaderStyleId;
                     MLeaderStyle mLeaderStyle = GetDBObject(mLeaderStyleId, OpenMode.ForRead) as MLeaderStyle;
                     for (int i = 0; i < leaderPoints.Count; i++)
                     {
@@ -583,10 +583,10 @@ namespace SolsaTix.Classes
                     mText.TextHeight = mLeaderStyle.TextHeight;
                     mLeader.MText = mText;
                     mLeader.TextHeight = mLeaderStyle.TextHeight;
-                    // For a non-annotative style the annotative flag is copied and annotation
+                    // For an annotative style the annotative flag is copied and annotation
                     // scale is enabled. In the other branch, Scale is copied from the style unless
                     // the application version string contains "19.0".
-                    if (mLeaderStyle.Annotative == AnnotativeStates.False)
+                    if (mLeaderStyle.Annotative != AnnotativeStates.False)
                     {
                         mLeader.Annotative = mLeaderStyle.Annotative;
                         mLeader.EnableAnnotationScale = true;
@@ -630,7 +630,8 @@ namespace SolsaTix.Classes
                         blockTable = CurrentSpace(db, OpenMode.ForWrite);
                     if (!blockTable.IsWriteEnabled)
                         blockTable = GetDBObject(db.CurrentSpaceId, OpenMode.ForWrite, db) as BlockTableRecord;
-                    blockTable.UpgradeOpen();
+                    if (!blockTable.IsWriteEnabled)
+                        blockTable.UpgradeOpen();
                     Table table = new Table();
                     table.SetDatabaseDefaults();
                     if (tableStyleId != ObjectId.Null)
@@ -664,7 +665,7 @@ namespace SolsaTix.Classes
                     empty.Contents = "";
                     if(textHeight > 0)
                         empty.TextHeight = textHeight;
-                    else
+                    else if (ts != null)
                         empty.TextHeight = ts.TextHeight("Data");
                     empty.Visible = false;
                     blockTable.AppendEntity(empty);
@@ -913,8 +914,9 @@ namespace SolsaTix.Classes
         
         /// <summary>
         /// Parses the strings produced by GetColor(Color). "ByAci:n" gives an index colour.
-        /// "ByCB:&lt;book&gt;name" gives a colour book colour. Anything else must be
-        /// "prefix:r,g,b", with each part 0-255. A malformed string throws.
+        /// "ByCB:&lt;book&gt;name" gives a colour book colour. A ByLayer or ByBlock display name
+        /// gives that colour. Anything else must be "prefix:r,g,b", with each part 0-255. A
+        /// malformed string throws.
         /// </summary>
         public static Color GetColor(string color)
         {
@@ -930,6 +932,14 @@ namespace SolsaTix.Classes
             {
                 string[] B = A[1].Split('>');
                 newColor = Color.FromNames(B[1], B[0].TrimStart('<'));
+            }
+            else if (A[1] == Color.FromColorIndex(ColorMethod.ByLayer, 256).ColorNameForDisplay)
+            {
+                newColor = Color.FromColorIndex(ColorMethod.ByLayer, 256);
+            }
+            else if (A[1] == Color.FromColorIndex(ColorMethod.ByBlock, 0).ColorNameForDisplay)
+            {
+                newColor = Color.FromColorIndex(ColorMethod.ByBlock, 0);
             }
             else
             {
@@ -1593,9 +1603,12 @@ namespace SolsaTix.Classes
                             // Clears the old records before new ones are written. A style removed
                             // from allStyles therefore also disappears from the drawing.
                             DbDictionaryEnumerator curStyleDbEnum = surfaceStyleDict.GetEnumerator();
+                            List<ObjectId> oldRecordIds = new List<ObjectId>();
                             while (curStyleDbEnum.MoveNext())
+                                oldRecordIds.Add(curStyleDbEnum.Current.Value);
+                            foreach (ObjectId oldRecordId in oldRecordIds)
                             {
-                                Xrecord xRecord = tr.GetObject(curStyleDbEnum.Current.Value, OpenMode.ForWrite) as Xrecord;
+                                Xrecord xRecord = tr.GetObject(oldRecordId, OpenMode.ForWrite) as Xrecord;
                                 surfaceStyleDict.Remove(xRecord.ObjectId);
                                 xRecord.Erase();
                             }
@@ -1658,7 +1671,7 @@ namespace SolsaTix.Classes
                             if (appDataDictionary != null)
                             {
                                 DbDictionaryEnumerator appDataDictionaryEnumerator = appDataDictionary.GetEnumerator();
-                                while (appDataDictionaryEnumerator.MoveNext())
+                                if (appDataDictionaryEnumerator.MoveNext())
                                 {
                                     tr.GetObject(appDataDictionaryEnumerator.Value, OpenMode.ForWrite);
                                     DbDictionaryEnumerator curStyleDbEnum = appDataDictionary.GetEnumerator();
@@ -1730,10 +1743,14 @@ namespace SolsaTix.Classes
                         bool newTrans = false;
                         if (tr == null)
                         {
-                            // TopTransaction belongs to the caller. It is committed and disposed
-                            // further down, which also ends the caller's outer transaction.
+                            // An active top transaction belongs to the caller and is used as is.
+                            // Only a transaction started here is committed and disposed below.
                             tr = db.TransactionManager.TopTransaction;
-                            newTrans = true;
+                            if (tr == null)
+                            {
+                                tr = db.TransactionManager.StartTransaction();
+                                newTrans = true;
+                            }
                         }
                         // Get NamedObjectsDictionary
                         DBDictionary namedObjectDict = tr.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForRead) as DBDictionary;
