@@ -110,8 +110,12 @@ namespace SolsaTix.Classes
                 }
 
                 // Get all the spot label style names and append them to a list.
-                List<string> l =
-                    civilDocument.Styles.LabelStyles.SurfaceLabelStyles.SpotElevationLabelStyles.OfType<LabelStyle>(db.TransactionManager.StartOpenCloseTransaction(), OpenMode.ForRead).Select(s => s.Name).ToList();
+                List<string> l;
+                using (Transaction tr = db.TransactionManager.StartOpenCloseTransaction())
+                {
+                    l =
+                        civilDocument.Styles.LabelStyles.SurfaceLabelStyles.SpotElevationLabelStyles.OfType<LabelStyle>(tr, OpenMode.ForRead).Select(s => s.Name).ToList();
+                }
 
                 //
                 // Sort the list alphabetically.
@@ -140,8 +144,12 @@ namespace SolsaTix.Classes
                 }
 
                 // Get all the slope label style names and append them to a list.
-                List<string> l =
-                    civilDocument.Styles.LabelStyles.SurfaceLabelStyles.SlopeLabelStyles.OfType<LabelStyle>(db.TransactionManager.StartOpenCloseTransaction(), OpenMode.ForRead).Select(s => s.Name).ToList();
+                List<string> l;
+                using (Transaction tr = db.TransactionManager.StartOpenCloseTransaction())
+                {
+                    l =
+                        civilDocument.Styles.LabelStyles.SurfaceLabelStyles.SlopeLabelStyles.OfType<LabelStyle>(tr, OpenMode.ForRead).Select(s => s.Name).ToList();
+                }
 
                 //
                 // Sort the list alphabetically.
@@ -174,8 +182,9 @@ namespace SolsaTix.Classes
                 // Get all the label styles, including child styles, and append them to a list.
                 // NOTE: it is possible for multiple label styles to have the same styleName so the search list holds the label styles themselves
                 var ls = new List<LabelStyle>();
-                // Styles are opened inside this transaction, but their Name and ObjectId are read
-                // after it is disposed at the end of the block.
+                List<ObjectId> match;
+                // Styles are opened inside this transaction, and their Name and ObjectId are read
+                // before it is disposed at the end of the block.
                 using (Transaction tr = db.TransactionManager.StartOpenCloseTransaction())
                 {
                     // Each parent is added before its children, so a parent shadows any child with
@@ -193,16 +202,16 @@ namespace SolsaTix.Classes
                             }
                         }
                     }
-                }
 
-                //
-                // Find the label style with the matching name.
-                var match = ls.Where(s => s.Name == styleName).ToList();
+                    //
+                    // Find the label style with the matching name.
+                    match = ls.Where(s => s.Name == styleName).Select(s => s.ObjectId).ToList();
+                }
                 // Duplicate names are possible across parents and children, so the first match
                 // wins; order is parents first, each followed by its descendants depth first.
                 if (match.Count > 0)
                 {
-                    return match[0].ObjectId;
+                    return match[0];
                 }
                 else
                 {
@@ -255,16 +264,20 @@ namespace SolsaTix.Classes
 
                 //
                 // Get all the spot label styles with the matching name.
-                var l =
-                    civilDocument.Styles.LabelStyles.SurfaceLabelStyles.SpotElevationLabelStyles.OfType<Autodesk.Civil.DatabaseServices.Styles.LabelStyle>(db.TransactionManager.StartOpenCloseTransaction(), OpenMode.ForRead)
-                    .Where(s => s.Name == styleName).ToList();
+                List<ObjectId> l;
+                using (Transaction tr = db.TransactionManager.StartOpenCloseTransaction())
+                {
+                    l =
+                        civilDocument.Styles.LabelStyles.SurfaceLabelStyles.SpotElevationLabelStyles.OfType<Autodesk.Civil.DatabaseServices.Styles.LabelStyle>(tr, OpenMode.ForRead)
+                        .Where(s => s.Name == styleName).Select(s => s.ObjectId).ToList();
+                }
                 //
                 // Return the first matching label style.
                 if (l.Count > 0)
                 {
                     // Only top-level spot styles are searched; child styles are not expanded here,
                     // unlike the contour lookup.
-                    return l[0].ObjectId;
+                    return l[0];
                 }
                 else
                 {
@@ -295,16 +308,20 @@ namespace SolsaTix.Classes
 
                 //
                 // Get all the slope label styles with the matching name.
-                var l =
-                    civilDocument.Styles.LabelStyles.SurfaceLabelStyles.SlopeLabelStyles.OfType<Autodesk.Civil.DatabaseServices.Styles.LabelStyle>(db.TransactionManager.StartOpenCloseTransaction(), OpenMode.ForRead)
-                    .Where(s => s.Name == styleName).ToList();
+                List<ObjectId> l;
+                using (Transaction tr = db.TransactionManager.StartOpenCloseTransaction())
+                {
+                    l =
+                        civilDocument.Styles.LabelStyles.SurfaceLabelStyles.SlopeLabelStyles.OfType<Autodesk.Civil.DatabaseServices.Styles.LabelStyle>(tr, OpenMode.ForRead)
+                        .Where(s => s.Name == styleName).Select(s => s.ObjectId).ToList();
+                }
                 //
                 // Return the first matching label style.
                 if (l.Count > 0)
                 {
                     // Only top-level slope styles are searched; nested child styles with this name
                     // are not found.
-                    return l[0].ObjectId;
+                    return l[0];
                 }
                 else
                 {
