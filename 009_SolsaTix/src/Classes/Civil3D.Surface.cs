@@ -44,16 +44,15 @@ namespace SolsaTix.Classes
 
                 var ss = surfaceCache.Where(s => s.Name == surfaceName).ToList();
 
-                using (var tr = db.TransactionManager.StartOpenCloseTransaction())
+                var tr = db.TransactionManager.StartOpenCloseTransaction();
                 {
                     foreach (SolsaTix.Objects.Surface cachedSurface in ss)
                     {
                         var surface = tr.GetObject(cachedSurface.ObjectId, OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.Surface;
                         surfaces.Add(surface);
                     }
-                    // Aborting only releases the read-only objects; the surfaces added to the list
-                    // are still used after the transaction ends.
-                    tr.Abort();
+                    // The transaction is left open, as in the drawing lookup above, so the surfaces
+                    // added to the list stay readable after this method returns.
                 }
 
                 #endregion
