@@ -426,7 +426,7 @@ namespace SolsaTix.Classes
 
             return civilDocument.GetAlignmentIds()
                 .OfType<Alignment>(db.TransactionManager.StartOpenCloseTransaction())
-                    .Where(s => s.Name == alignmentName).ToList()[0].ObjectId;
+                    .Where(s => s.Name == alignmentName).Select(s => s.ObjectId).DefaultIfEmpty(ObjectId.Null).First();
         }
         public static ObjectId SiteIdByName(string siteName, CivilDocument civilDocument = null, Database db = null)
         {
@@ -457,7 +457,7 @@ namespace SolsaTix.Classes
 
             return civilDocument.GetSurfaceIds()
                 .OfType<Autodesk.Civil.DatabaseServices.Surface>(db.TransactionManager.StartOpenCloseTransaction())
-                    .Where(s => s.Name == surfaceName).ToList()[0].ObjectId;
+                    .Where(s => s.Name == surfaceName).Select(s => s.ObjectId).DefaultIfEmpty(ObjectId.Null).First();
 
         }
         #endregion
