@@ -61,12 +61,11 @@ namespace SolsaTix.Classes.Jigs
                     // value.
                     if (promptResult.Status == PromptStatus.Cancel) return SamplerStatus.Cancel;
 
-                    // An angle identical to the stored one resets the rotation to 0 rather than
-                    // keeping it.
+                    // An angle identical to the stored one keeps the rotation and reports no
+                    // change.
                     if (promptResult.Value.Equals(mRotation))
                     {
-                        mRotation = 0;
-                        return SamplerStatus.OK;
+                        return SamplerStatus.NoChange;
                     }
                     else
                     {
