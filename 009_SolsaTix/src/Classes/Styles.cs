@@ -85,7 +85,7 @@ namespace SolsaTix.Classes
                 // will not match "contours", and a name with trailing spaces will not match a
                 // trimmed one.
                 var surfaceStyle = civilDocument.Styles.SurfaceStyles
-                    .OfType<SurfaceStyle>(AutoCAD.Active.Database.TransactionManager.StartOpenCloseTransaction())
+                    .OfType<SurfaceStyle>(db.TransactionManager.StartOpenCloseTransaction())
                     .Where(s => s.Name == surfaceStyleName)
                     .ToList()[0];
 
@@ -206,7 +206,7 @@ namespace SolsaTix.Classes
                 // ArgumentOutOfRangeException, and with duplicate names the first match is
                 // returned.
                 var surfaceStyle = civilDocument.Styles.LabelStyles.SurfaceLabelStyles.ContourLabelStyles
-                    .OfType<LabelStyle>(AutoCAD.Active.Database.TransactionManager.StartOpenCloseTransaction())
+                    .OfType<LabelStyle>(db.TransactionManager.StartOpenCloseTransaction())
                     .Where(s => s.Name == surfaceStyleName)
                     .ToList()[0];
 
@@ -321,7 +321,7 @@ namespace SolsaTix.Classes
                 // ArgumentOutOfRangeException, and with duplicate names the first match is
                 // returned.
                 var surfaceStyle = civilDocument.Styles.LabelStyles.SurfaceLabelStyles.SpotElevationLabelStyles
-                    .OfType<LabelStyle>(AutoCAD.Active.Database.TransactionManager.StartOpenCloseTransaction())
+                    .OfType<LabelStyle>(db.TransactionManager.StartOpenCloseTransaction())
                     .Where(s => s.Name == surfaceStyleName)
                     .ToList()[0];
 
@@ -437,7 +437,7 @@ namespace SolsaTix.Classes
                 // ArgumentOutOfRangeException, and with duplicate names the first match is
                 // returned.
                 var surfaceStyle = civilDocument.Styles.LabelStyles.SurfaceLabelStyles.SlopeLabelStyles
-                    .OfType<LabelStyle>(AutoCAD.Active.Database.TransactionManager.StartOpenCloseTransaction())
+                    .OfType<LabelStyle>(db.TransactionManager.StartOpenCloseTransaction())
                     .Where(s => s.Name == surfaceStyleName)
                     .ToList()[0];
 
@@ -555,7 +555,7 @@ namespace SolsaTix.Classes
                 // throws ArgumentOutOfRangeException, and with duplicate names the first match is
                 // returned.
                 var surfaceStyle = civilDocument.Styles.LabelStyles.GeneralMarkerLabelStyles
-                    .OfType<LabelStyle>(AutoCAD.Active.Database.TransactionManager.StartOpenCloseTransaction())
+                    .OfType<LabelStyle>(db.TransactionManager.StartOpenCloseTransaction())
                     .Where(s => s.Name == surfaceStyleName)
                     .ToList()[0];
 
