@@ -147,9 +147,9 @@ namespace SolsaTix.Objects
                         int rowIndex = 0;
                         foreach (var rowContent in value)
                         {
-                            // Loops to the widest row's length, so a row shorter than
-                            // numberOfColumns throws on rowContent[colIndex].
-                            for (int colIndex = 0; colIndex < numberOfColumns; colIndex++)
+                            // Loops to this row's own length, so a row shorter than
+                            // numberOfColumns leaves its trailing cells empty.
+                            for (int colIndex = 0; colIndex < rowContent.Length; colIndex++)
                             {
                                 table.Cells[rowIndex, colIndex].TextString = rowContent[colIndex].ToString();
 
@@ -365,7 +365,7 @@ namespace SolsaTix.Objects
                             int sortKey = Math.Abs(tableStyle.SortDataByColumnNumber);
                             // The list passed in is sorted in place, so the caller's content order
                             // changes.
-                            content.Sort(sortKey, content.Count, null);
+                            content.Sort((a, b) => string.Compare(a[sortKey - 1], b[sortKey - 1]));
                             if (tableStyle.SortDataByColumnNumber < 0)
                             {
                                 content.Reverse();
@@ -382,13 +382,17 @@ namespace SolsaTix.Objects
                         {
                             acadTableStyle = tableStyleId.GetObject(OpenMode.ForRead) as TableStyle;
                         }
+                        else
+                        {
+                            acadTableStyle = tr.GetObject(table.TableStyle, OpenMode.ForRead) as TableStyle;
+                        }
 
                         var mtStringWidth = new Autodesk.AutoCAD.DatabaseServices.MText();
                         mtStringWidth.SetDatabaseDefaults();
                         mtStringWidth.Location = new Point3d(0, 0, 0);
                         mtStringWidth.Contents = "";
-                        // acadTableStyle is null when the style id is null, so this line then
-                        // throws and the transaction body stops.
+                        // When the named style is not found, the table's current style supplies
+                        // the text height.
                         mtStringWidth.TextHeight = acadTableStyle.TextHeight("Data");
                         mtStringWidth.Visible = false;
                         AutoCAD.CurrentSpace(AutoCAD.Active.Database, OpenMode.ForWrite).AppendEntity(mtStringWidth);
