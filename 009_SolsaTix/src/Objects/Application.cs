@@ -107,6 +107,7 @@ namespace SolsaTix.Objects
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+                settingsCollection = CreateNewSettingsCollection(false, filename);
             }
             return settingsCollection;
         }
