@@ -188,7 +188,7 @@ namespace SolsaTix.Objects.Labels
 			ExpressionResolvers["GRD2RAD("] = (expr, pos) => EvaluateFunction(expr, pos, Math.GradsToRads);
 			ExpressionResolvers["LOG("] = (expr, pos) => EvaluateFunction(expr, pos, System.Math.Log);
 			ExpressionResolvers["LOG10("] = (expr, pos) => EvaluateFunction(expr, pos, System.Math.Log10);
-			ExpressionResolvers["POW10("] = (expr, pos) => EvaluateFunction(expr, pos, x => System.Math.Pow(x, 10));
+			ExpressionResolvers["POW10("] = (expr, pos) => EvaluateFunction(expr, pos, x => System.Math.Pow(10, x));
 			ExpressionResolvers["RAD2DEG("] = (expr, pos) => EvaluateFunction(expr, pos, Math.RadiansToDegrees);
 			ExpressionResolvers["RAD2GRD("] = (expr, pos) => EvaluateFunction(expr, pos, Math.RadiansToGrads);
 			ExpressionResolvers["ROUND("] = (expr, pos) => EvaluateFunction(expr, pos, x => System.Math.Round(x));
@@ -207,7 +207,7 @@ namespace SolsaTix.Objects.Labels
 					System.Math.Atan2(double.Parse(args[0]), double.Parse(args[1])));
 			ExpressionResolvers["FMOD("] = (expr, pos) =>
 				EvaluateFunction(expr, pos, Array.Empty<string>(), args =>
-					System.Math.IEEERemainder(double.Parse(args[0]), double.Parse(args[1])));
+					double.Parse(args[0]) % double.Parse(args[1]));
 			ExpressionResolvers["MAX("] = (expr, pos) =>
 				EvaluateFunction(expr, pos, Array.Empty<string>(), args =>
 					System.Math.Max(double.Parse(args[0]), double.Parse(args[1])));
@@ -230,7 +230,7 @@ namespace SolsaTix.Objects.Labels
 
 			// These replace every occurrence in the whole expression, not only the one at the
 			// current position.
-			ExpressionResolvers["pi"] = (expr, pos) => expr.Replace("pi", System.Math.PI.ToString());
+			ExpressionResolvers["pi"] = (expr, pos) => expr.Replace("pi", System.Math.PI.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			ExpressionResolvers["!"] = (expr, pos) => expr.Replace("!", "Not");
 			ExpressionResolvers["&"] = (expr, pos) => expr.Replace("&", "And");
 		}
@@ -353,10 +353,9 @@ namespace SolsaTix.Objects.Labels
 								{
 									if (orgExp.Substring(index).StartsWith(pair.Key))
 									{
-										// The handler result becomes the whole math string, but
-										// orgExp itself is not updated, so a later match in the
-										// same loop starts again from the unreplaced expression.
-										mathStr = pair.Value(orgExp, index);
+										// The handler result replaces the expression text, so
+										// later positions scan the updated expression.
+										orgExp = pair.Value(orgExp, index);
 										break;
 									}
 								}
@@ -365,7 +364,7 @@ namespace SolsaTix.Objects.Labels
 							// DataTable.Compute evaluates the math string with its own expression
 							// syntax, which is why "!" and "&" are rewritten to Not and And.
 							System.Data.DataTable dt = new DataTable();
-							var testVal = dt.Compute(mathStr, "");
+							var testVal = dt.Compute(orgExp, "");
 							// Compares by reference against a string, so a boxed computed value
 							// always differs and the first evaluated expression is taken.
 							if (testVal != retVal)
@@ -451,7 +450,7 @@ namespace SolsaTix.Objects.Labels
 							{
 								if (orgExp.Substring(index).StartsWith(pair.Key))
 								{
-									mathStr = pair.Value(orgExp, index);
+									orgExp = pair.Value(orgExp, index);
 									break;
 								}
 							}
@@ -460,7 +459,7 @@ namespace SolsaTix.Objects.Labels
 						#endregion
 						// Calculated the full string
 						System.Data.DataTable dt = new DataTable();
-						var testVal = dt.Compute(mathStr, "");
+						var testVal = dt.Compute(orgExp, "");
 						if (testVal != retVal)
 						{
 							retVal = testVal.ToString();
@@ -504,7 +503,7 @@ namespace SolsaTix.Objects.Labels
 					nameStr = expressionString.Substring(curExpPos, move - curExpPos + 1);
 					// Replaces every identical call in the expression with the same result, e.g.
 					// "SQR(3)+SQR(3)" becomes "9+9".
-					expressionString = expressionString.Replace(nameStr, trigVal.ToString());
+					expressionString = expressionString.Replace(nameStr, trigVal.ToString(System.Globalization.CultureInfo.InvariantCulture));
 				}
 			}
 			catch (Exception e)
@@ -543,14 +542,14 @@ namespace SolsaTix.Objects.Labels
 					string[] arguments = [result1.ToString(), result2.ToString()];
 					double trigVal = action(arguments);
 					nameStr = expressionString.Substring(curExpPos, move - curExpPos + 1);
-					expressionString = expressionString.Replace(nameStr, trigVal.ToString());
+					expressionString = expressionString.Replace(nameStr, trigVal.ToString(System.Globalization.CultureInfo.InvariantCulture));
 				}
 				else if (result1 != DBNull.Value && result2 != DBNull.Value && result3 != DBNull.Value)
 				{
 					string[] arguments = [result1.ToString(), result2.ToString(), result3.ToString()];
 					double trigVal = action(arguments);
 					nameStr = expressionString.Substring(curExpPos, move - curExpPos + 1);
-					expressionString = expressionString.Replace(nameStr, trigVal.ToString());
+					expressionString = expressionString.Replace(nameStr, trigVal.ToString(System.Globalization.CultureInfo.InvariantCulture));
 				}
 			}
 			catch (Exception e)
