@@ -332,6 +332,9 @@ namespace SolsaTix.Objects.Labels
             if (newLabelId.IsNull) { throw new Exception("Could not create Contour Group Label."); }
             _labelId = newLabelId;
             _owner = new Surface(surfaceId);
+            MajorStyle = new SurfaceContourLabelStyle(majorStyleId);
+            MinorStyle = new SurfaceContourLabelStyle(minorStyleId);
+            UserStyle = new SurfaceContourLabelStyle(userStyleId);
         }
 
         public SurfaceContourLabelGroup() : base() { }
