@@ -1,6 +1,7 @@
 #region Usings
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
@@ -529,19 +530,19 @@ namespace SolsaTix.Objects.Labels
                                 XAttribute z = pnt.Attribute("Z");
 
                                 double pX;
-                                if (x != null && double.TryParse(x.Value, out pX))
+                                if (x != null && SurfaceSlopeLabel.TryParseCoordinate(x.Value, out pX))
                                 {
                                     newPt.X = pX;
                                 }
 
                                 double pY;
-                                if (y != null && double.TryParse(y.Value, out pY))
+                                if (y != null && SurfaceSlopeLabel.TryParseCoordinate(y.Value, out pY))
                                 {
                                     newPt.Y = pY;
                                 }
 
                                 double pZ;
-                                if (z != null && double.TryParse(z.Value, out pZ))
+                                if (z != null && SurfaceSlopeLabel.TryParseCoordinate(z.Value, out pZ))
                                 {
                                     newPt.Z = pZ;
                                 }
@@ -581,15 +582,14 @@ namespace SolsaTix.Objects.Labels
             {
                 writer.WriteStartElement("Point");
                 // "#.0000" drops the leading zero, so 0.5 is written as ".5000" and zero as
-                // ".0000"; double.TryParse on read still accepts both. Both ToString here and
-                // TryParse on read use the current culture, so a file may not round-trip across
-                // cultures with a different decimal separator.
-                writer.WriteAttributeString("X", pnt.X.ToString("#.0000"));
-                writer.WriteAttributeString("Y", pnt.Y.ToString("#.0000"));
+                // ".0000"; the read still accepts both. Both are written with a dot, so a file
+                // round-trips across cultures with a different decimal separator.
+                writer.WriteAttributeString("X", pnt.X.ToString("#.0000", CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", pnt.Y.ToString("#.0000", CultureInfo.InvariantCulture));
                 // Z is written only when positive, so zero and negative elevations are omitted and
                 // read back as zero.
                 if (pnt.Z > 0) {
-                    writer.WriteAttributeString("Z", pnt.Z.ToString("#.0000"));
+                    writer.WriteAttributeString("Z", pnt.Z.ToString("#.0000", CultureInfo.InvariantCulture));
                 }
                 writer.WriteEndElement();
             }

@@ -9,6 +9,7 @@ using SolsaTix.Objects.Styles;
 using BridaLor.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
@@ -559,7 +560,7 @@ namespace SolsaTix.Objects.Labels
                                 double markerRotation;
                                 // A failed parse yields 0, and only values above 0 are applied. An
                                 // unparsable, zero or negative rotation keeps the current value.
-                                double.TryParse(rotationAtt.Value, out markerRotation);
+                                SurfaceSlopeLabel.TryParseCoordinate(rotationAtt.Value, out markerRotation);
                                 if (markerRotation > 0)
                                 {
                                     MarkerRotation = markerRotation;
@@ -578,17 +579,17 @@ namespace SolsaTix.Objects.Labels
                             XAttribute zAtt = element.Attribute("Z");
 
                             double x;
-                            if (xAtt != null && double.TryParse(xAtt.Value, out x))
+                            if (xAtt != null && SurfaceSlopeLabel.TryParseCoordinate(xAtt.Value, out x))
                             {
                                 location.X = x;
                             }
                             double y;
-                            if (yAtt != null && double.TryParse(yAtt.Value, out y))
+                            if (yAtt != null && SurfaceSlopeLabel.TryParseCoordinate(yAtt.Value, out y))
                             {
                                 location.Y = y;
                             }
                             double z;
-                            if (zAtt != null && double.TryParse(zAtt.Value, out z))
+                            if (zAtt != null && SurfaceSlopeLabel.TryParseCoordinate(zAtt.Value, out z))
                             {
                                 location.Z = z;
                             }
@@ -605,17 +606,17 @@ namespace SolsaTix.Objects.Labels
                             XAttribute zAtt = element.Attribute("Z");
 
                             double x;
-                            if (xAtt != null && double.TryParse(xAtt.Value, out x))
+                            if (xAtt != null && SurfaceSlopeLabel.TryParseCoordinate(xAtt.Value, out x))
                             {
                                 draggedLocation.X = x;
                             }
                             double y;
-                            if (yAtt != null && double.TryParse(yAtt.Value, out y))
+                            if (yAtt != null && SurfaceSlopeLabel.TryParseCoordinate(yAtt.Value, out y))
                             {
                                 draggedLocation.Y = y;
                             }
                             double z;
-                            if (zAtt != null && double.TryParse(zAtt.Value, out z))
+                            if (zAtt != null && SurfaceSlopeLabel.TryParseCoordinate(zAtt.Value, out z))
                             {
                                 draggedLocation.Z = z;
                             }
@@ -627,7 +628,7 @@ namespace SolsaTix.Objects.Labels
                         {
 
                             double rotation;
-                            double.TryParse(element.Value, out rotation);
+                            SurfaceSlopeLabel.TryParseCoordinate(element.Value, out rotation);
                             // Like the marker rotation, only a positive parsed value is stored.
                             if (rotation > 0)
                             {
@@ -659,7 +660,7 @@ namespace SolsaTix.Objects.Labels
                 {
                     // "#.0000" keeps four decimals and drops a leading zero, so 1.5 becomes
                     // "1.5000" and 0.25 becomes ".2500". double.TryParse reads both back.
-                    writer.WriteAttributeString("Rotation", MarkerRotation.ToString("#.0000"));
+                    writer.WriteAttributeString("Rotation", MarkerRotation.ToString("#.0000", CultureInfo.InvariantCulture));
                 }
                 writer.WriteString(MarkerStyle.Name);
                 writer.WriteEndElement();
@@ -667,13 +668,13 @@ namespace SolsaTix.Objects.Labels
 
 
             writer.WriteStartElement("Location");
-            writer.WriteAttributeString("X", Location.X.ToString("#.0000"));
-            writer.WriteAttributeString("Y", Location.Y.ToString("#.0000"));
+            writer.WriteAttributeString("X", Location.X.ToString("#.0000", CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("Y", Location.Y.ToString("#.0000", CultureInfo.InvariantCulture));
             // Only a positive Z is written. Zero, negative or NaN heights are left out and read
             // back as the Point default.
             if (Location.Z > 0)
             {
-                writer.WriteAttributeString("Z", Location.Z.ToString("#.0000"));
+                writer.WriteAttributeString("Z", Location.Z.ToString("#.0000", CultureInfo.InvariantCulture));
             }
             writer.WriteEndElement();
 
@@ -682,11 +683,11 @@ namespace SolsaTix.Objects.Labels
             if (DraggedLocation.X != Location.X & DraggedLocation.Y != Location.Y)
             {
                 writer.WriteStartElement("DraggedLocation");
-                writer.WriteAttributeString("X", DraggedLocation.X.ToString("#.0000"));
-                writer.WriteAttributeString("Y", DraggedLocation.Y.ToString("#.0000"));
+                writer.WriteAttributeString("X", DraggedLocation.X.ToString("#.0000", CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", DraggedLocation.Y.ToString("#.0000", CultureInfo.InvariantCulture));
                 if (DraggedLocation.Z > 0)
                 {
-                    writer.WriteAttributeString("Z", DraggedLocation.Z.ToString("#.0000"));
+                    writer.WriteAttributeString("Z", DraggedLocation.Z.ToString("#.0000", CultureInfo.InvariantCulture));
                 }
                 writer.WriteEndElement();
             }
@@ -695,7 +696,7 @@ namespace SolsaTix.Objects.Labels
             // values.
             if (Rotation > 0)
             {
-                writer.WriteElementString("Rotation", Rotation.ToString("#.0000"));
+                writer.WriteElementString("Rotation", Rotation.ToString("#.0000", CultureInfo.InvariantCulture));
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Xml;
 using System.Linq;
@@ -409,11 +410,11 @@ namespace SolsaTix.Objects.Labels
                         var locationZAttribute = element.Attribute("Z");
 
                         double x;
-                        if (locationXAttribute != null && double.TryParse(locationXAttribute.Value, out x)) { loc.X = x; }
+                        if (locationXAttribute != null && TryParseCoordinate(locationXAttribute.Value, out x)) { loc.X = x; }
                         double y;
-                        if (locationYAttribute != null && double.TryParse(locationYAttribute.Value, out y)) { loc.Y = y; }
+                        if (locationYAttribute != null && TryParseCoordinate(locationYAttribute.Value, out y)) { loc.Y = y; }
                         double z;
-                        if (locationZAttribute != null && double.TryParse(locationZAttribute.Value, out z)) { loc.Z = z; }
+                        if (locationZAttribute != null && TryParseCoordinate(locationZAttribute.Value, out z)) { loc.Z = z; }
 
                         Location1 = loc;
                     }
@@ -425,11 +426,11 @@ namespace SolsaTix.Objects.Labels
                         var locationZAttribute = element.Attribute("Z");
 
                         double x;
-                        if (locationXAttribute != null && double.TryParse(locationXAttribute.Value, out x)) { loc.X = x; }
+                        if (locationXAttribute != null && TryParseCoordinate(locationXAttribute.Value, out x)) { loc.X = x; }
                         double y;
-                        if (locationYAttribute != null && double.TryParse(locationYAttribute.Value, out y)) { loc.Y = y; }
+                        if (locationYAttribute != null && TryParseCoordinate(locationYAttribute.Value, out y)) { loc.Y = y; }
                         double z;
-                        if (locationZAttribute != null && double.TryParse(locationZAttribute.Value, out z)) { loc.Z = z; }
+                        if (locationZAttribute != null && TryParseCoordinate(locationZAttribute.Value, out z)) { loc.Z = z; }
 
                         Location2 = loc;
                     }
@@ -441,28 +442,34 @@ namespace SolsaTix.Objects.Labels
 
         public void WriteXml(XmlWriter writer)
         {
-            // The Style attribute is written from Name, while ReadXml looks the value up as a
+            // The Style attribute is written from the style's name, which ReadXml looks up as a
             // slope style name.
-            writer.WriteAttributeString("Style", this.Name);
+            writer.WriteAttributeString("Style", Style.Name);
             writer.WriteAttributeString("Type", Type.ToString());
 
             writer.WriteStartElement("Location1");
             // "#.0000" writes zero as ".0000" and drops a leading zero, for example 0.5 becomes
             // ".5000". Both forms still parse.
-            writer.WriteAttributeString("X", Location1.X.ToString("#.0000"));
-            writer.WriteAttributeString("Y", Location1.Y.ToString("#.0000"));
+            writer.WriteAttributeString("X", Location1.X.ToString("#.0000", CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("Y", Location1.Y.ToString("#.0000", CultureInfo.InvariantCulture));
             // Z is written only when positive, so zero or negative elevations read back as 0.
-            if (Location1.Z > 0) { writer.WriteAttributeString("Z", Location1.Z.ToString("#.0000")); }
+            if (Location1.Z > 0) { writer.WriteAttributeString("Z", Location1.Z.ToString("#.0000", CultureInfo.InvariantCulture)); }
             writer.WriteEndElement();
 
             if (Type == LabelType.SurfaceSlopeTwoPoint)
             {
                 writer.WriteStartElement("Location2");
-                writer.WriteAttributeString("X", Location2.X.ToString("#.0000"));
-                writer.WriteAttributeString("Y", Location2.Y.ToString("#.0000"));
-                if (Location2.Z > 0) { writer.WriteAttributeString("Z", Location2.Z.ToString("#.0000")); }
+                writer.WriteAttributeString("X", Location2.X.ToString("#.0000", CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", Location2.Y.ToString("#.0000", CultureInfo.InvariantCulture));
+                if (Location2.Z > 0) { writer.WriteAttributeString("Z", Location2.Z.ToString("#.0000", CultureInfo.InvariantCulture)); }
                 writer.WriteEndElement();
             }
+        }
+
+        internal static bool TryParseCoordinate(string text, out double value)
+        {
+            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value)
+                || double.TryParse(text, out value);
         }
 
         #endregion // IXmlSerializable
