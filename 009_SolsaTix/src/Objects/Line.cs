@@ -219,9 +219,9 @@ namespace SolsaTix.Objects
                     Autodesk.AutoCAD.DatabaseServices.Line line = tr.GetObject(id, OpenMode.ForRead) as Autodesk.AutoCAD.DatabaseServices.Line;
                     if (line != null)
                     {
-                        // The returned object was opened in a transaction that has already ended;
-                        // use it only for reads that stay valid afterwards.
-                        retVal = line;
+                        // The returned object is a copy detached from the drawing, so it stays
+                        // readable after the transaction ends.
+                        retVal = line.Clone() as Autodesk.AutoCAD.DatabaseServices.Line;
                     }
                 });
             }
@@ -243,7 +243,7 @@ namespace SolsaTix.Objects
                     Autodesk.AutoCAD.DatabaseServices.DBObject dbo = tr.GetObject(id, OpenMode.ForRead);
                     if (dbo != null)
                     {
-                        retVal = dbo;
+                        retVal = dbo.Clone() as Autodesk.AutoCAD.DatabaseServices.DBObject;
                     }
                 });
             }

@@ -53,6 +53,16 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public ObjectId ExtensionDictionary { get; internal set; }
 
+        /// <summary>A copy that belongs to no drawing.</summary>
+        public object Clone()
+        {
+            var copy = (DBObject)MemberwiseClone();
+            copy.Database = null;
+            copy.ObjectId = ObjectId.Null;
+            copy.OwnerId = ObjectId.Null;
+            return copy;
+        }
+
         /// <summary>A copy under the owner; the mapping pairs this object with it.</summary>
         public DBObject DeepClone(DBObject ownerObject, IdMapping idMap, bool isPrimary)
         {
