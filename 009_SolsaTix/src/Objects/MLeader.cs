@@ -265,9 +265,10 @@ namespace SolsaTix.Objects
             {
                 if (AutoCAD.GetDBObject(ml, OpenMode.ForWrite) is Autodesk.AutoCAD.DatabaseServices.MLeader mLeader)
                 {
-                    // Text height is applied after creation, so the default of 0 is written to the
-                    // leader as-is rather than left to the style.
-                    mLeader.TextHeight = textHeight;
+                    // Text height is applied after creation; the default of 0 leaves the style's
+                    // height in place.
+                    if (textHeight > 0)
+                        mLeader.TextHeight = textHeight;
                     // The wrapper gets its id only when the created object opens as a multileader;
                     // otherwise ObjectId stays null.
                     ObjectId = mLeader.Id;
