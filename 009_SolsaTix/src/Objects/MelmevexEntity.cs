@@ -127,7 +127,7 @@ namespace SolsaTix.Objects
                     // references; every other class returns false without opening the object.
                     if (this.ObjectId.ObjectClass == RXObject.GetClass(typeof(Autodesk.Civil.DatabaseServices.Alignment)) ||
                         this.ObjectId.ObjectClass == RXObject.GetClass(typeof(Autodesk.Civil.DatabaseServices.Profile)) ||
-                        this.ObjectId.ObjectClass == RXObject.GetClass(typeof(Autodesk.Civil.DatabaseServices.Surface)) ||
+                        this.ObjectId.ObjectClass.IsDerivedFrom(RXObject.GetClass(typeof(Autodesk.Civil.DatabaseServices.Surface))) ||
                         this.ObjectId.ObjectClass == RXObject.GetClass(typeof(Autodesk.Civil.DatabaseServices.Network)))
                     {
                         Autodesk.Civil.DatabaseServices.Entity ent = AutoCAD.GetDBObject(this.ObjectId) as Autodesk.Civil.DatabaseServices.Entity;
@@ -148,7 +148,7 @@ namespace SolsaTix.Objects
                 {
                     if (this.ObjectId.ObjectClass == RXObject.GetClass(typeof(Autodesk.Civil.DatabaseServices.Alignment)) ||
                         this.ObjectId.ObjectClass == RXObject.GetClass(typeof(Autodesk.Civil.DatabaseServices.Profile)) ||
-                        this.ObjectId.ObjectClass == RXObject.GetClass(typeof(Autodesk.Civil.DatabaseServices.Surface)) ||
+                        this.ObjectId.ObjectClass.IsDerivedFrom(RXObject.GetClass(typeof(Autodesk.Civil.DatabaseServices.Surface))) ||
                         this.ObjectId.ObjectClass == RXObject.GetClass(typeof(Autodesk.Civil.DatabaseServices.Network)))
                     {
                         Autodesk.Civil.DatabaseServices.Entity ent = AutoCAD.GetDBObject(this.ObjectId) as Autodesk.Civil.DatabaseServices.Entity;
