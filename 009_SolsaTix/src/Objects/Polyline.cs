@@ -37,9 +37,9 @@ namespace SolsaTix.Objects
                 {
                     AutoCAD.UsingTransactionCommit(ObjectId.Database, a =>
                     {
-                        var pl = a.GetObject(ObjectId, OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.Polyline;
-                        // The layer id is resolved before the polyline cast is checked, so the
-                        // lookup runs even when the id is not a polyline.
+                        var pl = a.GetObject(ObjectId, OpenMode.ForWrite) as Entity;
+                        // The layer id is resolved before the entity cast is checked, so the
+                        // lookup runs even when the id is not an entity.
                         var L = AutoCAD.Layers.LayerId(value, ObjectId.Database);
                         if (pl != null)
                         {
