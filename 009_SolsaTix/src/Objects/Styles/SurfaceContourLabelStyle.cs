@@ -20,10 +20,11 @@ namespace SolsaTix.Objects.Styles
     {
         private ObjectId _styleId;
         /// <summary>
-        /// Process-wide caches that are never cleared; they hold ids from every database used and
-        /// grow for the life of the session.
+        /// Process-wide caches, cleared each time a new top-level tree is built; they hold the ids
+        /// of the styles met in that tree.
         /// </summary>
         private static ObjectIdCollection surfaceContourLabelIds = new ObjectIdCollection();
+        private static int buildDepth;
         private static List<SurfaceContourLabelStyle> surfaceContourLabelStyles =
             new List<SurfaceContourLabelStyle>();
 
@@ -108,6 +109,11 @@ namespace SolsaTix.Objects.Styles
             if (!styleId.IsNull)
             {
                 _styleId = styleId;
+                if (buildDepth == 0)
+                {
+                    surfaceContourLabelIds.Clear();
+                    surfaceContourLabelStyles.Clear();
+                }
                 // The id and the instance are cached before the parent and children are read, so a
                 // recursive visit back to this style finds it instead of building it again.
                 if (!surfaceContourLabelIds.Contains(styleId))
@@ -121,57 +127,65 @@ namespace SolsaTix.Objects.Styles
                     surfaceContourLabelStyles.Add(this);
                 }
                 
-                AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
+                buildDepth++;
+                try
                 {
-                    LabelStyle style = tr.GetObject(styleId, OpenMode.ForRead) as LabelStyle;
-
-                    // Any failure while resolving the parent is swallowed and leaves Parent null.
-                    try
+                    AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
                     {
-                        ObjectId plsId = style.ParentLabelStyleId;
-                        if (!plsId.IsNull)
+                        LabelStyle style = tr.GetObject(styleId, OpenMode.ForRead) as LabelStyle;
+
+                        // Any failure while resolving the parent is swallowed and leaves Parent null.
+                        try
                         {
-                            if (!surfaceContourLabelIds.Contains(style.ParentLabelStyleId))
+                            ObjectId plsId = style.ParentLabelStyleId;
+                            if (!plsId.IsNull)
                             {
-                                // Recursion: the new parent builds its own children, and on
-                                // reaching this style finds its id already cached.
-                                Parent = new SurfaceContourLabelStyle(style.ParentLabelStyleId);
+                                if (!surfaceContourLabelIds.Contains(style.ParentLabelStyleId))
+                                {
+                                    // Recursion: the new parent builds its own children, and on
+                                    // reaching this style finds its id already cached.
+                                    Parent = new SurfaceContourLabelStyle(style.ParentLabelStyleId);
+                                }
+                                else
+                                {
+                                    // FirstOrDefault can give null when the id is cached but its
+                                    // instance was not added.
+                                    Parent = surfaceContourLabelStyles
+                                        .Where(s => s._styleId == plsId)
+                                        .FirstOrDefault();
+                                }
+                            }
+                        }
+                        catch (Exception)
+                        {
+                        }
+
+
+                        // get children:
+                        Children = new List<ISurfaceContourLabelStyle>();
+                        // Children are read by index from the style; each is built once per tree and
+                        // then reused from the cache.
+                        for (int i = 0; i < style.ChildrenCount; i++)
+                        {
+                            if (!surfaceContourLabelIds.Contains(style[i]))
+                            {
+                                Children.Add(new SurfaceContourLabelStyle(style[i]));
                             }
                             else
                             {
-                                // FirstOrDefault can give null when the id is cached but its
-                                // instance was not added.
-                                Parent = surfaceContourLabelStyles
-                                    .Where(s => s._styleId == plsId)
-                                    .FirstOrDefault();
+                                ObjectId childId = style[i];
+                                // A cache miss adds a null entry to Children.
+                                Children.Add(surfaceContourLabelStyles
+                                    .Where(s => s._styleId == childId)
+                                    .FirstOrDefault());
                             }
                         }
-                    }
-                    catch (Exception)
-                    {
-                    }
-
-
-                    // get children:
-                    Children = new List<ISurfaceContourLabelStyle>();
-                    // Children are read by index from the style; each is built once and later
-                    // reused from the cache.
-                    for (int i = 0; i < style.ChildrenCount; i++)
-                    {
-                        if (!surfaceContourLabelIds.Contains(style[i]))
-                        {
-                            Children.Add(new SurfaceContourLabelStyle(style[i]));
-                        }
-                        else
-                        {
-                            ObjectId childId = style[i];
-                            // A cache miss adds a null entry to Children.
-                            Children.Add(surfaceContourLabelStyles
-                                .Where(s => s._styleId == childId)
-                                .FirstOrDefault());
-                        }
-                    }
-                });
+                    });
+                }
+                finally
+                {
+                    buildDepth--;
+                }
             }
         }
     }
