@@ -34,7 +34,7 @@ namespace SolsaTix.Objects
             /// </summary>
             private SurfaceType type;
 			/// <summary>
-			/// Hides the base Style. It prefers the style captured at construction and reads the
+			/// Hides the base Style. It prefers the style captured at construction or last set and reads the
 			/// current StyleId only when none was captured.
 			/// </summary>
 			public new ISurfaceStyle Style
@@ -43,8 +43,8 @@ namespace SolsaTix.Objects
 				{
 					ISurfaceStyle retVal = null;
                 
-					// Once cached, this value is returned even after the setter changes StyleId,
-					// because the setter never updates _surfStyle.
+					// Once cached, this value is returned; the setter keeps it in step with
+					// StyleId.
 					if (_surfStyle is not null)
                     {
                     	retVal = _surfStyle;
@@ -82,6 +82,7 @@ namespace SolsaTix.Objects
                                     // ISurfaceStyle implementation throws InvalidCastException
                                     // here, and a null value throws NullReferenceException.
                                     surf.StyleId = ((SurfaceStyle) value).ObjectId;
+                                    _surfStyle = value;
                                 }
                             }
                         );
@@ -198,9 +199,9 @@ namespace SolsaTix.Objects
                             SelectionFilter filter = new SelectionFilter(tvs);
 
                             // SelectAll runs against the active editor's drawing, not
-                            // ParentDrawing. Value is null when nothing matches, which throws
-                            // here.
-                            foreach (ObjectId selId in AutoCAD.Active.Editor.SelectAll(filter).Value.GetObjectIds())
+                            // ParentDrawing. Value is null when nothing matches, which gives
+                            // no ids here.
+                            foreach (ObjectId selId in AutoCAD.Active.Editor.SelectAll(filter).Value?.GetObjectIds() ?? new ObjectId[0])
                             {
                                 SurfaceContourLabelGroup label =
                                     AutoCAD.GetDBObject(selId, OpenMode.ForRead, null) as SurfaceContourLabelGroup;
@@ -256,7 +257,7 @@ namespace SolsaTix.Objects
                         tvs.SetValue(new TypedValue(0, "AECC_SURFACE_ELEVATION_LABEL"), 0);
                         SelectionFilter filter = new SelectionFilter(tvs);
 
-                        foreach (ObjectId selId in AutoCAD.Active.Editor.SelectAll(filter).Value.GetObjectIds())
+                        foreach (ObjectId selId in AutoCAD.Active.Editor.SelectAll(filter).Value?.GetObjectIds() ?? new ObjectId[0])
                         {
                             SurfaceElevationLabel label =
                                 AutoCAD.GetDBObject(selId, OpenMode.ForRead, null) as SurfaceElevationLabel;
@@ -302,7 +303,7 @@ namespace SolsaTix.Objects
                         tvs.SetValue(new TypedValue(0, "AECC_SURFACE_SLOPE_LABEL"), 0);
                         SelectionFilter filter = new SelectionFilter(tvs);
 
-                        foreach (ObjectId selId in AutoCAD.Active.Editor.SelectAll(filter).Value.GetObjectIds())
+                        foreach (ObjectId selId in AutoCAD.Active.Editor.SelectAll(filter).Value?.GetObjectIds() ?? new ObjectId[0])
                         {
                             SurfaceSlopeLabel label =
                                 AutoCAD.GetDBObject(selId, OpenMode.ForRead, null) as SurfaceSlopeLabel;
