@@ -147,7 +147,11 @@ namespace SolsaTix.Objects
                 // ExtendThis extends only the line past its endpoints, so crossings beyond point2
                 // or behind point1 are still found. The closed triangle outline is not extended.
                 line.IntersectWith(pline, Intersect.ExtendThis, intPts, IntPtr.Zero, IntPtr.Zero);
-                if (intPts.Count > 0)
+                if (intPts.Count == 1)
+                {
+                    retVal = new Point(intPts[0]);
+                }
+                else if (intPts.Count > 1)
                 {
                     // Of the crossings, this keeps the one whose direction from point1 is closest
                     // to the direction from point1 to point2, which is the crossing ahead of
@@ -209,26 +213,43 @@ namespace SolsaTix.Objects
                 Curve curve1 = line1;
                 if (curve1 != null && Modules.Math.IsPointOnCurve(curve1, ((Point)point).AsPoint3d))
                 {
-                    retVal = new SurfaceTriangle(_civilTriangle.Edge1.Triangle2);
+                    retVal = new SurfaceTriangle(GetOtherTriangle(_civilTriangle.Edge1));
                     return;
                 }
 
                 Curve curve2 = line2;
                 if (curve2 != null && Modules.Math.IsPointOnCurve(curve2, ((Point)point).AsPoint3d))
                 {
-                    retVal = new SurfaceTriangle(_civilTriangle.Edge2.Triangle2);
+                    retVal = new SurfaceTriangle(GetOtherTriangle(_civilTriangle.Edge2));
                     return;
                 }
 
                 Curve curve3 = line3;
                 if (curve3 != null && Modules.Math.IsPointOnCurve(curve3, ((Point)point).AsPoint3d))
                 {
-                    retVal = new SurfaceTriangle(_civilTriangle.Edge3.Triangle2);
+                    retVal = new SurfaceTriangle(GetOtherTriangle(_civilTriangle.Edge3));
                     return;
                 }
             });
             return retVal;
         }
         #endregion Public Methods
+
+        #region Private Methods
+        private TinSurfaceTriangle GetOtherTriangle(TinSurfaceEdge edge)
+        {
+            TinSurfaceTriangle t2 = edge.Triangle2;
+            if (t2 != null && IsCurrentTriangle(t2))
+                return edge.Triangle1;
+            return t2;
+        }
+
+        private bool IsCurrentTriangle(TinSurfaceTriangle t)
+        {
+            Point3d[] own = { _civilTriangle.Vertex1.Location, _civilTriangle.Vertex2.Location, _civilTriangle.Vertex3.Location };
+            Point3d[] other = { t.Vertex1.Location, t.Vertex2.Location, t.Vertex3.Location };
+            return other.All(p => own.Any(q => q.IsEqualTo(p)));
+        }
+        #endregion Private Methods
     }
 }

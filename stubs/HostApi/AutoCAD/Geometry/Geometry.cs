@@ -44,6 +44,7 @@ namespace Autodesk.AutoCAD.Geometry
         /// <summary>Equal within the global point tolerance.</summary>
         public static bool operator ==(Point3d a, Point3d b) => a.DistanceTo(b) <= Tolerance.Global.EqualPoint;
         public static bool operator !=(Point3d a, Point3d b) => !(a == b);
+        public bool IsEqualTo(Point3d point) => this == point;
         public override bool Equals(object obj) => obj is Point3d p && p == this;
         public override int GetHashCode() => 0;
     }

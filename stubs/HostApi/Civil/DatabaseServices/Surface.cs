@@ -519,34 +519,29 @@ namespace Autodesk.Civil.DatabaseServices
     public sealed partial class TinSurfaceEdge
     {
         private readonly TinMesh mesh;
-        private readonly int triangle;
 
-        internal TinSurfaceEdge(double[] a, double[] b, TinMesh mesh = null, int triangle = -1)
+        internal TinSurfaceEdge(double[] a, double[] b, TinMesh mesh = null)
         {
             this.mesh = mesh;
-            this.triangle = triangle;
             Vertex1 = new TinSurfaceVertex(a);
             Vertex2 = new TinSurfaceVertex(b);
         }
         public TinSurfaceVertex Vertex1 { get; }
         public TinSurfaceVertex Vertex2 { get; }
 
-        /// <summary>The triangle on the other side of the edge; null on the surface's border.</summary>
-        public TinSurfaceTriangle Triangle2
+        /// <summary>The two triangles that share the edge, the one of lower index first, whichever
+        /// triangle the edge was read from; Triangle2 is null on the surface's border.</summary>
+        public TinSurfaceTriangle Triangle1 => Side(0);
+        public TinSurfaceTriangle Triangle2 => Side(1);
+
+        private TinSurfaceTriangle Side(int which)
         {
-            get
-            {
-                if (mesh == null) return null;
-                var t = mesh.Triangles[triangle];
-                for (int i = 0; i < mesh.Triangles.Count; i++)
-                {
-                    if (i == triangle) continue;
-                    int shared = mesh.Triangles[i].Count(v => mesh.Points[v][0] == Vertex1.Location.X && mesh.Points[v][1] == Vertex1.Location.Y
-                                                          || mesh.Points[v][0] == Vertex2.Location.X && mesh.Points[v][1] == Vertex2.Location.Y);
-                    if (shared == 2) return new TinSurfaceTriangle(mesh, i);
-                }
-                return null;
-            }
+            if (mesh == null) return null;
+            var sides = Enumerable.Range(0, mesh.Triangles.Count)
+                .Where(i => mesh.Triangles[i].Count(v => mesh.Points[v][0] == Vertex1.Location.X && mesh.Points[v][1] == Vertex1.Location.Y
+                                                       || mesh.Points[v][0] == Vertex2.Location.X && mesh.Points[v][1] == Vertex2.Location.Y) == 2)
+                .ToList();
+            return which < sides.Count ? new TinSurfaceTriangle(mesh, sides[which]) : null;
         }
     }
 
@@ -561,9 +556,9 @@ namespace Autodesk.Civil.DatabaseServices
             Vertex1 = new TinSurfaceVertex(a);
             Vertex2 = new TinSurfaceVertex(b);
             Vertex3 = new TinSurfaceVertex(c);
-            Edge1 = new TinSurfaceEdge(a, b, mesh, index);
-            Edge2 = new TinSurfaceEdge(b, c, mesh, index);
-            Edge3 = new TinSurfaceEdge(c, a, mesh, index);
+            Edge1 = new TinSurfaceEdge(a, b, mesh);
+            Edge2 = new TinSurfaceEdge(b, c, mesh);
+            Edge3 = new TinSurfaceEdge(c, a, mesh);
         }
         public TinSurfaceVertex Vertex1 { get; }
         public TinSurfaceVertex Vertex2 { get; }
