@@ -61,10 +61,10 @@ namespace SolsaTix.Objects
             {
                 if (ObjectId != ObjectId.Null)
                 {
-                    AutoCAD.UsingTransactionAbort(AutoCAD.Active.Database,
+                    AutoCAD.UsingTransactionCommit(AutoCAD.Active.Drawing,
                     (tr) =>
                     {
-                        CivilDb.Surface surf = tr.GetObject(ObjectId, OpenMode.ForRead) as CivilDb.Surface;
+                        CivilDb.Surface surf = tr.GetObject(ObjectId, OpenMode.ForWrite) as CivilDb.Surface;
                         if (surf != null)
                         {
                             surf.Name = value;
@@ -104,10 +104,10 @@ namespace SolsaTix.Objects
             {
                 if (ObjectId != ObjectId.Null)
                 {
-                    AutoCAD.UsingTransactionAbort(AutoCAD.Active.Database,
+                    AutoCAD.UsingTransactionCommit(AutoCAD.Active.Drawing,
                     (tr) =>
                     {
-                        CivilDb.Surface surf = tr.GetObject(ObjectId, OpenMode.ForRead) as CivilDb.Surface;
+                        CivilDb.Surface surf = tr.GetObject(ObjectId, OpenMode.ForWrite) as CivilDb.Surface;
                         if (surf != null)
                         {
                             surf.Description = value;
@@ -160,6 +160,8 @@ namespace SolsaTix.Objects
             {
                 bool retVal = false;
 
+                if (ObjectId != ObjectId.Null)
+                {
                 AutoCAD.UsingTransactionCommit(ParentDrawing,
                 (tr) =>
                 {
@@ -169,6 +171,7 @@ namespace SolsaTix.Objects
                         retVal = surf.AutoRebuild;
                     }
                 });
+                }
 
                 return retVal;
             }
@@ -508,7 +511,7 @@ namespace SolsaTix.Objects
                     AutoCAD.UsingTransactionAbort(AutoCAD.Active.Database,
                     (tr) =>
                     {
-                        CivilDb.TinSurface surf = tr.GetObject(ObjectId, OpenMode.ForRead) as CivilDb.TinSurface;
+                        CivilDb.Surface surf = tr.GetObject(ObjectId, OpenMode.ForRead) as CivilDb.Surface;
                         retVal = surf.GetGeneralProperties().MinimumElevation;
                     });
                 }
@@ -1058,7 +1061,8 @@ namespace SolsaTix.Objects
         {
             Surface baseSurf = baseSurface as Surface;
             Surface compSurf = comparisonSurface as Surface;
-            CreateSurface(newSurfaceName, newSurfaceType, database, baseSurf.ObjectId, compSurf.ObjectId, gridX, gridY, gridOrientation);
+            CreateSurface(newSurfaceName, newSurfaceType, database, baseSurf != null ? baseSurf.ObjectId : ObjectId.Null,
+                          compSurf != null ? compSurf.ObjectId : ObjectId.Null, gridX, gridY, gridOrientation);
         }
 
         /// <summary>
@@ -1133,10 +1137,10 @@ namespace SolsaTix.Objects
 
                 if (!ObjectId.IsNull)
                 {
-                    AutoCAD.UsingTransactionAbort(AutoCAD.Active.Database,
+                    AutoCAD.UsingTransactionCommit(AutoCAD.Active.Drawing,
                     (tr) =>
                     {
-                        CivilDb.Surface surf = tr.GetObject(ObjectId, OpenMode.ForRead) as CivilDb.Surface;
+                        CivilDb.Surface surf = tr.GetObject(ObjectId, OpenMode.ForWrite) as CivilDb.Surface;
 
                         // The boundary is optional. When it is absent, the surface is created
                         // without any clipping.
