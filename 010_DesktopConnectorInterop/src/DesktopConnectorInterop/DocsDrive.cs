@@ -100,9 +100,8 @@ namespace DesktopConnectorInterop
                     folderPath = dirInfo.Parent.FullName;
                     folderItem = GetFileItemByPath(wrapper, Path.GetDirectoryName(folderPath), false);
                 }
-                // The project id is read from the file item itself, not the folder found by the
-                // loop.
-                return getDCOnlineProperty(wrapper, fileItem.Item);
+                // The project id is read from the folder found by the loop.
+                return getDCOnlineProperty(wrapper, folderItem.Item);
             }
             catch (Exception) {}
 
