@@ -34,10 +34,15 @@ namespace SurfaceProductivityTools
                 return;
             }
 
-            // The length has no default here. If the user does not enter one, lineLength can be
-            // NaN, and the offsets below come from it.
+            // The length has no default here. If the user does not enter one, lineLength is
+            // NaN and the command ends.
             double lineLength = Selections.PromptForDouble(Active.Editor,
                 PromptStrings.PromptEnterLineLength, double.NaN);
+            if (double.IsNaN(lineLength))
+            {
+                Active.WriteMessage(Environment.NewLine + MessageStrings.MessageCommandCanceled);
+                return;
+            }
 
 
             AutoCAD.UsingTransactionCommit(Active.Database,
