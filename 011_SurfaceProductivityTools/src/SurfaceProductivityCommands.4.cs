@@ -187,6 +187,7 @@ namespace SurfaceProductivityTools
                             Active.WriteMessage(Environment.NewLine + ErrorMessages.ErrorInputNotValidStation);
                         else
                             Active.WriteMessage(Environment.NewLine + ErrorMessages.ErrorInputNotValidOffset);
+                        pvEndStation = double.NaN;
                         pPtRes = null;
                     }
                     if (pPtRes != null && pPtRes.Status == PromptStatus.OK)
