@@ -203,7 +203,7 @@ namespace SurfaceProductivityTools
                                 layerRecord.UpgradeOpen();
                                 // Any exception thrown while switching the layer flags is ignored,
                                 // and the polylines are still moved onto the layer below.
-                                try { layerRecord.IsOff = !layerRecord.IsOff; layerRecord.IsFrozen = !layerRecord.IsFrozen; } catch (System.Exception) { }
+                                try { layerRecord.IsOff = false; layerRecord.IsFrozen = false; } catch (System.Exception) { }
                             }
                         }
 
@@ -391,7 +391,7 @@ namespace SurfaceProductivityTools
                 if (styleSettings != null) if (styleSettings.PromptForPlanView) { AutoCAD.Active.WriteMessage($"{Environment.NewLine}{MessageStrings.MessageSurfStyleTogglePlanHeader}"); pKeyOpts.Message = $"{Environment.NewLine}{PromptStrings.PromptSurfStyleTogglePlanView}"; pKeyOpts.Keywords.Add(Keywords.KeywordModel); } else { AutoCAD.Active.WriteMessage($"{Environment.NewLine}{MessageStrings.MessageSurfStyleToggleModelHeader}"); pKeyOpts.Message = $"{Environment.NewLine}{PromptStrings.PromptSurfStyleToggleModelView}"; pKeyOpts.Keywords.Add(Keywords.KeywordPlan); }
                 // The saved keyword becomes the default only when it appears in the current
                 // keyword list, so a stale saved value is not used as the default.
-                if (!string.IsNullOrEmpty(styleSettings.Keyword)) if (pKeyOpts.Keywords.GetDisplayString(false).Contains(styleSettings.Keyword)) pKeyOpts.Keywords.Default = styleSettings.Keyword;
+                if (styleSettings != null && !string.IsNullOrEmpty(styleSettings.Keyword)) if (pKeyOpts.Keywords.GetDisplayString(false).Contains(styleSettings.Keyword)) pKeyOpts.Keywords.Default = styleSettings.Keyword;
                 promptResult = AutoCAD.Active.Editor.GetKeywords(pKeyOpts);
                 if (promptResult.Status != PromptStatus.OK) { return; }
                 if (promptResult.StringResult == Keywords.KeywordPlan) { styleSettings.PromptForPlanView = true; }
@@ -400,7 +400,7 @@ namespace SurfaceProductivityTools
             }
             // The chosen component keyword is remembered and offered as the default on the next
             // run.
-            styleSettings.Keyword = promptResult.StringResult;
+            if (styleSettings != null) styleSettings.Keyword = promptResult.StringResult;
 
             bool? isCancelled = false;
             Point3d returnPoint = new Point3d();
@@ -434,7 +434,7 @@ namespace SurfaceProductivityTools
 
                             if (surfName != "")
                             {
-                                var civ3dObject = SolsaTix.Classes.Civil3D.GetCivilObjectByName(surfName);
+                                var civ3dObject = SolsaTix.Classes.Civil3D.GetCivilObjectByName((selObj as Autodesk.Civil.DatabaseServices.Surface).Name);
                                 var objStyle = SolsaTix.Classes.Civil3D.GetStyleFromCivilObject(civ3dObject);
 
                                 var surfStyle = tr.GetObject(objStyle, OpenMode.ForWrite) as Autodesk.Civil.DatabaseServices.Styles.SurfaceStyle;
@@ -489,7 +489,7 @@ namespace SurfaceProductivityTools
 
             // The updated toggle settings are written back even when no surface was selected, so
             // the view and keyword choices persist.
-            settings.ReplaceSettings(styleSettings);
+            if (styleSettings != null) settings.ReplaceSettings(styleSettings);
             GenSettingsFunctions.SaveSettings(CalviVex.Modules.Globals.Application.AppData, settings);
         }
 
