@@ -156,6 +156,11 @@ namespace SurfaceProductivityTools
                                 dlgArrangementOpts.Keywords.Default = Keywords.KeywordHorizontal;
                                 dlgArrangementOpts.AllowNone = false;
                                 PromptResult dlgArrangement = Active.Editor.GetKeywords(dlgArrangementOpts);
+                                if (dlgArrangement.Status != PromptStatus.OK)
+                                {
+                                    Active.WriteMessage(Environment.NewLine + MessageStrings.MessageCommandCanceled);
+                                    return;
+                                }
 
                                 string dlgpvsMessage = PromptStrings.PromptProfileViewArrayHorizontalSpacing;
 
@@ -218,11 +223,11 @@ namespace SurfaceProductivityTools
 
                                             ObjectId profilestyle = Civil3D.LabelStyles.LabelSetStyles.ProfileLabelSetStyles(null)[0];
                                             // The new profile spans the whole alignment from its
-                                            // starting to its ending station, with a sample offset
-                                            // of zero. The first profile label set style in the
+                                            // starting to its ending station, with the sample offset
+                                            // of the matching source profile. The first profile label set style in the
                                             // drawing is used, so the drawing needs at least one
                                             // such style.
-                                            ObjectId profilecreated = Profile.CreateFromSurface(profilename, id, id2, lids[i], sids[i], profilestyle, 0, al.StartingStation, al.EndingStation);
+                                            ObjectId profilecreated = Profile.CreateFromSurface(profilename, id, id2, lids[i], sids[i], profilestyle, offsets[i], al.StartingStation, al.EndingStation);
                                             numadded++;
                                         }
                                     }
@@ -246,11 +251,12 @@ namespace SurfaceProductivityTools
                                             double displayToDrawingMultiplier = 1;
                                             // Axis offsets are scaled by 12 when the drawing units
                                             // are feet, and then by the current annotation scale,
-                                            // before they are added to the grid padding.
+                                            // before they are added to the grid padding, which
+                                            // counts major station intervals.
                                             if (CivilApplication.ActiveDocument.Settings.DrawingSettings.UnitZoneSettings.DrawingUnits == DrawingUnitType.Feet)
                                                 displayToDrawingMultiplier = 12;
-                                            double leftPad = style.GridStyle.GridPaddingLeft + style.GridStyle.AxisOffsetLeft * displayToDrawingMultiplier * sc.DrawingUnits;
-                                            double rightPad = style.GridStyle.GridPaddingRight + style.GridStyle.AxisOffsetRight * displayToDrawingMultiplier * sc.DrawingUnits;
+                                            double leftPad = style.GridStyle.GridPaddingLeft * style.BottomAxis.MajorTickStyle.Interval + style.GridStyle.AxisOffsetLeft * displayToDrawingMultiplier * sc.DrawingUnits;
+                                            double rightPad = style.GridStyle.GridPaddingRight * style.BottomAxis.MajorTickStyle.Interval + style.GridStyle.AxisOffsetRight * displayToDrawingMultiplier * sc.DrawingUnits;
 
                                             //If Left Mode
                                             // paneloffset = NewProfileview + NewProfileLeftPad + existProfileWidth + existProfileRightPad

@@ -131,6 +131,11 @@ namespace SurfaceProductivityTools
                                     keyopOrder.Keywords.Default = Keywords.KeywordHorizontal;
                                     keyopOrder.AllowNone = false;
                                     PromptResult prOrder = Classes.AutoCAD.Active.Editor.GetKeywords(keyopOrder);
+                                    if (prOrder.Status != PromptStatus.OK)
+                                    {
+                                        Classes.AutoCAD.Active.WriteMessage(Environment.NewLine + MessageStrings.MessageCommandCanceled);
+                                        return;
+                                    }
                                     string promptStringText = PromptStrings.PromptProfileViewArrayHorizontalSpacing;
                                     if (prOrder.StringResult == Keywords.KeywordVertical)
                                     {
@@ -207,8 +212,8 @@ namespace SurfaceProductivityTools
                                                 xMult = 12;
                                             }
 
-                                            double pad = sourceProfileViewStyle.GridStyle.GridPaddingLeft + ((sourceProfileViewStyle.GridStyle.AxisOffsetLeft * xMult) * oCurAnnoScale.DrawingUnits);
-                                            double rightPad = sourceProfileViewStyle.GridStyle.GridPaddingRight + ((sourceProfileViewStyle.GridStyle.AxisOffsetRight * xMult) * oCurAnnoScale.DrawingUnits);
+                                            double pad = sourceProfileViewStyle.GridStyle.GridPaddingLeft * sourceProfileViewStyle.BottomAxis.MajorTickStyle.Interval + ((sourceProfileViewStyle.GridStyle.AxisOffsetLeft * xMult) * oCurAnnoScale.DrawingUnits);
+                                            double rightPad = sourceProfileViewStyle.GridStyle.GridPaddingRight * sourceProfileViewStyle.BottomAxis.MajorTickStyle.Interval + ((sourceProfileViewStyle.GridStyle.AxisOffsetRight * xMult) * oCurAnnoScale.DrawingUnits);
                                             xSpacingHoriz = xSpacing + pvLength + pad + rightPad;
 
                                             outX += xSpacingHoriz;

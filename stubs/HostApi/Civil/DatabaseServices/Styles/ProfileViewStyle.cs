@@ -8,12 +8,14 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         public GridStyle GridStyle { get; } = new GridStyle();
         public GraphStyle GraphStyle { get; } = new GraphStyle();
         public AxisStyle LeftAxis { get; } = new AxisStyle();
+        public AxisStyle BottomAxis { get; } = new AxisStyle();
 
         protected internal override void WriteXml(XElement e)
         {
             base.WriteXml(e);
             e.SetAttributeValue("exaggeration", CivilHost.D(GraphStyle.VerticalExaggeration));
             e.SetAttributeValue("majorTick", CivilHost.D(LeftAxis.MajorTickStyle.Interval));
+            e.SetAttributeValue("majorStationTick", CivilHost.D(BottomAxis.MajorTickStyle.Interval));
             e.SetAttributeValue("padLeft", CivilHost.D(GridStyle.GridPaddingLeft));
             e.SetAttributeValue("padRight", CivilHost.D(GridStyle.GridPaddingRight));
             e.SetAttributeValue("padAbove", CivilHost.D(GridStyle.GridPaddingAbove));
@@ -29,6 +31,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
             base.ReadXml(e);
             GraphStyle.VerticalExaggeration = CivilHost.Num(e, "exaggeration", 1);
             LeftAxis.MajorTickStyle.Interval = CivilHost.Num(e, "majorTick", 10);
+            BottomAxis.MajorTickStyle.Interval = CivilHost.Num(e, "majorStationTick", 10);
             GridStyle.GridPaddingLeft = CivilHost.Num(e, "padLeft");
             GridStyle.GridPaddingRight = CivilHost.Num(e, "padRight");
             GridStyle.GridPaddingAbove = CivilHost.Num(e, "padAbove");
