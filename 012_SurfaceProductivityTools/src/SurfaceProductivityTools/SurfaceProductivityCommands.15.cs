@@ -84,7 +84,7 @@ namespace SurfaceProductivityTools
                         case SurfaceType.Volume:
                             var tinVolumeSurface = surface as TinVolumeSurface;
                             var existsExtractionId = TinSurface.Create(AutoCAD.Active.Database, "tempExtractionSurface");
-                            var existsExtractionDBObject = AutoCAD.GetDBObject(existsExtractionId, OpenMode.ForRead) as TinSurface;
+                            var existsExtractionDBObject = AutoCAD.GetDBObject(existsExtractionId, OpenMode.ForWrite) as TinSurface;
                             existsExtractionDBObject.StyleId = tinVolumeSurface.StyleId;
                             existsExtractionDBObject.PasteSurface(tinVolumeSurface.ObjectId);
                             foreach (ObjectId boundary in existsExtractionDBObject.ExtractBorder(Autodesk.Civil.SurfaceExtractionSettingsType.Plan)) { boundaryIds.Add(boundary); }
@@ -131,11 +131,10 @@ namespace SurfaceProductivityTools
                             layer.UpgradeOpen();
                             try
                             {
-                                // Both flags are inverted rather than set to false, so a layer
-                                // that is off but not frozen ends up on and frozen. Errors are
-                                // ignored, so the layer can stay as it was.
-                                layer.IsOff = !layer.IsOff;
-                                layer.IsFrozen = !layer.IsFrozen;
+                                // Both flags are set to false, so the layer ends up on and
+                                // thawed. Errors are ignored, so the layer can stay as it was.
+                                layer.IsOff = false;
+                                layer.IsFrozen = false;
                             }
                             catch (System.Exception) { /*do nothing*/ }
                         }
