@@ -169,6 +169,7 @@ namespace SurfaceProductivityTools
                                  settings.UseMaxVertices = false;
                                  break;
                               }
+                              settings.UseMaxVertices = true;
                            }
 
                            if (settings.UseMaxVertices) AutoCAD.Active.WriteMessage(System.Environment.NewLine + string.Format(MessageStrings.MessageGradeAlongSurfaceMaxVerticesSetToValue, settings.MaximumVertices));
@@ -194,6 +195,7 @@ namespace SurfaceProductivityTools
                                  settings.UseMaxLength = false;
                                  break;
                               }
+                              settings.UseMaxLength = true;
                            }
 
                            if (settings.UseMaxLength) AutoCAD.Active.WriteMessage(System.Environment.NewLine + string.Format(MessageStrings.MessageGradeAlongSurfaceMaxLengthSetToValue, settings.MaximumLength));
@@ -218,6 +220,7 @@ namespace SurfaceProductivityTools
                                  settings.UseMaxElevChange = false;
                                  break;
                               }
+                              settings.UseMaxElevChange = true;
                            }
 
                            if (settings.UseMaxElevChange) AutoCAD.Active.WriteMessage(System.Environment.NewLine + string.Format(MessageStrings.MessageGradeAlongSurfaceMaxElevationSetToValue, settings.MaximumElevationChange));
