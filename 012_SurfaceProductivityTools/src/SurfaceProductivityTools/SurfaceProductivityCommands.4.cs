@@ -296,8 +296,8 @@ namespace SurfaceProductivityTools
                catch (Exception ex)
                {
                   // InnerException can be null, for example when Count is read on a null
-                  // collection. Then this line throws from inside the handler.
-                  Globals.Application.Logger.Current.Add(new MELMEVEX_Logger.LogData(ex.InnerException.ToString(), "ImportSurfaceStatisticsStylesCommand", @"C:\Users\developer\Documents\GitHub\SurfaceProductivityTools\src\ZaldeRia\Commands\CommandImportSurfaceStatisticsStyles.cs", 78));
+                  // collection. Then the exception itself is logged.
+                  Globals.Application.Logger.Current.Add(new MELMEVEX_Logger.LogData((ex.InnerException ?? ex).ToString(), "ImportSurfaceStatisticsStylesCommand", @"C:\Users\developer\Documents\GitHub\SurfaceProductivityTools\src\ZaldeRia\Commands\CommandImportSurfaceStatisticsStyles.cs", 78));
                   Console.WriteLine(ex.Message);
                   Console.WriteLine(ex.InnerException);
                }
