@@ -187,7 +187,7 @@ namespace SurfaceProductivityTools
 
                                             ObjectId style = LabelSetStyles.ProfileLabelSetStyles()[0];
 
-                                            ObjectId surfaceProfile = Profile.CreateFromSurface(surfaceName, alignmentId, profile, sourceProfileLayerIds[j], sourceProfileStyleIds[j], style, 0, sourceAlignment.StartingStation, sourceAlignment.EndingStation);
+                                            ObjectId surfaceProfile = Profile.CreateFromSurface(surfaceName, alignmentId, profile, sourceProfileLayerIds[j], sourceProfileStyleIds[j], style, sourceOffsets[j], sourceAlignment.StartingStation, sourceAlignment.EndingStation);
                                             esrfCount++;
                                         }
                                     }
