@@ -105,10 +105,10 @@ namespace SurfaceProductivityTools {
                             maximum = Selections.PromptForDouble(AutoCAD.Active.Editor,
                                 PromptStrings.PromptEnterRangeMaximum, surface.MaxElevation);
                             if (!double.IsNaN(maximum)) {
-                                // The maximum must lie in (surface min, surface max]. It is
-                                // checked only against the surface bounds, not against the minimum
-                                // just entered, so a maximum below the minimum passes this loop.
-                                if (maximum > surface.MinElevation && maximum <= surface.MaxElevation) {
+                                // The maximum must lie in (minimum, surface max]. It is
+                                // checked against the minimum just entered and the surface
+                                // maximum, so a maximum at or below the minimum is refused.
+                                if (maximum > minimum && maximum > surface.MinElevation && maximum <= surface.MaxElevation) {
                                     bPrompt = false;
                                 }
                                 else if (maximum <= surface.MaxElevation) {
