@@ -333,9 +333,13 @@ namespace SurfaceProductivityTools
                 //
                 var settingsCollection = appDataObject.ReadSettings(false);
                 var settings = (SettingsSurfaceStatisticsLabelStyle)settingsCollection.GetSettingsByType(typeof(SettingsSurfaceStatisticsLabelStyle));
+                if (settings == null)
+                {
+                    Active.WriteMessage(Environment.NewLine + ErrorMessages.ErrorSettingsWereEmpty);
+                    return;
+                }
                 // The style is looked up by the saved current style name; this method does not
-                // first check that settings exist or that the name is set, as the insert command
-                // does.
+                // first check that the name is set, as the insert command does.
                 var styleToUse = StylesCollections.SurfaceStatisticLabels[settings.CurrentStyleName] as SurfaceStatisticLabelStyle;
 
                 //
@@ -380,6 +384,11 @@ namespace SurfaceProductivityTools
                 //
                 var settingsCollection = appDataObject.ReadSettings(false);
                 var settings = (SettingsSurfaceStatisticsLabelStyle)settingsCollection.GetSettingsByType(typeof(SettingsSurfaceStatisticsLabelStyle));
+                if (settings == null)
+                {
+                    Active.WriteMessage(Environment.NewLine + ErrorMessages.ErrorSettingsWereEmpty);
+                    return;
+                }
                 // All MText, table and multileader entities in the drawing are gathered and passed
                 // to UpdateLabels together with this one style.
                 var styleToUse = StylesCollections.SurfaceStatisticLabels[settings.CurrentStyleName] as SurfaceStatisticLabelStyle;
