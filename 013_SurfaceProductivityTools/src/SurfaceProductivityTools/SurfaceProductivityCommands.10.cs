@@ -207,6 +207,7 @@ namespace SurfaceProductivityTools
                             // test to see if it is a station number or offset number
                             if (!double.TryParse(endPointResult.StringResult, out endStation))
                             {
+                                endStation = double.NaN;
                                 if (isProfile)
                                 {
                                     Active.WriteMessage($"{Environment.NewLine}{ErrorMessages.ErrorInputNotValidStation}");
@@ -422,6 +423,11 @@ namespace SurfaceProductivityTools
 
             // prompt for the line length
             double lineLength = Selections.PromptForDouble(Active.Editor, PromptStrings.PromptEnterLineLength, double.NaN);
+            if (double.IsNaN(lineLength))
+            {
+                Active.WriteMessage($"{Environment.NewLine}{MessageStrings.MessageCommandCanceled}");
+                return;
+            }
 
             // do the work
             AutoCAD.UsingTransactionCommit(Active.Database, (tr) =>
@@ -497,8 +503,8 @@ namespace SurfaceProductivityTools
                     }
                     try
                     {
-                        // lineLength is NaN when the length prompt gives no value. In that case
-                        // the offsets are NaN.
+                        // lineLength is a number here, because a length prompt that gives no
+                        // value ends the command before the pick.
                         al.PointLocation(station, lineLength / 2, ref eastEnd, ref northEnd);
                     }
                     catch (PointNotOnEntityException)
