@@ -110,7 +110,7 @@ namespace SurfaceProductivityTools
                                 // that its border can be extracted as for a plain TIN; the borders
                                 // are collected before the scratch surface is erased, so they must
                                 // be gathered first.
-                                var newSurface = AutoCAD.GetDBObject(TinSurface.Create(AutoCAD.Active.Database, "tempExtractionSurface"), OpenMode.ForRead) as TinSurface;
+                                var newSurface = AutoCAD.GetDBObject(TinSurface.Create(AutoCAD.Active.Database, "tempExtractionSurface"), OpenMode.ForWrite) as TinSurface;
                                 newSurface.StyleId = volSurface.StyleId;
                                 newSurface.PasteSurface(volSurface.ObjectId);
                                 foreach (ObjectId borderId in newSurface.ExtractBorder(Autodesk.Civil.SurfaceExtractionSettingsType.Plan))
@@ -162,11 +162,10 @@ namespace SurfaceProductivityTools
                                 layer.UpgradeOpen();
                                 try
                                 {
-                                    // Both flags are flipped rather than set, so a layer that is
-                                    // off but thawed becomes on but frozen; the catch swallows
-                                    // failures such as freezing the current layer.
-                                    layer.IsOff = !layer.IsOff;
-                                    layer.IsFrozen = !layer.IsFrozen;
+                                    // Both flags are set so the layer ends up on and thawed; the
+                                    // catch swallows failures raised while changing the layer.
+                                    layer.IsOff = false;
+                                    layer.IsFrozen = false;
                                 }
                                 catch (System.Exception) { }
                             }
@@ -360,7 +359,7 @@ namespace SurfaceProductivityTools
                 }
                 // The last used component becomes the default only when it is still among the
                 // offered keywords.
-                if (!String.IsNullOrEmpty(settings.Keyword)
+                if (settings != null && !String.IsNullOrEmpty(settings.Keyword)
                     && kwOpt.Keywords.GetDisplayString(false).Contains(settings.Keyword))
                     kwOpt.Keywords.Default = settings.Keyword;
                 pKeyRes = AutoCAD.Active.Editor.GetKeywords(kwOpt);
