@@ -105,6 +105,11 @@ namespace SurfaceProductivityTools
 								directionOptions.Keywords.Default = Keywords.KeywordHorizontal;
 								directionOptions.AllowNone = false;
 								ED.PromptResult directionResult = AutoCAD.Active.Editor.GetKeywords(directionOptions);
+								if (directionResult.Status != ED.PromptStatus.OK)
+								{
+									AutoCAD.Active.WriteMessage(Environment.NewLine + MessageStrings.MessageCommandCanceled);
+									return;
+								}
 								string spacingPrompt = PromptStrings.PromptProfileViewArrayHorizontalSpacing;
 								if (directionResult.StringResult == Keywords.KeywordVertical)
 								{
@@ -169,9 +174,11 @@ namespace SurfaceProductivityTools
 											}
 											// Axis offsets are multiplied by 12 in foot drawings
 											// and by the current annotation scale to convert them
-											// to drawing units. Grid padding is added unscaled.
-											double leftPadding = viewStyle.GridStyle.GridPaddingLeft + viewStyle.GridStyle.AxisOffsetLeft * unitFactor * annotationScale.DrawingUnits;
-											double rightPadding = viewStyle.GridStyle.GridPaddingRight + viewStyle.GridStyle.AxisOffsetRight * unitFactor * annotationScale.DrawingUnits;
+											// to drawing units. Grid padding is counted in major
+											// station intervals.
+											double stationInterval = viewStyle.BottomAxis.MajorTickStyle.Interval;
+											double leftPadding = viewStyle.GridStyle.GridPaddingLeft * stationInterval + viewStyle.GridStyle.AxisOffsetLeft * unitFactor * annotationScale.DrawingUnits;
+											double rightPadding = viewStyle.GridStyle.GridPaddingRight * stationInterval + viewStyle.GridStyle.AxisOffsetRight * unitFactor * annotationScale.DrawingUnits;
 											// Shifts this view right by the previous view's
 											// station length plus the spacing and the grid padding
 											// on both sides. The first view is placed at the
