@@ -88,7 +88,7 @@ namespace SurfaceProductivityTools
 						{
 							Active.WriteMessage(string.Concat(Environment.NewLine,
 								MessageStrings.MessageCommandCanceled));
-							break;
+							return;
 						}
 					}
 
@@ -100,8 +100,8 @@ namespace SurfaceProductivityTools
 
 						if (!Double.IsNaN(rangeMaximum))
 						{
-							// The maximum must lie in (surface min, surface max].
-							if (rangeMaximum > surfaceMgd.MinElevation &&
+							// The maximum must lie in (range minimum, surface max].
+							if (rangeMaximum > rangeMinimum &&
 								rangeMaximum <=
 								surfaceMgd.MaxElevation)
 							{
@@ -157,7 +157,7 @@ namespace SurfaceProductivityTools
 						{
 							Active.WriteMessage(string.Concat(Environment.NewLine,
 								MessageStrings.MessageCommandCanceled));
-							break;
+							return;
 						}
 					}
 
