@@ -211,9 +211,10 @@ namespace SurfaceProductivityTools
                         }
                     }
                 }
-                // Highlighting is switched off before the transaction is disposed. The transaction
-                // is never committed, so the rotation changes are not kept when it is disposed.
+                // Highlighting is switched off before the transaction is committed, so the
+                // rotation changes are kept.
                 SolsaTix.Classes.AutoCAD.HighlightEntities(tr, spotLabelIds, false);
+                tr.Commit();
             }
 
         }
@@ -377,6 +378,10 @@ namespace SurfaceProductivityTools
             else if (promptResult.StringResult == CalviVex.Localization.Keywords.KeywordWatersheds)
             {
                 settings.PromptForWatersheds = true;
+            }
+            else if (promptResult.StringResult == planKeyword)
+            {
+                settings.PromptForPlanView = !settings.PromptForPlanView;
             }
 
             // The settings are saved before the drawing is opened, so the keyword choice is kept
