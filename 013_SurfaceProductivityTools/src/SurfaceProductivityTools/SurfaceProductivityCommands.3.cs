@@ -68,10 +68,9 @@ namespace SurfaceProductivityTools
 
                     catch (Exception ex)
                     {
-                        // This assumes the exception has an inner exception. Exceptions raised
-                        // without one, such as a null collection, would throw again inside the
-                        // catch.
-                        Globals.Application.Logger.Current.Add(new LogData(ex.InnerException.ToString()));
+                        // This logs the inner exception when there is one, and otherwise the
+                        // exception itself, such as one raised by a null collection.
+                        Globals.Application.Logger.Current.Add(new LogData((ex.InnerException ?? ex).ToString()));
                         Console.WriteLine(ex.Message);
                         Console.WriteLine(ex.InnerException);
                     }
