@@ -150,8 +150,8 @@ namespace SurfaceProductivityTools
                             {
                                 previousKeyword = strKeywordSelected;
                                 // The ON/OFF default comes from UseMaxLength, not from
-                                // UseMaxVertices. Picking On only re-prompts, and nothing here
-                                // sets UseMaxVertices back to true.
+                                // UseMaxVertices. Picking On only re-prompts, and entering a
+                                // number sets UseMaxVertices to true.
                                 string strOn = _Settings.UseMaxLength ? Keywords.KeywordOn : Keywords.KeywordOff;
                                 // An empty strOn means a number was entered, which ends the loop.
                                 // On repeats the prompt, and Off clears the limit and breaks.
@@ -166,6 +166,8 @@ namespace SurfaceProductivityTools
                                         _Settings.UseMaxVertices = false;
                                         break;
                                     }
+                                    else if (String.IsNullOrEmpty(strOn))
+                                        _Settings.UseMaxVertices = true;
                                 }
 
                                 if (_Settings.UseMaxVertices is true)
@@ -186,6 +188,8 @@ namespace SurfaceProductivityTools
                                         _Settings.UseMaxLength = false;
                                         break;
                                     }
+                                    else if (String.IsNullOrEmpty(strOn))
+                                        _Settings.UseMaxLength = true;
                                 }
 
                                 if (_Settings.UseMaxLength is true)
@@ -206,6 +210,8 @@ namespace SurfaceProductivityTools
                                         _Settings.UseMaxElevChange = false;
                                         break;
                                     }
+                                    else if (String.IsNullOrEmpty(strOn))
+                                        _Settings.UseMaxElevChange = true;
                                 }
 
                                 if (_Settings.UseMaxElevChange is true)
@@ -321,6 +327,9 @@ namespace SurfaceProductivityTools
 
                             }
 
+
+                            if (continueCommand == true)
+                                continue;
 
                             // Covers a cancel at the direction prompt. The markers drawn above
                             // must be cleared before returning, or they stay on screen.
