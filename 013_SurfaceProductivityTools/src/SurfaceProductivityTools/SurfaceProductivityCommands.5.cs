@@ -241,9 +241,8 @@ namespace SurfaceProductivityTools
                 }
                 catch (System.Exception e)
                 {
-                    // InnerException is dereferenced without a check, so an exception with no
-                    // inner exception throws again inside this handler.
-                    Globals.Application.Logger.Current.Add(new LogData(e.InnerException.ToString(), "ImportSurfaceStatisticsStylesCommand", @"C:\Users\devuser\Documents\GitHub\SurfaceProductivityTools\src\ZaldeRia\Commands\CommandImportSurfaceStatisticsStyles.cs", 78));
+                    // The inner exception is logged when present, otherwise the exception itself.
+                    Globals.Application.Logger.Current.Add(new LogData((e.InnerException ?? e).ToString(), "ImportSurfaceStatisticsStylesCommand", @"C:\Users\devuser\Documents\GitHub\SurfaceProductivityTools\src\ZaldeRia\Commands\CommandImportSurfaceStatisticsStyles.cs", 78));
                     Console.WriteLine(e.Message);
                     Console.WriteLine(e.InnerException);                
                 }
