@@ -277,7 +277,7 @@ namespace SurfaceProductivityTools
                                                 ObjectId profileLabelSet = Civil3D.LabelStyles.LabelSetStyles.ProfileLabelSetStyles()[0];
                                                 // The profile spans the alignment's full station
                                                 // range.
-                                                Profile.CreateFromSurface(profileName, alignId, sourceId, profileLayerStyleIds[i], profileStyleIds[i], profileLabelSet, 0, alignment.StartingStation, alignment.EndingStation);
+                                                Profile.CreateFromSurface(profileName, alignId, sourceId, profileLayerStyleIds[i], profileStyleIds[i], profileLabelSet, layerOffsetDist[i], alignment.StartingStation, alignment.EndingStation);
                                                 profileViewCounter++;
                                             }
                                         }
