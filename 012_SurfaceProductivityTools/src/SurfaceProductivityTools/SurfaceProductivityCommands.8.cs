@@ -82,8 +82,9 @@ namespace SurfaceProductivityTools
                 // walks either direction and stops once it leaves the range. With Min 100, Max
                 // 102, increment 0.5, max-to-min runs 102, 101.5 … 100. A zero increment never
                 // leaves the range and loops forever.
-                for (var cElev = minElev; cElev <= vm.MaxElevation && cElev >= vm.MinElevation; cElev += elevIncrement)
+                for (var cElevValue = (decimal)minElev; cElevValue <= (decimal)vm.MaxElevation && cElevValue >= (decimal)vm.MinElevation; cElevValue += (decimal)elevIncrement)
                 {
+                    var cElev = (double)cElevValue;
                     var issvd = new ZaldeRia.Objects.StageStorageVolumeData();
                     SolsaTix.Classes.AutoCAD.Active.WriteMessage(Environment.NewLine + string.Format(MessageStrings.MessageValueOfValue, cElev, maxElev));
                     var surfaceDtm = new SolsaTix.Objects.Surface(SolsaTix.Classes.Civil3D.SurfaceIdByName(vm.SelectedBaseSurface));
@@ -186,8 +187,14 @@ namespace SurfaceProductivityTools
                     catch
                     {
                         // If the shell cannot open the CSV through its file association, it is
-                        // handed to Internet Explorer instead.
-                        Process.Start("IExplorer", outPath);
+                        // handed to Notepad instead, and a failure there is ignored.
+                        try
+                        {
+                            Process.Start("notepad.exe", outPath);
+                        }
+                        catch
+                        {
+                        }
                     }
                 }
 

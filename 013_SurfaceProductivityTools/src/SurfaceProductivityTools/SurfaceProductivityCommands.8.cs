@@ -6,6 +6,7 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Windows;
 using System;
 using System.IO;
+using System.Globalization;
 using System.Diagnostics;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using Exception = System.Exception;
@@ -109,10 +110,11 @@ namespace SurfaceProductivityTools
                     // upward and downward. Example: Min 100, Max 102, step 0.5 gives stages 100,
                     // 100.5, 101, 101.5, 102, or the reverse order. SurfaceIncrement has to be
                     // greater than zero, or the stage never leaves the range.
-                    for (var stage = incrementStart;
-                         stage <= VmStageStorage.MaxElevation & stage >= VmStageStorage.MinElevation;
-                         stage += incrementStep)
+                    for (var stageValue = (decimal)incrementStart;
+                         stageValue <= (decimal)VmStageStorage.MaxElevation & stageValue >= (decimal)VmStageStorage.MinElevation;
+                         stageValue += (decimal)incrementStep)
                     {
+                        var stage = (double)stageValue;
                         var dataNew = new StageStorageVolumeData(
                         );
 
@@ -282,45 +284,45 @@ namespace SurfaceProductivityTools
                             var line = "";
 
                             // Data rows use the same position mapping as the header, so each value
-                            // lines up under its heading. Values are formatted with the current
+                            // lines up under its heading. Values are formatted with the invariant
                             // culture.
                             for (var i = 0; i <= 8; i++)
                             {
                                 if (VmStageStorage.ReportFormat[0].IncrementIndex == i)
                                 {
-                                    line += item.ContourElevation.ToString();
+                                    line += item.ContourElevation.ToString(CultureInfo.InvariantCulture);
                                 }
                                 else if (VmStageStorage.ReportFormat[0].Area2DCutIndex == i)
                                 {
-                                    line += item.AreaCut2D.ToString();
+                                    line += item.AreaCut2D.ToString(CultureInfo.InvariantCulture);
                                 }
                                 else if (VmStageStorage.ReportFormat[0].Area3DCutIndex == i)
                                 {
-                                    line += item.AreaCut3D.ToString();
+                                    line += item.AreaCut3D.ToString(CultureInfo.InvariantCulture);
                                 }
                                 else if (VmStageStorage.ReportFormat[0].Area2DFillIndex == i)
                                 {
-                                    line += item.AreaFill2D.ToString();
+                                    line += item.AreaFill2D.ToString(CultureInfo.InvariantCulture);
                                 }
                                 else if (VmStageStorage.ReportFormat[0].Area3DFillIndex == i)
                                 {
-                                    line += item.AreaFill3D.ToString();
+                                    line += item.AreaFill3D.ToString(CultureInfo.InvariantCulture);
                                 }
                                 else if (VmStageStorage.ReportFormat[0].CutVolumeIndex == i)
                                 {
-                                    line += item.IncrementalVolumeCut.ToString();
+                                    line += item.IncrementalVolumeCut.ToString(CultureInfo.InvariantCulture);
                                 }
                                 else if (VmStageStorage.ReportFormat[0].FillVolumeIndex == i)
                                 {
-                                    line += item.IncrementalVolumeFill.ToString();
+                                    line += item.IncrementalVolumeFill.ToString(CultureInfo.InvariantCulture);
                                 }
                                 else if (VmStageStorage.ReportFormat[0].CumulativeCutVolumeIndex == i)
                                 {
-                                    line += item.CumulativeVolumeCut.ToString();
+                                    line += item.CumulativeVolumeCut.ToString(CultureInfo.InvariantCulture);
                                 }
                                 else if (VmStageStorage.ReportFormat[0].CumulativeFillVolumeIndex == i)
                                 {
-                                    line += item.CumulativeVolumeFill.ToString();
+                                    line += item.CumulativeVolumeFill.ToString(CultureInfo.InvariantCulture);
                                 }
 
                                 if (i < 8)
@@ -340,7 +342,13 @@ namespace SurfaceProductivityTools
                         catch
                         {
                             //in case there is a problem with the default opener
-                            Process.Start("IExplorer", path);
+                            try
+                            {
+                                Process.Start("notepad.exe", path);
+                            }
+                            catch
+                            {
+                            }
                         }
 
                     //Kill the transaction to "undo" the changes made during the process
