@@ -324,8 +324,13 @@ namespace SurfaceProductivityTools
 				var settings =
 					settingsCollection.GetSettingsByType(typeof(Settings.SettingsSurfaceStatisticsLabelStyle)) as
 						Settings.SettingsSurfaceStatisticsLabelStyle;
-				// This indexes by the saved style name with no null check on settings, unlike the
-				// create command, which rebuilds missing settings and picks a default style.
+				if (settings == null)
+				{
+					settings = new Settings.SettingsSurfaceStatisticsLabelStyle();
+					Active.WriteMessage($"{Environment.NewLine}{ErrorMessages.ErrorSettingsWereEmpty}");
+				}
+				// This indexes by the saved style name. Missing settings fall back to defaults as in
+				// the create command, but no default style is picked here.
 				SurfaceStatisticLabelStyle style = StylesCollections.SurfaceStatisticLabels[settings.CurrentStyleName] as SurfaceStatisticLabelStyle;
 				ObjectIdCollection es = new ObjectIdCollection();
 				List<Type> acceptedClasses = new List<Type>{typeof(Autodesk.AutoCAD.DatabaseServices.MText), typeof(Autodesk.AutoCAD.DatabaseServices.MLeader), typeof(Autodesk.AutoCAD.DatabaseServices.Table)};
@@ -357,6 +362,11 @@ namespace SurfaceProductivityTools
 				var settings =
 					settingsCollection.GetSettingsByType(typeof(Settings.SettingsSurfaceStatisticsLabelStyle)) as
 						Settings.SettingsSurfaceStatisticsLabelStyle;
+				if (settings == null)
+				{
+					settings = new Settings.SettingsSurfaceStatisticsLabelStyle();
+					Active.WriteMessage($"{Environment.NewLine}{ErrorMessages.ErrorSettingsWereEmpty}");
+				}
 				SurfaceStatisticLabelStyle style = StylesCollections.SurfaceStatisticLabels[settings.CurrentStyleName] as SurfaceStatisticLabelStyle;
 				ObjectIdCollection es = new ObjectIdCollection();
 				List<string> acceptedClassNames = new List<string>
