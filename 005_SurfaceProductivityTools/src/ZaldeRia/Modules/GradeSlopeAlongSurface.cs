@@ -93,7 +93,7 @@ namespace ZaldeRia.Modules
             if (upSlope)
                 adjecentLeg = 1 - eleOffset;
             else
-                adjecentLeg = eleOffset;
+                adjecentLeg = eleOffset == 0 ? 1 : eleOffset;
 
             // Calc hypotenuse
             output = adjecentLeg / System.Math.Abs(inputGrade);

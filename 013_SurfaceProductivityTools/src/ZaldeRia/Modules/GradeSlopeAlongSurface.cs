@@ -112,7 +112,7 @@ namespace ZaldeRia.Modules
             }
             else
             {
-                rawDistance = targetElev;
+                rawDistance = targetElev == 0 ? 1 : targetElev;
             }
 
             return rawDistance / Math.Abs(inputGrade);
