@@ -39,7 +39,7 @@ namespace ZaldeRia.Modules
                 {
                     try
                     {
-                        XmlSerializer writer = new XmlSerializer(typeof(Objects.SurfaceLabels));
+                        XmlSerializer writer = new XmlSerializer(typeof(Objects.SurfaceLabels), new[] { typeof(SurfaceElevationLabel), typeof(SurfaceSlopeLabel), typeof(SurfaceContourLabelGroup) });
 
                         var namespaces = new XmlSerializerNamespaces();
                         // Mapping an empty prefix to an empty namespace keeps the xmlns attributes
@@ -51,7 +51,7 @@ namespace ZaldeRia.Modules
                     }
                     catch (Exception exx)
                     {
-                        Globals.Application.Logger.Current.Add(new LogData(exx.InnerException.ToString()));
+                        Globals.Application.Logger.Current.Add(new LogData((exx.InnerException ?? exx).ToString()));
                         Console.WriteLine(exx.Message);
                         Console.WriteLine(exx.InnerException);
                     }
@@ -78,7 +78,7 @@ namespace ZaldeRia.Modules
                 }
                 catch (Exception exx)
                 {
-                    Globals.Application.Logger.Current.Add(new LogData(exx.InnerException.ToString()));
+                    Globals.Application.Logger.Current.Add(new LogData((exx.InnerException ?? exx).ToString()));
                     Console.WriteLine(exx.Message);
                     Console.WriteLine(exx.InnerException);
                 }
