@@ -378,12 +378,12 @@ namespace ZaldeRia.Modules
                 IVolumeSurface volSurf = (IVolumeSurface) surface;
                 if (statLabelStyle.ShowBaseSurface)
                 {
-                    statString += Environment.NewLine + UIStrings.LabelSurfaceStatBaseSurface + ": " + volSurf.BaseSurface;
+                    statString += Environment.NewLine + UIStrings.LabelSurfaceStatBaseSurface + ": " + volSurf.BaseSurface.Name;
                 }
 
                 if (statLabelStyle.ShowComparisonSurface)
                 {
-                    statString += Environment.NewLine + UIStrings.LabelSurfaceStatComparisonSurface + ": " + volSurf.ComparisonSurface;
+                    statString += Environment.NewLine + UIStrings.LabelSurfaceStatComparisonSurface + ": " + volSurf.ComparisonSurface.Name;
                 }
 
                 if (statLabelStyle.ShowCutFactor)
