@@ -68,12 +68,12 @@ namespace ZaldeRia.Objects
                         XElement r = XNode.ReadFrom(reader) as XElement;
                         if (r.Name == "SurfaceElevationLabels")
                         {
-                            XmlReader subReader = reader.ReadSubtree();
-                            SurfaceElevationLabels = subReader.ReadElementContentAs(typeof(SurfaceElevationLabel), null) as List<SurfaceElevationLabel>;
+                            SurfaceElevationLabels = new List<SurfaceElevationLabel>();
+                            XmlSerializer serializer = new XmlSerializer(typeof(SurfaceElevationLabel));
                             
                             foreach (var element in r.Elements()) 
                             {
-                                SurfaceElevationLabel label = element.CreateReader().ReadElementContentAs(typeof(SurfaceElevationLabel), null) as SurfaceElevationLabel;
+                                SurfaceElevationLabel label = serializer.Deserialize(element.CreateReader()) as SurfaceElevationLabel;
                                 SurfaceElevationLabels.Add(label);
                             }
                         }
@@ -117,6 +117,7 @@ namespace ZaldeRia.Objects
                 {
                     writer.WriteStartElement("SurfaceElevationLabel");
                     label.WriteXml(writer);
+                    writer.WriteEndElement();
                 }
                 writer.WriteEndElement();
             }
@@ -128,6 +129,7 @@ namespace ZaldeRia.Objects
                 {
                     writer.WriteStartElement("SurfaceSlopeLabel");
                     label.WriteXml(writer);
+                    writer.WriteEndElement();
                 }
                 writer.WriteEndElement();
             }
@@ -139,6 +141,7 @@ namespace ZaldeRia.Objects
                 {
                     writer.WriteStartElement("SurfaceContourLabelGroup");
                     group.WriteXml(writer);
+                    writer.WriteEndElement();
                 }
                 writer.WriteEndElement();
             }
