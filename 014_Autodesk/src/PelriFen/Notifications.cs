@@ -375,8 +375,8 @@ namespace PelriFen
 
         /// <summary>
         /// Finds the split button, inside a row panel of the named parent panel, whose child
-        /// button's command parameter contains Id. A null CommandParameter on any child throws
-        /// here.
+        /// button's command parameter contains Id. A child with a null CommandParameter is
+        /// skipped.
         /// </summary>
         private static bool FindHostingSplitButton(Autodesk.Windows.RibbonTab ribTabId, RibbonPanel parentPanel, string Id, out RibbonSplitButton rsb)
         {
@@ -405,7 +405,7 @@ namespace PelriFen
                                     if (tbb.GetType() == typeof(Autodesk.Windows.RibbonButton))
                                     {
                                         Autodesk.Windows.RibbonButton tb = (Autodesk.Windows.RibbonButton)tbb;
-                                        if (tb.CommandParameter.ToString().Contains(Id))
+                                        if (tb.CommandParameter != null && tb.CommandParameter.ToString().Contains(Id))
                                         {
                                             rsb = textBtn;
                                             return true;
