@@ -578,6 +578,7 @@ namespace SurfaceProductivityTools
 				melmevexSurfRibbonTab.Id = GetRibbonTabId();
 				melmevexSurfRibbonTab.Name = GetRibbonTabName();
 				melmevexSurfRibbonTab.Title = GetRibbonTabTitle();
+				Autodesk.Windows.ComponentManager.Ribbon.Tabs.Add(melmevexSurfRibbonTab);
 			}
 		}
 
