@@ -331,7 +331,7 @@ namespace ZaldeRia.Modules
                                     {
                                         // The style is found by its name, so the name shown in the
                                         // dialog must match a style in onStyles exactly.
-                                        useStyle = onStyles.First(x => x.Name == vm.SelectedStyle);
+                                        useStyle = onStyles.FirstOrDefault(x => x.Name == vm.SelectedStyle);
                                     }
                                     if (vm.SelectModifyCurrentStyle)
                                     {
@@ -487,8 +487,12 @@ namespace ZaldeRia.Modules
             }
             sr.Close();
 
-            // Find out which type the file is.
-            if (MessageStrings.MessageExportSurfaceContourAnalysisHeader.Contains(header))
+            // Find out which type the file is. An empty file has no header and gives null.
+            if (header == null)
+            {
+                returnValue = null;
+            }
+            else if (MessageStrings.MessageExportSurfaceContourAnalysisHeader.Contains(header))
             {
                 foreach (string str in fileContents)
                 {

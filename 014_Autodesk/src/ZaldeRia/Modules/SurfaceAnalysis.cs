@@ -309,7 +309,7 @@ namespace ZaldeRia.Modules {
                   if (vm.SelectUseStyle) {
                     // The chosen style replaces the style on every selected surface, including
                     // surfaces whose own style already displayed the analysis.
-                    surfaceStyleToUse = surfaceStylesWithType.Where(x => x.Name == vm.SelectedStyle).First();
+                    surfaceStyleToUse = surfaceStylesWithType.Where(x => x.Name == vm.SelectedStyle).FirstOrDefault();
                   }
 
                   // Both options are read independently, so a replacement style and a change to
@@ -443,7 +443,9 @@ namespace ZaldeRia.Modules {
       // The test checks whether the known header contains the first line, so a first line that is
       // only part of the header also matches. Headers are checked in this order, and the first
       // match decides the type.
-      if (MessageStrings.MessageExportSurfaceContourAnalysisHeader.Contains(analysisType)) {
+      if (analysisType == null) {
+        result = null;
+      } else if (MessageStrings.MessageExportSurfaceContourAnalysisHeader.Contains(analysisType)) {
         foreach (var x in dataValueList) {
           result.Add(new SurfaceAnalysisContourData(x));
         }
