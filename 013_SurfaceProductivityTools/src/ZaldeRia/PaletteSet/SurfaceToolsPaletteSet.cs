@@ -42,6 +42,7 @@ namespace ZaldeRia.PaletteSet
                 RibbonImageProvider.Initialize(SurfaceProductivityTools.SurfaceProductivityCommands.appResourceContext);
                 this.Icon = RibbonImageProvider.GetIcon("VelsaBex_16x16");
                 dwgManager = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager;
+                dwgManager.DocumentBecameCurrent += dwgManager_DocumentBecameCurrent;
                 paletteSet = this;
             }
             else
@@ -70,7 +71,7 @@ namespace ZaldeRia.PaletteSet
 
         private void dwgManager_DocumentBecameCurrent(object sender, DocumentCollectionEventArgs e)
         {
-            this.DrawingBecameCurrent(this, e);
+            this.DrawingBecameCurrent?.Invoke(this, e);
         }
 
         public void ActivatePalette(string paletteName)

@@ -53,6 +53,7 @@ namespace ZaldeRia.PaletteSet
                 Icon = RibbonImageProvider.GetIcon("VelsaBex_16x16");
 
                 dwgManager = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager;
+                dwgManager.DocumentBecameCurrent += dwgManager_DocumentBecameCurrent;
                 paletteSet = this;
             }
             else
@@ -72,7 +73,8 @@ namespace ZaldeRia.PaletteSet
 
         private void dwgManager_DocumentBecameCurrent(object sender, DocumentCollectionEventArgs e)
         {
-            DrawingBecameCurrent(this, e);
+            DocumentCollectionEventHandler handler = DrawingBecameCurrent;
+            if (handler != null) handler(this, e);
         }
 
         #region Methods
