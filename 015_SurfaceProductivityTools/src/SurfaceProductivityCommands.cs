@@ -158,7 +158,12 @@ namespace SurfaceProductivityTools
         {
 			//Load Ribbon Settings
 			if (settingsRibbon != null)
+			{
+				// Read again so values saved by other commands since startup are kept.
+				if (!LoadSettings())
+				{ return; }
 				settingsRibbon.ShowRibbon = !settingsRibbon.ShowRibbon;
+			}
 			else
 			{
 				// The first call loads settings instead of flipping the saved flag. If loading
@@ -294,7 +299,7 @@ namespace SurfaceProductivityTools
 
 	            // The last saved keyword becomes the default only while it still appears in the
 	            // keyword display string. Note that Contains is a substring test on that string.
-	            if (!string.IsNullOrEmpty(settings.Keyword))
+	            if (settings != null && !string.IsNullOrEmpty(settings.Keyword))
 					if(pKeywordOpts.Keywords.GetDisplayString(false).Contains(settings.Keyword))
 						pKeywordOpts.Keywords.Default = settings.Keyword;
 
@@ -321,7 +326,8 @@ namespace SurfaceProductivityTools
             }
 
             //save the prompt to the file
-            settings.Keyword = promptResult.StringResult;
+            if (settings != null)
+                settings.Keyword = promptResult.StringResult;
 
 			bool? selectionStatus = false;
 			Point3d pickedPoint = default(Point3d);
@@ -358,62 +364,62 @@ namespace SurfaceProductivityTools
 					{
 						// Plan mode reads the Top display view and model mode reads the Model
 						// view. Every branch below follows the same rule.
-						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.Boundary, settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
+						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.Boundary, settings != null && settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
 					}
 					//Show Directions
 					else if (promptResult.StringResult == SurfToolRes.Localization.Keywords.KeywordDirections)
 					{
-						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.Direction, settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
+						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.Direction, settings != null && settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
 					}
 					//Show Elevations
 					else if (promptResult.StringResult == SurfToolRes.Localization.Keywords.KeywordElevations)
 					{
-						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.Elevation, settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
+						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.Elevation, settings != null && settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
 					}
 					//Show Gridded
 					else if (promptResult.StringResult == SurfToolRes.Localization.Keywords.KeywordGridded)
 					{
-						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.Grid, settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
+						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.Grid, settings != null && settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
 					}
 					//Show Major Contours
 					else if (promptResult.StringResult == SurfToolRes.Localization.Keywords.KeywordMajorContours)
 					{
-						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.MajorContour, settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
+						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.MajorContour, settings != null && settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
 					}
 					//Show Minor Contours
 					else if (promptResult.StringResult == SurfToolRes.Localization.Keywords.KeywordMinorContours)
 					{
-						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.MinorContour, settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
+						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.MinorContour, settings != null && settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
 					}
 					//Show Point Symbols
 					else if (promptResult.StringResult == SurfToolRes.Localization.Keywords.KeywordPoints)
 					{
-						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.Points, settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
+						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.Points, settings != null && settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
 					}
 					//Show Slope Arrows
 					else if (promptResult.StringResult == SurfToolRes.Localization.Keywords.KeywordSlopeArrows)
 					{
-						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.SlopeArrow, settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
+						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.SlopeArrow, settings != null && settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
 					}
 					//Show Slopes
 					else if (promptResult.StringResult == SurfToolRes.Localization.Keywords.KeywordSlopes)
 					{
-						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.Slope, settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
+						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.Slope, settings != null && settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
 					}
 					//Show Surface Triangles
 					else if (promptResult.StringResult == SurfToolRes.Localization.Keywords.KeywordTriangles)
 					{
-						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.Triangle, settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
+						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.Triangle, settings != null && settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
 					}
 					//Show User Defined Contours
 					else if (promptResult.StringResult == SurfToolRes.Localization.Keywords.KeywordUserContours)
 					{
-						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.UserInteractiveContour, settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
+						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.UserInteractiveContour, settings != null && settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
 					}
 					//Show Watersheds
 					else if (promptResult.StringResult == SurfToolRes.Localization.Keywords.KeywordWatersheds)
 					{
-						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.WatershedArea, settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
+						ds = (Autodesk.Civil.DatabaseServices.Styles.DisplayStyle)appSurface.Style.GetDisplayStyle(Autodesk.Civil.SurfaceDisplayType.WatershedArea, settings != null && settings.PromptForPlanView ? LorroRen.Enums.ObjectDisplayView.Top : LorroRen.Enums.ObjectDisplayView.Model);
 					}
 					// ds stays null when the keyword matches no branch. In that case nothing is
 					// toggled and no message is written.
@@ -428,7 +434,8 @@ namespace SurfaceProductivityTools
 				});
 			}
 			// The chosen keyword and view are stored so the next run offers them as defaults.
-			settingsCol.ReplaceSettings(settings);
+			if (settings != null)
+				settingsCol.ReplaceSettings(settings);
 
 			Settings_GeneralSettingsFunctions.SaveSettings(SurfToolRes.Modules.Globals.Application.AppData, settingsCol);
         }
@@ -599,9 +606,9 @@ namespace SurfaceProductivityTools
 		    }
 		    else
 		    {
-			    // A newly created tab is only held in the field here; it is not added to the
-			    // ribbon control in this method.
+			    // A newly created tab is held in the field and added to the ribbon control.
 			    melmevexSurfRibbonTab = new RibbonTab {Id = GetRibbonTabId(), Name = GetRibbonTabName(), Title = GetRibbonTabTitle()};
+			    ComponentManager.Ribbon.Tabs.Add(melmevexSurfRibbonTab);
 		    }
 	    }
 
