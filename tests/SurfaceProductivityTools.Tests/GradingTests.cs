@@ -22,6 +22,12 @@ namespace SurfaceProductivityTools.Tests
             typeof(SurfaceProductivityCommands).Assembly.GetType("ZaldeRia.Modules.GradeSlopeAlongSurface")
                 .GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
 
+        private static ISurface StartOnEG()
+        {
+            HostSession.Run(HostSession.CopyOfDrawing("Grading.xml"), new string[0]);
+            return new SolsaTix.Objects.Surface(Civil3D.SurfaceIdByName("EG"));
+        }
+
         private static List<XElement> SavedFeatureLines(string drawing)
         {
             CoreApplication.DocumentManager.MdiActiveDocument.Database.Save(drawing);
@@ -37,8 +43,7 @@ namespace SurfaceProductivityTools.Tests
         [Fact]
         public void GradeSlopeAlongSurface_LogicBehindTheCommand_BothDirectionsRiseAtTheSetGrade()
         {
-            HostSession.Run(HostSession.CopyOfDrawing("Grading.xml"), new string[0]);
-            ISurface surface = new SolsaTix.Objects.Surface(Civil3D.SurfaceIdByName("EG"));
+            ISurface surface = StartOnEG();
             IPoint start = new Point(3, 6, 0);
             start.Z = surface.ElevationAtLocation(start);
             var triangle = surface.TriangleAtPoint(start);
@@ -47,6 +52,33 @@ namespace SurfaceProductivityTools.Tests
 
             Assert.NotEqual(angles[0], angles[1], 6);
             Assert.All(angles, angle => Assert.Equal(start.Z + 0.02 * 0.5, surface.ElevationAtLocation(SolsaTix.Modules.Math.PolarPoint(start, angle, 0.5)), 6));
+        }
+
+        // Going down from a whole-number elevation the next whole unit is a full unit below, so a
+        // direction is still found.
+        [Fact]
+        public void GradeSlopeAlongSurface_LogicBehindTheCommand_DownFromAWholeElevationFindsADirection()
+        {
+            ISurface surface = StartOnEG();
+            IPoint start = new Point(7.5, 0, 101);
+
+            var angle = (double)Module("GetSlopeAngle", surface, surface.TriangleAtPoint(new Point(7.5, 0.5, 0)), start, 0.02, false, false);
+
+            Assert.False(double.IsNaN(angle));
+        }
+
+        // Each step of the trace walks into the triangle across the edge it reaches, from either side.
+        [Fact]
+        public void GradeSlopeAlongSurface_LogicBehindTheCommand_TheWalkCrossesAnEdgeFromEitherSide()
+        {
+            ISurface surface = StartOnEG();
+            IPoint onEdge = new Point(10, 5, 0);
+            onEdge.Z = surface.ElevationAtLocation(onEdge);
+            var left = surface.TriangleAtPoint(new Point(9, 5, 0));
+            var right = surface.TriangleAtPoint(new Point(11, 5, 0));
+
+            Assert.Equal(right.CenterPoint.X, left.GetNeighboringTriangle(onEdge).CenterPoint.X, 6);
+            Assert.Equal(left.CenterPoint.X, right.GetNeighboringTriangle(onEdge).CenterPoint.X, 6);
         }
 
         // The vertex count ends the line on the new point; the length clips it back to the maximum
