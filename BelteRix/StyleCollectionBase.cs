@@ -249,20 +249,20 @@ namespace BelteRix
 				{
 					using (Transaction transaction = db.TransactionManager.StartTransaction())
 					{
-						DBDictionary ntod = transaction.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForRead) as DBDictionary;
+						DBDictionary namedObjectsDict = transaction.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForRead) as DBDictionary;
 						DBDictionary appD;
 						// The path is Named Objects Dictionary → Melmevex_Apps →
 						// Melmevex_SurfaceTools → style key → one Xrecord per style name. Any
 						// missing level is created.
-						if (ntod.Contains("Melmevex_Apps"))
+						if (namedObjectsDict.Contains("Melmevex_Apps"))
 						{
-							appD = transaction.GetObject(ntod.GetAt("Melmevex_Apps"), OpenMode.ForWrite) as DBDictionary;
+							appD = transaction.GetObject(namedObjectsDict.GetAt("Melmevex_Apps"), OpenMode.ForWrite) as DBDictionary;
 						}
 						else
 						{
 							appD = new DBDictionary();
-							ntod.UpgradeOpen();
-							ntod.SetAt("Melmevex_Apps", appD);
+							namedObjectsDict.UpgradeOpen();
+							namedObjectsDict.SetAt("Melmevex_Apps", appD);
 							transaction.AddNewlyCreatedDBObject(appD, true);
 						}
 
@@ -439,19 +439,19 @@ namespace BelteRix
 				{
 					using (Transaction transaction = db.TransactionManager.StartTransaction())
 					{
-						DBDictionary ntod = transaction.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForRead) as DBDictionary;
+						DBDictionary namedObjectsDict = transaction.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForRead) as DBDictionary;
 						DBDictionary appD;
-						if (ntod.Contains("Melmevex_Apps"))
+						if (namedObjectsDict.Contains("Melmevex_Apps"))
 						{
 							// Reading can also create the dictionaries, so a read can change the
 							// drawing.
-							appD = transaction.GetObject(ntod.GetAt("Melmevex_Apps"), OpenMode.ForWrite) as DBDictionary;
+							appD = transaction.GetObject(namedObjectsDict.GetAt("Melmevex_Apps"), OpenMode.ForWrite) as DBDictionary;
 						}
 						else
 						{
 							appD = new DBDictionary();
-							ntod.UpgradeOpen();
-							ntod.SetAt("Melmevex_Apps", appD);
+							namedObjectsDict.UpgradeOpen();
+							namedObjectsDict.SetAt("Melmevex_Apps", appD);
 							transaction.AddNewlyCreatedDBObject(appD, true);
 						}
 

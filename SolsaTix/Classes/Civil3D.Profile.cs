@@ -152,20 +152,20 @@ public static partial class Civil3D
 
                 // Point order is the start point, then the interior PVIs from start+1 to end-1,
                 // then the end point. All Z values are 0 because the points are view coordinates.
-                Point3dCollection pntss = new();
+                Point3dCollection viewPoints = new();
 
-                double xsyu = double.NaN;
-                double ysyu = double.NaN;
+                double pviX = double.NaN;
+                double pviY = double.NaN;
 
-                double xsyu1 = double.NaN;
-                double ysyu1 = double.NaN;
+                double nextPviX = double.NaN;
+                double nextPviY = double.NaN;
 
                 try
                 {
                     proView.FindXYAtStationAndElevation(prof.PVIs[start].Station,
-                    prof.PVIs[start].Elevation, ref xsyu, ref ysyu);
+                    prof.PVIs[start].Elevation, ref pviX, ref pviY);
                     proView.FindXYAtStationAndElevation(prof.PVIs[start + 1].Station,
-                    prof.PVIs[start + 1].Elevation, ref xsyu1, ref ysyu1);
+                    prof.PVIs[start + 1].Elevation, ref nextPviX, ref nextPviY);
                 }
                 catch (System.Exception ex)
                 {
@@ -175,21 +175,21 @@ public static partial class Civil3D
 
                 // The start point is added only when both bounding PVIs could be placed in the
                 // view.
-                if (!double.IsNaN(xsyu) & !double.IsNaN(ysyu) & !double.IsNaN(xsyu1) & !double.IsNaN(ysyu1))
+                if (!double.IsNaN(pviX) & !double.IsNaN(pviY) & !double.IsNaN(nextPviX) & !double.IsNaN(nextPviY))
                 {
                     double yb = double.NaN;
                     double xb = double.NaN; 
                     
                     proView.FindXYAtStationAndElevation(startStation, prof.ElevationAt(startStation), ref xb, ref yb);
 
-                    pntss.Add(new Point3d(xb, yb, 0.0));
+                    viewPoints.Add(new Point3d(xb, yb, 0.0));
                 }
 
                 for (int i = start + 1; i < end; i++)
                 {
                     try
                     {
-                        proView.FindXYAtStationAndElevation(prof.PVIs[i].Station, prof.PVIs[i].Elevation, ref xsyu, ref ysyu);
+                        proView.FindXYAtStationAndElevation(prof.PVIs[i].Station, prof.PVIs[i].Elevation, ref pviX, ref pviY);
                     }
                     catch (System.Exception ex)
                     {
@@ -198,20 +198,20 @@ public static partial class Civil3D
                     }          
 
 
-                    // This check uses xsyu1/ysyu1 from the start pair, so it passes as long as
+                    // This check uses nextPviX/nextPviY from the start pair, so it passes as long as
                     // that earlier lookup succeeded.
-                    if (!double.IsNaN(xsyu) & !double.IsNaN(ysyu) & !double.IsNaN(xsyu1) & !double.IsNaN(ysyu1))
+                    if (!double.IsNaN(pviX) & !double.IsNaN(pviY) & !double.IsNaN(nextPviX) & !double.IsNaN(nextPviY))
                     {
-                        pntss.Add(new Point3d(xsyu, ysyu, 0.0d));
+                        viewPoints.Add(new Point3d(pviX, pviY, 0.0d));
                     }
                 }
 
                 try
                 {
                     proView.FindXYAtStationAndElevation(prof.PVIs[end - 1].Station,
-                    prof.PVIs[end - 1].Elevation, ref xsyu, ref ysyu);
+                    prof.PVIs[end - 1].Elevation, ref pviX, ref pviY);
                     proView.FindXYAtStationAndElevation(prof.PVIs[end].Station,
-                    prof.PVIs[end].Elevation, ref xsyu1, ref ysyu1);
+                    prof.PVIs[end].Elevation, ref nextPviX, ref nextPviY);
                 }
                 catch (System.Exception ex)
                 {
@@ -219,17 +219,17 @@ public static partial class Civil3D
                     Globals.Application.Logger.Current.Add(ld);
                 }
                 
-                if (!double.IsNaN(xsyu) & !double.IsNaN(ysyu) & !double.IsNaN(xsyu1) & !double.IsNaN(ysyu1))
+                if (!double.IsNaN(pviX) & !double.IsNaN(pviY) & !double.IsNaN(nextPviX) & !double.IsNaN(nextPviY))
                 {
                     double yb = double.NaN;
                     double xb = double.NaN;
                     
                     proView.FindXYAtStationAndElevation(endStation, prof.ElevationAt(endStation), ref xb, ref yb);
 
-                    pntss.Add(new Point3d(xb, yb, 0.0d));
+                    viewPoints.Add(new Point3d(xb, yb, 0.0d));
                 }
                 
-                var retVal1 = AutoCAD.CreatePolyline(pntss);
+                var retVal1 = AutoCAD.CreatePolyline(viewPoints);
                 retVal = retVal1;
             });
             // The out array is assigned after the transaction so the caller always gets the four

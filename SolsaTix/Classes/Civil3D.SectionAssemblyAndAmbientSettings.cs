@@ -28,7 +28,7 @@ namespace SolsaTix.Classes
                     // The as-casts give null when an id is of another type, and the first member
                     // access then throws.
                     Autodesk.Civil.DatabaseServices.Section section = tr.GetObject(sectionId, OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.Section;
-                    Autodesk.Civil.DatabaseServices.SectionView secio = tr.GetObject(sectionViewid, OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.SectionView;
+                    Autodesk.Civil.DatabaseServices.SectionView sectionView = tr.GetObject(sectionViewid, OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.SectionView;
 
                     int  lastPointBeforeStart = -1;
                     int  firstPointAfterEnd   = 0;
@@ -65,11 +65,11 @@ namespace SolsaTix.Classes
                     /**************************************/
                     double xOne = double.NaN;
                     double yOne = double.NaN;   //Section Y Value of Point One
-                    secio.FindXYAtOffsetAndElevation(section.SectionPoints[lastPointBeforeStart].Location.X, 
+                    sectionView.FindXYAtOffsetAndElevation(section.SectionPoints[lastPointBeforeStart].Location.X, 
                                                       section.SectionPoints[lastPointBeforeStart].Location.Y, ref xOne, ref yOne);
                     double xTwo = double.NaN;
                     double yTwo = double.NaN;   //Section Y Value of Point Two
-                    secio.FindXYAtOffsetAndElevation(section.SectionPoints[lastPointBeforeStart + 1].Location.X, 
+                    sectionView.FindXYAtOffsetAndElevation(section.SectionPoints[lastPointBeforeStart + 1].Location.X, 
                                                       section.SectionPoints[lastPointBeforeStart + 1].Location.Y, ref xTwo, ref yTwo);  
                     // Slope of the segment that straddles startOffset, taken in section-view
                     // drawing coordinates rather than in offset and elevation, so the view's
@@ -81,7 +81,7 @@ namespace SolsaTix.Classes
                     double yStart = double.NaN;   //Start X and Y Value
                     // Only the X result of this call is used; elevation 0 is passed because the Y
                     // comes from the slope projection below.
-                    secio.FindXYAtOffsetAndElevation(startOffset, 0, ref xStart, ref yStart);
+                    sectionView.FindXYAtOffsetAndElevation(startOffset, 0, ref xStart, ref yStart);
 
                     // Linear extension from point one to the start X. For example, with point one
                     // at (10, 5), slope 0.5 and xStart 14, the Y is 5 + (14 - 10) * 0.5 = 7.
@@ -97,17 +97,17 @@ namespace SolsaTix.Classes
                     // The forward slope uses the segment from the last point at or before
                     // endOffset to the first point past it, so the end point is interpolated on
                     // the segment that crosses endOffset.
-                    secio.FindXYAtOffsetAndElevation(section.SectionPoints[firstPointAfterEnd - 1].Location.X, 
+                    sectionView.FindXYAtOffsetAndElevation(section.SectionPoints[firstPointAfterEnd - 1].Location.X, 
                                                       section.SectionPoints[firstPointAfterEnd - 1].Location.Y, ref xOne, ref yOne);
                     xTwo = double.NaN;
                     yTwo = double.NaN;
-                    secio.FindXYAtOffsetAndElevation(section.SectionPoints[firstPointAfterEnd].Location.X, 
+                    sectionView.FindXYAtOffsetAndElevation(section.SectionPoints[firstPointAfterEnd].Location.X, 
                                                       section.SectionPoints[firstPointAfterEnd].Location.Y, ref xTwo, ref yTwo);
                     slope = (yTwo - yOne) / (xTwo - xOne);
 
                     double xEnd = double.NaN;
                     double yEnd = double.NaN;   //End X and Y Value
-                    secio.FindXYAtOffsetAndElevation(endOffset, 0, ref xEnd, ref yEnd);
+                    sectionView.FindXYAtOffsetAndElevation(endOffset, 0, ref xEnd, ref yEnd);
 
                     // Same linear extension as the start: yOne plus the X distance to xEnd times
                     // the forward slope.
@@ -127,7 +127,7 @@ namespace SolsaTix.Classes
                         double xInsertLine = double.NaN;
                         double yInsertLine = double.NaN;
 
-                        secio.FindXYAtOffsetAndElevation(section.SectionPoints[i].Location.X, section.SectionPoints[i].Location.Y, 
+                        sectionView.FindXYAtOffsetAndElevation(section.SectionPoints[i].Location.X, section.SectionPoints[i].Location.Y, 
                                                           ref xInsertLine, ref yInsertLine);
 
                         coords.Add(new Point3d(xInsertLine, yInsertLine, 0));

@@ -25,9 +25,9 @@ namespace SolsaTix.Objects
                 {
                     try
                     {
-                        var ctchAlignment = ((Autodesk.Civil.DatabaseServices.Alignment) tr.GetObject(this.ObjectId,
+                        var civilAlignment = ((Autodesk.Civil.DatabaseServices.Alignment) tr.GetObject(this.ObjectId,
                             OpenMode.ForRead));
-                        foreach (ObjectId profileId in ctchAlignment.GetProfileIds())
+                        foreach (ObjectId profileId in civilAlignment.GetProfileIds())
                         {
                             profiles.Add(new Profile(profileId));
                         }
@@ -58,10 +58,10 @@ namespace SolsaTix.Objects
             {
                 try
                 {
-                    var ctchAlignment = ((Autodesk.Civil.DatabaseServices.Alignment) tr.GetObject(this.ObjectId,
+                    var civilAlignment = ((Autodesk.Civil.DatabaseServices.Alignment) tr.GetObject(this.ObjectId,
                         OpenMode.ForRead));
                     // Only X and Y are used; the Z of the point is ignored.
-                    ctchAlignment.StationOffset(point.X, point.Y, ref sta, ref off);
+                    civilAlignment.StationOffset(point.X, point.Y, ref sta, ref off);
                 }
                 catch (Exception)
                 {
@@ -102,9 +102,9 @@ namespace SolsaTix.Objects
             {
                 try
                 {
-                    var ctchAlignment =
+                    var civilAlignment =
                         ((Autodesk.Civil.DatabaseServices.Alignment) tr.GetObject(ObjectId, OpenMode.ForRead));
-                    retVal = ctchAlignment.GetStationStringWithEquations(rawStation);
+                    retVal = civilAlignment.GetStationStringWithEquations(rawStation);
 
                 }
                 catch (Exception)

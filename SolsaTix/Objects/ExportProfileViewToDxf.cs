@@ -897,7 +897,7 @@ namespace SolsaTix.Objects
             ObjectId regionId = ObjectId.Null;
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                BlockTableRecord psua = Classes.AutoCAD.ModelSpace(db, OpenMode.ForWrite);
+                BlockTableRecord modelSpace = Classes.AutoCAD.ModelSpace(db, OpenMode.ForWrite);
                 DBObjectCollection tempEList = new DBObjectCollection();
                 if (objidcoll.Count > 0)
                 {
@@ -919,7 +919,7 @@ namespace SolsaTix.Objects
                     // profile shapes.
                     Reg.BooleanOperation(BooleanOperationType.BoolUnite, Reg2);
                 }
-                psua.AppendEntity(Reg);
+                modelSpace.AppendEntity(Reg);
                 tr.AddNewlyCreatedDBObject(Reg, true);
                 regionId = Reg.ObjectId;
                 tempEList.Dispose();
@@ -935,18 +935,18 @@ namespace SolsaTix.Objects
             ObjectId plObjId = ObjectId.Null;
             using (Transaction tr = doc.TransactionManager.StartTransaction())
             {
-                BlockTableRecord psua = Classes.AutoCAD.ModelSpace(db, OpenMode.ForWrite);
+                BlockTableRecord modelSpace = Classes.AutoCAD.ModelSpace(db, OpenMode.ForWrite);
                 Region ordReg = tr.GetObject(Regid, OpenMode.ForRead) as Region;
                 if (ordReg != null)
                 {
                     DBObjectCollection acDbObjColl = PolylineFromRegion(ordReg);
-                    psua.UpgradeOpen();
+                    modelSpace.UpgradeOpen();
 
                     foreach (Entity item in acDbObjColl)
                     {
                         Classes.AutoCAD.Layers.CreateLayer("DXF_EXTERNAL_BOUNDARY");
                         item.Layer = "DXF_EXTERNAL_BOUNDARY";
-                        psua.AppendEntity(item);
+                        modelSpace.AppendEntity(item);
                         tr.AddNewlyCreatedDBObject(item, true);
                         plObjId = item.ObjectId;
                     }
@@ -1258,7 +1258,7 @@ namespace SolsaTix.Objects
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
                     BlockTable bt = db.BlockTableId.GetObject(OpenMode.ForRead) as BlockTable;
-                    BlockTableRecord psua = Classes.AutoCAD.ModelSpace(db, OpenMode.ForWrite);
+                    BlockTableRecord modelSpace = Classes.AutoCAD.ModelSpace(db, OpenMode.ForWrite);
 
                     Autodesk.Civil.DatabaseServices.ProfileView pview = PviewId.GetObject(OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.ProfileView;
                     double pviewMinElev = pview.ElevationMin;
@@ -1452,7 +1452,7 @@ namespace SolsaTix.Objects
                     Entity newEnt = ent.GetTransformedCopy(Matrix3d.Displacement(theVect));
                     newEnt.Layer = "DXF_LineworkObjects";
                     plTrans.Erase();
-                    psua.AppendEntity(newEnt);
+                    modelSpace.AppendEntity(newEnt);
                     tr.AddNewlyCreatedDBObject(newEnt, true);
                     plObjId = newEnt.ObjectId;
 
@@ -1588,10 +1588,10 @@ namespace SolsaTix.Objects
             using (Transaction tr = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.
                 TransactionManager.StartTransaction())
             {
-                BlockTableRecord psua = Classes.AutoCAD.ModelSpace(db, OpenMode.ForWrite);
+                BlockTableRecord modelSpace = Classes.AutoCAD.ModelSpace(db, OpenMode.ForWrite);
                 using (Arc arc = new Arc(cenPt, rad, strtAng, endAng))
                 {
-                    psua.AppendEntity(arc);
+                    modelSpace.AppendEntity(arc);
                     tr.AddNewlyCreatedDBObject(arc, true);
                 }
                 tr.Commit();

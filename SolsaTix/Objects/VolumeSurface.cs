@@ -1153,8 +1153,8 @@ namespace SolsaTix.Objects
                             // skipped.
                             if (bndryhandle > 0)
                             {
-                                Handle watchneReferenceHandle = new Handle(bndryhandle);
-                                objIds.Add(AutoCAD.GetObjectId(watchneReferenceHandle, AutoCAD.Active.Database));
+                                Handle boundaryHandle = new Handle(bndryhandle);
+                                objIds.Add(AutoCAD.GetObjectId(boundaryHandle, AutoCAD.Active.Database));
 
                                 try
                                 {
