@@ -84,7 +84,7 @@ namespace PelriFen
                 // Highlights reappear only while showing is still on and at most 14 whole days
                 // have passed since first seen. For example, first seen on the 1st gives day 15 as
                 // the last day. A future first-seen date gives a negative span and still passes.
-                if (SettingShowCommandUpdates && ts.TotalDays <= Convert.ToDouble(14))
+                if (SettingShowCommandUpdates && ts.TotalDays <= 14)
                 {
                     ToggleCommandUpdates(AssemblyDirectory, ProductName, RibTabId, ref SettingShowCommandUpdates);
                 }

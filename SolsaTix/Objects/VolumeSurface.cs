@@ -1133,8 +1133,6 @@ namespace SolsaTix.Objects
                     CalviVex.Modules.Globals.Application.Logger.Current.Add(new MELMEVEX_Logger.LogData(e.Message));
                 }
 
-                ObjectId = ObjectId;
-
                 if (!ObjectId.IsNull)
                 {
                     AutoCAD.UsingTransactionCommit(AutoCAD.Active.Drawing,
