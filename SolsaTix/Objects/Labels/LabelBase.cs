@@ -474,6 +474,15 @@ namespace SolsaTix.Objects.Labels
 			return retVal;
 		}
 
+		/// <summary>
+		/// Reads a number written with a dot, as label files are; a number in the current culture's
+		/// form is still read.
+		/// </summary>
+		protected static bool TryParseCoordinate(string text, out double value)
+		{
+			return double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value)
+				|| double.TryParse(text, out value);
+		}
 		public virtual string EvaluateFunction(string expressionString, int curExpPos, Func<double, double> action)
 		{
 			try

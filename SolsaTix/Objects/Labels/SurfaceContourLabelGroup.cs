@@ -530,19 +530,19 @@ namespace SolsaTix.Objects.Labels
                                 XAttribute z = pnt.Attribute("Z");
 
                                 double pX;
-                                if (x != null && SurfaceSlopeLabel.TryParseCoordinate(x.Value, out pX))
+                                if (x != null && TryParseCoordinate(x.Value, out pX))
                                 {
                                     newPt.X = pX;
                                 }
 
                                 double pY;
-                                if (y != null && SurfaceSlopeLabel.TryParseCoordinate(y.Value, out pY))
+                                if (y != null && TryParseCoordinate(y.Value, out pY))
                                 {
                                     newPt.Y = pY;
                                 }
 
                                 double pZ;
-                                if (z != null && SurfaceSlopeLabel.TryParseCoordinate(z.Value, out pZ))
+                                if (z != null && TryParseCoordinate(z.Value, out pZ))
                                 {
                                     newPt.Z = pZ;
                                 }

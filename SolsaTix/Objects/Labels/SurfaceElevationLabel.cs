@@ -560,7 +560,7 @@ namespace SolsaTix.Objects.Labels
                                 double markerRotation;
                                 // A failed parse yields 0, and only values above 0 are applied. An
                                 // unparsable, zero or negative rotation keeps the current value.
-                                SurfaceSlopeLabel.TryParseCoordinate(rotationAtt.Value, out markerRotation);
+                                TryParseCoordinate(rotationAtt.Value, out markerRotation);
                                 if (markerRotation > 0)
                                 {
                                     MarkerRotation = markerRotation;
@@ -579,17 +579,17 @@ namespace SolsaTix.Objects.Labels
                             XAttribute zAtt = element.Attribute("Z");
 
                             double x;
-                            if (xAtt != null && SurfaceSlopeLabel.TryParseCoordinate(xAtt.Value, out x))
+                            if (xAtt != null && TryParseCoordinate(xAtt.Value, out x))
                             {
                                 location.X = x;
                             }
                             double y;
-                            if (yAtt != null && SurfaceSlopeLabel.TryParseCoordinate(yAtt.Value, out y))
+                            if (yAtt != null && TryParseCoordinate(yAtt.Value, out y))
                             {
                                 location.Y = y;
                             }
                             double z;
-                            if (zAtt != null && SurfaceSlopeLabel.TryParseCoordinate(zAtt.Value, out z))
+                            if (zAtt != null && TryParseCoordinate(zAtt.Value, out z))
                             {
                                 location.Z = z;
                             }
@@ -606,17 +606,17 @@ namespace SolsaTix.Objects.Labels
                             XAttribute zAtt = element.Attribute("Z");
 
                             double x;
-                            if (xAtt != null && SurfaceSlopeLabel.TryParseCoordinate(xAtt.Value, out x))
+                            if (xAtt != null && TryParseCoordinate(xAtt.Value, out x))
                             {
                                 draggedLocation.X = x;
                             }
                             double y;
-                            if (yAtt != null && SurfaceSlopeLabel.TryParseCoordinate(yAtt.Value, out y))
+                            if (yAtt != null && TryParseCoordinate(yAtt.Value, out y))
                             {
                                 draggedLocation.Y = y;
                             }
                             double z;
-                            if (zAtt != null && SurfaceSlopeLabel.TryParseCoordinate(zAtt.Value, out z))
+                            if (zAtt != null && TryParseCoordinate(zAtt.Value, out z))
                             {
                                 draggedLocation.Z = z;
                             }
@@ -628,7 +628,7 @@ namespace SolsaTix.Objects.Labels
                         {
 
                             double rotation;
-                            SurfaceSlopeLabel.TryParseCoordinate(element.Value, out rotation);
+                            TryParseCoordinate(element.Value, out rotation);
                             // Like the marker rotation, only a positive parsed value is stored.
                             if (rotation > 0)
                             {

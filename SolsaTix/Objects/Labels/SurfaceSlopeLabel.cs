@@ -466,12 +466,6 @@ namespace SolsaTix.Objects.Labels
             }
         }
 
-        internal static bool TryParseCoordinate(string text, out double value)
-        {
-            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value)
-                || double.TryParse(text, out value);
-        }
-
         #endregion // IXmlSerializable
     }
 }
