@@ -5,6 +5,7 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using System.Collections.Generic;
+using System.Globalization;
 using CysaVia;
 using Settings.Enums;
 using static CalviVex.Modules.Globals;
@@ -157,14 +158,14 @@ namespace Settings
             _collectiblesParentKey = "Melmevex_ExtendedFLOffsets";
             if (data != null)
             {
+                Offsets = new List<FLStepOffsetExtended_Offset>();
                 try
                 {
                     // A missing Name, ID or Offsets entry makes First throw. The empty catch then
-                    // leaves a partly filled object, possibly with Offsets still null.
+                    // leaves a partly filled object, with the offsets read so far.
                     Name = (string)data.Where(s => s.Key == "Name").First().Value;
                     ID = long.Parse((string)data.Where(s => s.Key == "ID").First().Value);
                     Description = (string)data.Where(s => s.Key == "Desc").FirstOrDefault().Value;
-                    Offsets = new List<FLStepOffsetExtended_Offset>();
                     string offsets = (string)data.Where(s => s.Key == "Offsets").First().Value;
                     if (offsets.Length > 0)
                     {
@@ -191,7 +192,7 @@ namespace Settings
                                     // layer containing a comma or a parenthesis shifts the fields
                                     // or overruns the index, and the whole parse is abandoned in
                                     // the catch.
-                                    offset.OffsetDistance = double.Parse(offsetParams[1]);
+                                    offset.OffsetDistance = double.Parse(offsetParams[1], CultureInfo.InvariantCulture);
                                     if (offsetParams[2] == FLStepOffsetElevationControlType.Slope.ToString())
                                     { offset.ElevationControl = FLStepOffsetElevationControlType.Slope; }
                                     else if (offsetParams[2] == FLStepOffsetElevationControlType.ElevationDifference.ToString())
@@ -199,7 +200,7 @@ namespace Settings
                                     else if (offsetParams[2] == FLStepOffsetElevationControlType.Grade.ToString())
                                     { offset.ElevationControl = FLStepOffsetElevationControlType.Grade; }
                                     
-                                    offset.ElevationFactor = double.Parse(offsetParams[3]);
+                                    offset.ElevationFactor = double.Parse(offsetParams[3], CultureInfo.InvariantCulture);
                                     offset.Style = offsetParams[4];
                                     offset.Site = offsetParams[5];
                                     offset.Layer = offsetParams[6];
@@ -268,17 +269,17 @@ namespace Settings
             { rb.Add(new TypedValue((int)DxfCode.ExtendedDataAsciiString, "Desc=" + label.Description)); }
 
             // Each offset becomes "(Source,Distance,Control,Factor,Style,Site,Layer)" inside
-            // braces. For example: {(Selected,1.5,Slope,0.02,Standard,,0)}. Numbers use the
-            // current culture's default format.
+            // braces. For example: {(Selected,1.5,Slope,0.02,Standard,,0)}. Numbers are written
+            // invariant, so a decimal comma never splits a field.
             string offsets = "{";
             if (label.Offsets != null)
             {
                 foreach (var item in label.Offsets)
                 {
                     offsets += "(" + item.SourceFeatureLine.ToString() + ",";
-                    offsets += item.OffsetDistance.ToString() + ",";
+                    offsets += item.OffsetDistance.ToString(CultureInfo.InvariantCulture) + ",";
                     offsets += item.ElevationControl.ToString() + ",";
-                    offsets += item.ElevationFactor.ToString() + ",";
+                    offsets += item.ElevationFactor.ToString(CultureInfo.InvariantCulture) + ",";
                     offsets += item.Style + ",";
                     offsets += item.Site + ",";
                     offsets += item.Layer + ")";
@@ -327,9 +328,9 @@ namespace Settings
                             // Unlike the dataset constructor, an unknown enum name or a bad number
                             // here throws to the caller.
                             offset.SourceFeatureLine = (FLStepOffsetSourceType)Enum.Parse(typeof(FLStepOffsetSourceType), offsetParams[0]);
-                            offset.OffsetDistance = double.Parse(offsetParams[1]);
+                            offset.OffsetDistance = double.Parse(offsetParams[1], CultureInfo.InvariantCulture);
                             offset.ElevationControl = (FLStepOffsetElevationControlType)Enum.Parse(typeof(FLStepOffsetElevationControlType), offsetParams[2]);
-                            offset.ElevationFactor = double.Parse(offsetParams[3]);
+                            offset.ElevationFactor = double.Parse(offsetParams[3], CultureInfo.InvariantCulture);
                             offset.Style = offsetParams[4];
                             offset.Site = offsetParams[5];
                             offset.Layer = offsetParams[6];

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -127,6 +128,27 @@ namespace SurfaceProductivityTools.Tests
             Assert.Equal(new[] { new Point3d(5, 8, 101.5), new Point3d(22, 8, 102.5), new Point3d(22, 25, 103.5) }, Points(lines[2]));
             Assert.Equal(new[] { "21", "25", "11" }, new[] { "style", "site", "layer" }.Select(a => (string)lines[0].Attribute(a)));
             Assert.Equal("20", (string)lines[1].Attribute("style"));
+        }
+
+        [Fact]
+        public void FLStepOffsetExtended_StylesStoredOnAMachineWithADecimalComma_ComeBackWithTheirNumbers()
+        {
+            var drawing = HostSession.CopyOfDrawing("Grading.xml");
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                // the first start stores the default styles in the drawing, the second reads them
+                HostSession.Run(drawing, new[] { "SAVE" });
+                HostSession.Run(drawing, new string[0]);
+                var curb = (FLStepOffsetExtended_Offsets)CysaVia.StylesCollections.ExtendedFeatureLineOffsetsCollection["Curb"];
+                Assert.Equal(new[] { 0.01, 0.49, -1.5 }, curb.Offsets.Select(o => o.OffsetDistance));
+                Assert.Equal(new[] { 0.5, 0, 1 }, curb.Offsets.Select(o => o.ElevationFactor));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         // Each line is picked near the end to move: the first ends short of the surface and is
