@@ -719,16 +719,15 @@ namespace BelteRix
                         // Contents is a comma list of the enabled option names, as built by the
                         // Xrecord conversion. Each option is set to true when its name occurs
                         // in the value (a volume flag only as a whole name, not as the start of
-                        // its adjusted flag). Options not named keep their current values, so
-                        // this entry never turns an option off.
+                        // its adjusted flag). Options not named keep their current values, but
+                        // for LinesAsRow and ShowSurfaceName, which are on by default.
                         if (kvp.Key.StartsWith("Contents"))
                         {
                             // AllCaps is set when its name appears anywhere in the value.
                             if (kvp.Value.ToString().Contains("AllCaps"))
                                 AllCaps = true;
-                            // LinesAsRow is already true by default, so this leaves it true.
-                            if (kvp.Value.ToString().Contains("LinesAsRow"))
-                                LinesAsRow = true;
+                            // LinesAsRow is true by default, so it is set from the list either way.
+                            LinesAsRow = kvp.Value.ToString().Contains("LinesAsRow");
                             if (kvp.Value.ToString().Contains("ScaleToDwg"))
                                 ScaleToDwg = true;
                             if (kvp.Value.ToString().Contains("Show2DSurfaceArea"))
@@ -797,9 +796,8 @@ namespace BelteRix
                                 ShowOrientation = true;
                             if (kvp.Value.ToString().Contains("ShowRevisionNumber"))
                                 ShowRevisionNumber = true;
-                            // ShowSurfaceName is already true by default, so this leaves it true.
-                            if (kvp.Value.ToString().Contains("ShowSurfaceName"))
-                                ShowSurfaceName = true;
+                            // ShowSurfaceName is true by default, so it is set from the list either way.
+                            ShowSurfaceName = kvp.Value.ToString().Contains("ShowSurfaceName");
                         }
                     }
                     catch (Exception)
@@ -1105,8 +1103,9 @@ namespace BelteRix
         }
         /// <summary>
         /// The XML form is one element with a single attribute per setting. Name, AppliesTo,
-        /// LabelHeight, LabelType, Layer and LabelStyle are always written. Desc and the flags are
-        /// written only when they are non-empty or true. ID is not written.
+        /// LabelHeight, LabelType, Layer, LabelStyle, LinesAsRow and ShowSurfaceName are always
+        /// written. Desc and the other flags are written only when they are non-empty or true. ID is
+        /// not written.
         /// </summary>
         public override void WriteXml(XmlWriter writer)
         {
@@ -1138,15 +1137,11 @@ namespace BelteRix
             writer.WriteAttributeString("Layer", SelectedLabelLayerName);
             // The text style is written as "LabelStyle", the name ReadXml looks for.
             writer.WriteAttributeString("LabelStyle", SelectedLabelStyleName);
-            // Flags are written only when true. On reading, an absent attribute leaves the field
-            // at its current value, so a false flag depends on the reader's starting state. On a
-            // fresh instance, ShowSurfaceName therefore reads back as true even when it was saved
-            // as false.
+            // Flags are written only when true, but for LinesAsRow and ShowSurfaceName, which are
+            // true on a fresh instance: they are always written, so a false one reads back false.
             if (AllCaps)
                 writer.WriteAttributeString("AllCaps", AllCaps.ToString());
-            // LinesAsRow is written only when true, even though its default is true.
-            if (LinesAsRow)
-                writer.WriteAttributeString("LinesAsRow", LinesAsRow.ToString());
+            writer.WriteAttributeString("LinesAsRow", LinesAsRow.ToString());
             if (ScaleToDwg)
                 writer.WriteAttributeString("ScaleToDwg", ScaleToDwg.ToString());
             if (Show2DSurfaceArea)
@@ -1215,8 +1210,7 @@ namespace BelteRix
                 writer.WriteAttributeString("ShowOrientation", ShowOrientation.ToString());
             if (ShowRevisionNumber)
                 writer.WriteAttributeString("ShowRevisionNumber", ShowRevisionNumber.ToString());
-            if (ShowSurfaceName)
-                writer.WriteAttributeString("ShowSurfaceName", ShowSurfaceName.ToString());
+            writer.WriteAttributeString("ShowSurfaceName", ShowSurfaceName.ToString());
 
             // This closes the element opened at the start of the method. The caller's writer is
             // left positioned after it.
@@ -1405,21 +1399,17 @@ namespace BelteRix
                     // The text style name is read from the "Style" entry.
                     if (typedVal.Value.ToString().StartsWith("Style"))
                         StatLabel.SelectedLabelStyleName = typedVal.Value.ToString().Substring("Style=".Length);
-                    // The Contents entry can only switch flags on. A flag missing from the list
-                    // keeps the default set in the field initialisers. So ShowSurfaceName stays
-                    // true even when the saved list leaves it out, and every other flag stays
-                    // false.
+                    // The Contents entry lists the flags that are on. A flag missing from the list
+                    // keeps the default set in the field initialisers, false, but for LinesAsRow
+                    // and ShowSurfaceName, which are set from the list either way.
                     if (typedVal.Value.ToString().StartsWith("Contents"))
                     {
                         // Each flag is tested by name against the whole entry text (a volume flag
-                        // only as a whole name, not as the start of its adjusted flag). Only
-                        // matches set a flag to true, and no flag is cleared here.
+                        // only as a whole name, not as the start of its adjusted flag).
                         if (typedVal.Value.ToString().Contains("AllCaps"))
                             StatLabel.AllCaps = true;
-                        // LinesAsRow is true by default, so this has no visible effect on a fresh
-                        // instance.
-                        if (typedVal.Value.ToString().Contains("LinesAsRow"))
-                            StatLabel.LinesAsRow = true;
+                        // LinesAsRow is true by default, so it is set from the entry either way.
+                        StatLabel.LinesAsRow = typedVal.Value.ToString().Contains("LinesAsRow");
                         if (typedVal.Value.ToString().Contains("ScaleToDwg"))
                             StatLabel.ScaleToDwg = true;
                         if (typedVal.Value.ToString().Contains("Show2DSurfaceArea"))
@@ -1488,10 +1478,8 @@ namespace BelteRix
                             StatLabel.ShowOrientation = true;
                         if (typedVal.Value.ToString().Contains("ShowRevisionNumber"))
                             StatLabel.ShowRevisionNumber = true;
-                        // ShowSurfaceName is true by default, so this has no visible effect on a
-                        // fresh instance.
-                        if (typedVal.Value.ToString().Contains("ShowSurfaceName"))
-                            StatLabel.ShowSurfaceName = true;
+                        // ShowSurfaceName is true by default, so it is set from the entry either way.
+                        StatLabel.ShowSurfaceName = typedVal.Value.ToString().Contains("ShowSurfaceName");
                     }
                 }
             }

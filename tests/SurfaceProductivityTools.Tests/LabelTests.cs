@@ -167,9 +167,10 @@ namespace SurfaceProductivityTools.Tests
 
             var exported = XDocument.Load(file).Root.Elements().ToList();
             Assert.Equal(new[] { "Mtext - All Surface Coords", "Mtext - Tin Surface", "Mtext - Tin Volume" }, exported.Select(e => (string)e.Attribute("Name")));
-            // a flag that is off is left out
+            // a flag that is off is left out, but for the two that are on by default
             Assert.Equal(new[] { "ShowCutVolAdj", "ShowFillVolAdj", "ShowNetVolAdj" },
                 exported[2].Attributes().Select(a => a.Name.LocalName).Where(n => n.Contains("Vol")));
+            Assert.Equal(new[] { "False", "False" }, new[] { "LinesAsRow", "ShowSurfaceName" }.Select(n => (string)exported[2].Attribute(n)));
             Assert.Contains("Imported 3 styles.", output);
             var styles = XDocument.Load(drawing).Root.Elements("Xrecord").Where(x => x.Descendants("TypedValue").Any(v => ((string)v.Attribute("value")).StartsWith("AppliesTo=")))
                 .Select(x => x.Descendants("TypedValue").Select(v => (string)v.Attribute("value")).Where(v => !v.StartsWith("ID=")).ToList()).ToList();
@@ -180,6 +181,8 @@ namespace SurfaceProductivityTools.Tests
             Assert.Equal(original.Skip(1), copy.Skip(1));
             var volumeContents = styles.Single(s => s.Contains("Name=Mtext - Tin Volume - (1)")).Single(v => v.StartsWith("Contents=")).Split('=', ',');
             Assert.Equal(new[] { "ShowCutVolAdj", "ShowFillVolAdj", "ShowNetVolAdj" }, volumeContents.Where(n => n.Contains("Vol")));
+            Assert.DoesNotContain("LinesAsRow", volumeContents);
+            Assert.DoesNotContain("ShowSurfaceName", volumeContents);
         }
     }
 }
