@@ -1020,13 +1020,13 @@ namespace SolsaTix.Objects.Labels
                     {
                         unitType = (int)UnitType.foot;
                     }
-                    else if (modifier.Substring(1).StartsWith("m"))
-                    {
-                        unitType = (int)UnitType.meter;
-                    }
                     else if (modifier.Substring(1).StartsWith("mile"))
                     {
                         unitType = (int)UnitType.mile;
+                    }
+                    else if (modifier.Substring(1).StartsWith("m"))
+                    {
+                        unitType = (int)UnitType.meter;
                     }
                     else if (modifier.Substring(1).StartsWith("km"))
                     {
@@ -1066,10 +1066,6 @@ namespace SolsaTix.Objects.Labels
                     {
                         areaType = unitType = (int)AreasType.SQFeet;
                     }
-                    else if (modifier.Substring(1).StartsWith("sq_m"))
-                    {
-                        areaType = unitType = (int)AreasType.SQMeters;
-                    }
                     else if (modifier.Substring(1).StartsWith("sq_yd"))
                     {
                         areaType = unitType = (int)AreasType.SQYards;
@@ -1089,6 +1085,10 @@ namespace SolsaTix.Objects.Labels
                     else if (modifier.Substring(1).StartsWith("sq_mile"))
                     {
                         areaType = unitType = (int)AreasType.SQMiles;
+                    }
+                    else if (modifier.Substring(1).StartsWith("sq_m"))
+                    {
+                        areaType = unitType = (int)AreasType.SQMeters;
                     }
                     //Volume
                     else if (modifier.Substring(1).StartsWith("cu_ft"))
@@ -1571,6 +1571,7 @@ namespace SolsaTix.Objects.Labels
                     }
                     break;
                 case LabelStyleModifierType.UnitAngle:
+                    code = "U";
                     switch (pair.Value)
                     {
                         case 0:
@@ -1587,6 +1588,7 @@ namespace SolsaTix.Objects.Labels
                     }
                     break;
                 case LabelStyleModifierType.UnitArea:
+                    code = "U";
                     switch (pair.Value)
                     {
                         case 0:
@@ -1615,6 +1617,7 @@ namespace SolsaTix.Objects.Labels
                     }
                     break;
                 case LabelStyleModifierType.UnitVolume:
+                    code = "U";
                     switch (pair.Value)
                     {
                         case 0:
