@@ -32,27 +32,26 @@ namespace SolsaTix.Modules
             // A zero multiple returns 0 instead of dividing by zero.
             if (multiple == 0) { return 0; }
             double multiplesign = multiple / System.Math.Abs(multiple);
-            // Example: number 7, multiple 5. (7 + 5 - 1) / 5 = 2.2, which rounds to 2, and 2 * 5
-            // gives 10. Exact multiples stay put: 10 gives 14/5 = 2.8, which rounds to 3, giving
-            // 15.
-            return System.Math.Round((number + multiple - multiplesign) / multiple, 0) * multiple;
+            // Example: number 7, multiple 5. (7 + 5 - 1) / 5 = 2.2, floored to 2, and 2 * 5
+            // gives 10. Exact multiples stay put: 10 gives 14/5 = 2.8, floored to 2, giving 10.
+            return System.Math.Floor((number + multiple - multiplesign) / multiple) * multiple;
         }
 
         public static double Round(double number, int decimalCount, bool roundUp)
         {
-            string tmpString = number.ToString();
-            // Truncates the text form rather than rounding. Needs a "." in the current culture's
-            // string and enough digits after it. Substring length decimalCount includes the dot,
-            // so 3.14159 with 3 keeps "3.14".
-            tmpString = tmpString.Substring(0, tmpString.IndexOf(".")) + tmpString.Substring(tmpString.IndexOf("."), decimalCount);
-            if (roundUp)
+            string tmpString = number.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            // Truncates the text form rather than rounding, to decimalCount digits after the dot;
+            // a whole number or one with fewer digits is padded with zeros. 3.14159 with 3 keeps
+            // "3.141".
+            if (!tmpString.Contains(".")) { tmpString += "."; }
+            tmpString = (tmpString + new string('0', decimalCount)).Substring(0, tmpString.IndexOf(".") + 1 + decimalCount);
+            decimal truncated = decimal.Parse(tmpString, System.Globalization.CultureInfo.InvariantCulture);
+            if (roundUp && truncated != (decimal)number)
             {
-                int lastDigit = int.Parse(tmpString.Substring(tmpString.Length - 1));
-                // A last digit of 9 becomes "10", which lengthens the string instead of carrying.
-                lastDigit++;
-                tmpString = tmpString.Substring(0, tmpString.Length - 1) + lastDigit.ToString();
+                // One unit is added in the last kept place, so a 9 carries: 3.19 with 1 gives 3.2.
+                truncated += (number < 0 ? -1 : 1) * new decimal(1, 0, 0, false, (byte)decimalCount);
             }
-            return double.Parse(tmpString);
+            return (double)truncated;
         }
 
         // https://www.cadtutor.net/forum/showthread.php/62570-polar-point-calculation-help?p=3947719#post3947719
