@@ -1278,7 +1278,7 @@ namespace SolsaTix.Objects
                         pview.FindStationAndElevationAtXY(lwork.StartPoint.X, lwork.StartPoint.Y, ref sta1, ref ele1);
                         double sta2 = 0;
                         double ele2 = 0;
-                        pview.FindStationAndElevationAtXY(lwork.StartPoint.X, lwork.StartPoint.Y, ref sta2, ref ele2);
+                        pview.FindStationAndElevationAtXY(lwork.EndPoint.X, lwork.EndPoint.Y, ref sta2, ref ele2);
                         if (sta1 < sta2)
                         {
                             vPnts.Add(lwork.StartPoint);
@@ -1343,7 +1343,7 @@ namespace SolsaTix.Objects
                         pview.FindStationAndElevationAtXY(lwork.StartPoint.X, lwork.StartPoint.Y, ref sta1, ref ele1);
                         double sta2 = 0;
                         double ele2 = 0;
-                        pview.FindStationAndElevationAtXY(lwork.StartPoint.X, lwork.StartPoint.Y, ref sta2, ref ele2);
+                        pview.FindStationAndElevationAtXY(lwork.EndPoint.X, lwork.EndPoint.Y, ref sta2, ref ele2);
 
                         Point3dCollection ptColl2d = new Point3dCollection();
                         foreach (ObjectId v in lwork)
@@ -1387,7 +1387,7 @@ namespace SolsaTix.Objects
                         pview.FindStationAndElevationAtXY(lwork.StartPoint.X, lwork.StartPoint.Y, ref sta1, ref ele1);
                         double sta2 = 0;
                         double ele2 = 0;
-                        pview.FindStationAndElevationAtXY(lwork.StartPoint.X, lwork.StartPoint.Y, ref sta2, ref ele2);
+                        pview.FindStationAndElevationAtXY(lwork.EndPoint.X, lwork.EndPoint.Y, ref sta2, ref ele2);
 
                         Point3dCollection ptColl2d = new Point3dCollection();
                         foreach (ObjectId v in lwork)
