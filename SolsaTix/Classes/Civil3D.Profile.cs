@@ -74,7 +74,7 @@ public static partial class Civil3D
 
                 try
                 {
-                    proView.FindXYAtStationAndElevation(start,
+                    proView.FindXYAtStationAndElevation(startStation,
                     prof.ElevationAt(startStation), ref xPos, ref yPos);
                 }
                 catch (System.Exception startEx)
@@ -114,7 +114,7 @@ public static partial class Civil3D
 
                 try
                 {
-                    proView.FindXYAtStationAndElevation(start,
+                    proView.FindXYAtStationAndElevation(endStation,
                     prof.ElevationAt(endStation), ref xPos, ref yPos);
                 }
                 catch (System.Exception endEx)
