@@ -1209,15 +1209,15 @@ public class SurfaceDisplayStyles : ISurfaceDisplayStyle
             }
             
             // After the guarded set, the layer is written a second time through GetDisplayStyle in
-            // a further transaction. This step is skipped for a null value, and it sits outside
-            // the _styleId check.
+            // a further transaction. This step is skipped for a null value or when no style is
+            // held, as GetDisplayStyle then gives no display style.
             AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
             {
                 DisplayStyle dStyle = GetDisplayStyle(
                                             SurfaceDisplayStyleType.Triangles,
                                             ObjectDisplayView.Model);
 
-                if (value != null)
+                if (value != null && _styleId != ObjectId.Null)
                 {
                     // This writes the same name already set by SetDisplayStyleLayerName above. The
                     // last write wins, and both writes give the same result.
