@@ -442,7 +442,7 @@ namespace ZaldeRia.Modules
 			string headerText = sr.ReadLine();
 			string line = sr.ReadLine();
 			//skip comment lines
-			while (line.StartsWith(";"))
+			while (line != null && line.StartsWith(";"))
 			{
 				line = sr.ReadLine();
 			}
@@ -454,8 +454,12 @@ namespace ZaldeRia.Modules
 				line = sr.ReadLine();
 			}
 			sr.Close();
-			//check for matching headers
-			if (CalviVex.Localization.MessageStrings.MessageExportSurfaceContourAnalysisHeader.Contains(headerText))
+			//check for matching headers; an empty file has no header and gives null
+			if (headerText == null)
+			{
+				result = null;
+			}
+			else if (CalviVex.Localization.MessageStrings.MessageExportSurfaceContourAnalysisHeader.Contains(headerText))
 			{
 				foreach(string d in data)
 				{
