@@ -316,7 +316,7 @@ namespace SolsaTix.Objects.Labels
                     SetDefaultProperties(LabelStylePropertyBaseType.Coordinate);
                     break;
                 case (int)LabelStyleFormatResultsAsType.DirectionAngle:
-                    SetDefaultProperties(LabelStylePropertyBaseType.Dimension);
+                    SetDefaultProperties(LabelStylePropertyBaseType.Direction);
                     break;
                 case (int)LabelStyleFormatResultsAsType.DirectionBearing:
                     SetDefaultProperties(LabelStylePropertyBaseType.Direction);
@@ -665,11 +665,11 @@ namespace SolsaTix.Objects.Labels
                 else if (modifier.StartsWith("DZ"))
                 {
                     int dz = 0;
-                    if (modifier.Substring(1).StartsWith("Y"))
+                    if (modifier.Substring(2).StartsWith("Y"))
                     {
                         dz = 0;
                     }
-                    else if (modifier.Substring(1).StartsWith("N"))
+                    else if (modifier.Substring(2).StartsWith("N"))
                     {
                         dz = 1;
                     }
@@ -679,7 +679,23 @@ namespace SolsaTix.Objects.Labels
                 {
 
                     int d = 0;
-                    if (modifier.Substring(1).StartsWith("PSn"))
+                    if (modifier.Substring(1).StartsWith("PSns"))
+                    {
+                        d = 5;
+                    }
+                    else if (modifier.Substring(1).StartsWith("PLns"))
+                    {
+                        d = 6;
+                    }
+                    else if (modifier.Substring(1).StartsWith("SSns"))
+                    {
+                        d = 7;
+                    }
+                    else if (modifier.Substring(1).StartsWith("SLns"))
+                    {
+                        d = 8;
+                    }
+                    else if (modifier.Substring(1).StartsWith("PSn"))
                     {
                         d = 0;
                     }
@@ -698,22 +714,6 @@ namespace SolsaTix.Objects.Labels
                     else if (modifier.Substring(1).StartsWith("Si"))
                     {
                         d = 4;
-                    }
-                    else if (modifier.Substring(1).StartsWith("PSns"))
-                    {
-                        d = 5;
-                    }
-                    else if (modifier.Substring(1).StartsWith("PLns"))
-                    {
-                        d = 6;
-                    }
-                    else if (modifier.Substring(1).StartsWith("SSns"))
-                    {
-                        d = 7;
-                    }
-                    else if (modifier.Substring(1).StartsWith("SLns"))
-                    {
-                        d = 8;
                     }
                     _modifiers.Add(LabelStyleModifierType.Direction, d);
                 }
@@ -764,13 +764,13 @@ namespace SolsaTix.Objects.Labels
                         }
                         else if (Name.Contains("Latitude") || Name.Contains("Longitude"))
                         {
-                            if (modifier.Substring(1).StartsWith("DMSd"))
-                            {
-                                f = 1;
-                            }
-                            else if (modifier.Substring(1).StartsWith("DMSdSp"))
+                            if (modifier.Substring(1).StartsWith("DMSdSp"))
                             {
                                 f = 2;
+                            }
+                            else if (modifier.Substring(1).StartsWith("DMSd"))
+                            {
+                                f = 1;
                             }
                             else if (modifier.Substring(1).StartsWith("DMSDec"))
                             {
@@ -804,7 +804,7 @@ namespace SolsaTix.Objects.Labels
                         //Slope Decimal
                         f = 2;
                     }
-                    if (modifier.Substring(1).StartsWith("S"))
+                    else if (modifier.Substring(1).StartsWith("S"))
                     {
                         //Slope Per Unit
                         f = 1;
@@ -867,6 +867,14 @@ namespace SolsaTix.Objects.Labels
                     {
                         o = 0;
                     }
+                    else if (modifier.Substring(1).StartsWith("LB"))
+                    {
+                        o = 4;
+                    }
+                    else if (modifier.Substring(1).StartsWith("RB"))
+                    {
+                        o = 5;
+                    }
                     else if (modifier.Substring(1).StartsWith("L"))
                     {
                         o = 1;
@@ -878,14 +886,6 @@ namespace SolsaTix.Objects.Labels
                     else if (modifier.Substring(1).StartsWith("D"))
                     {
                         o = 3;
-                    }
-                    else if (modifier.Substring(1).StartsWith("LB"))
-                    {
-                        o = 4;
-                    }
-                    else if (modifier.Substring(1).StartsWith("RB"))
-                    {
-                        o = 5;
                     }
                     else if (modifier.Substring(1).StartsWith("BBD"))
                     {
@@ -1332,7 +1332,7 @@ namespace SolsaTix.Objects.Labels
                     }
                     break;
                 case LabelStyleModifierType.DropLeadingZeroes:
-                    code = "DZ" + ((int)pair.Value).ToString();
+                    code = "DZ";
                     switch (pair.Value)
                     {
                         case 0:
@@ -1346,7 +1346,7 @@ namespace SolsaTix.Objects.Labels
                     }
                     break;
                 case LabelStyleModifierType.Direction:
-                    code = "D" + ((int)pair.Value).ToString();
+                    code = "D";
                     switch (pair.Value)
                     {
                         case 0:
@@ -1805,7 +1805,7 @@ namespace SolsaTix.Objects.Labels
                         }
                         else
                         {
-                            val /= 1.196;
+                            val *= 1.196;
                         }
                         break;
                     case (int)AreasType.Acres:
@@ -1903,7 +1903,7 @@ namespace SolsaTix.Objects.Labels
                     case (int)VolumesType.CYYards:
                         if (Civil3DSettings.UnitZoneSettings.DrawingUnitIsFeet())
                         {
-                            val *= 27;
+                            val /= 27;
                         }
                         else
                         {
@@ -2175,8 +2175,8 @@ namespace SolsaTix.Objects.Labels
                 }
             }
 
-            // Rounding 0 rounds to the precision and Rounding 1 rounds up. No other value changes
-            // val here.
+            // Rounding 0 rounds to the precision, Rounding 1 rounds up and Rounding 2 truncates. No
+            // other value changes val here.
             pair = _modifiers.FirstOrDefault(x=>x.Key == LabelStyleModifierType.Rounding);
             if(pair.Key == LabelStyleModifierType.Rounding)
             {
@@ -2189,6 +2189,10 @@ namespace SolsaTix.Objects.Labels
                     case 1:
                         //UpCase
                         val = (double)(System.Math.Ceiling((decimal)val * (decimal)System.Math.Pow(10, precision)) / (decimal)System.Math.Pow(10, precision));
+                        break;
+                    case 2:
+                        //Truncate
+                        val = (double)(System.Math.Truncate((decimal)val * (decimal)System.Math.Pow(10, precision)) / (decimal)System.Math.Pow(10, precision));
                         break;
                 }
             }
@@ -2216,13 +2220,14 @@ namespace SolsaTix.Objects.Labels
                 pair = _modifiers.FirstOrDefault(x => x.Key == LabelStyleModifierType.DigitGrouping);
 
                 int eIndex = 0;
-                int eWholeNumCount = 0;
+                // j counts the whole digits already there less one, as the separator positions do.
+                int eWholeNumCount = num.Length - 1;
                 if (num.Contains(nfi.NumberDecimalSeparator))
                 {
                     eIndex = num.IndexOf(nfi.NumberDecimalSeparator);
                     eWholeNumCount = num.Substring(0, eIndex).Length - 1;
                 }
-                for (int j = eWholeNumCount; j < eWidth; j++)
+                for (int j = eWholeNumCount; j < eWidth - 1; j++)
                 {
                     if (pair.Key == LabelStyleModifierType.DigitGrouping)
                     {
