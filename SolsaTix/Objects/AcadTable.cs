@@ -460,6 +460,7 @@ namespace SolsaTix.Objects
                             Console.WriteLine(ex.Message);
                         }
 
+                        bool contentWritten = true;
                         try
                         {
                             //content
@@ -479,8 +480,8 @@ namespace SolsaTix.Objects
                                     // so users cannot edit the generated content.
                                     table.Cells[row, col].State = CellStates.None;
                                     // Each content row needs at least as many entries as the style
-                                    // has columns, or this throws and the remaining rows are
-                                    // skipped by the catch.
+                                    // has columns, or this throws, the remaining rows are
+                                    // skipped by the catch and the update returns false.
                                     table.Cells[row, col].TextString = content[row - 2][col].ToString();
 
                                     mtStringWidth.Contents = content[row - 2][col];
@@ -509,6 +510,7 @@ namespace SolsaTix.Objects
                         catch (Exception ex)
                         {
                             Console.WriteLine(ex.Message);
+                            contentWritten = false;
                         }
 
                         mtStringWidth.Erase();
@@ -517,7 +519,7 @@ namespace SolsaTix.Objects
                         // cells.
                         table.RecomputeTableBlock(true);
 
-                        retVal = true;
+                        retVal = contentWritten;
                     }
                 }));
             }
