@@ -610,6 +610,7 @@ namespace BelteRix
                 LabelType = other.LabelType;
                 LinesAsRow = other.LinesAsRow;
                 Name = other.Name;
+                Description = other.Description;
                 ScaleToDwg = other.ScaleToDwg;
                 SelectedLabelLayerName = other.SelectedLabelLayerName;
                 SelectedLabelStyleName = other.SelectedLabelStyleName;
@@ -676,8 +677,8 @@ namespace BelteRix
                         // The name is taken as the value's text, exactly as given.
                         if (kvp.Key.StartsWith("Name"))
                             Name = kvp.Value.ToString();
-                        // Description is read from keys that begin with "Description".
-                        if (kvp.Key.StartsWith("Description"))
+                        // Description is read from keys that begin with "Desc", the record's key.
+                        if (kvp.Key.StartsWith("Desc"))
                             Description = kvp.Value.ToString();
                         // AppliesTo must equal an enum member name exactly. Unmatched text leaves
                         // the default member in place.
