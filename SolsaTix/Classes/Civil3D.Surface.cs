@@ -71,9 +71,9 @@ namespace SolsaTix.Classes
         {
             ObjectId retVal = ObjectId.Null;
 
-            AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
+            AutoCAD.UsingTransactionCommit(db ?? AutoCAD.Active.Database, tr =>
             {
-                var fLine = tr.GetObject(AutoCAD.CreatePolyline3d(points), OpenMode.ForRead) as Polyline3d;
+                var fLine = tr.GetObject(AutoCAD.CreatePolyline3d(points, AutoCAD.ModelSpace(db)), OpenMode.ForRead) as Polyline3d;
 
                 // A zero-length polyline gives no feature line, but it is still erased below.
                 if (fLine.Length > 0)
@@ -97,9 +97,9 @@ namespace SolsaTix.Classes
         {
             ObjectId retVal = ObjectId.Null;
 
-            AutoCAD.UsingTransactionCommit(AutoCAD.Active.Database, tr =>
+            AutoCAD.UsingTransactionCommit(db ?? AutoCAD.Active.Database, tr =>
             {
-                var fLine = tr.GetObject(AutoCAD.CreatePolyline(points), OpenMode.ForRead) as Polyline;
+                var fLine = tr.GetObject(AutoCAD.CreatePolyline(points, AutoCAD.ModelSpace(db)), OpenMode.ForRead) as Polyline;
                 retVal = Autodesk.Civil.DatabaseServices.FeatureLine.Create("", fLine.ObjectId, siteId);
 
                 // Cleanup the temporary polyline that was used to create the feature line and erase from the drawing.
