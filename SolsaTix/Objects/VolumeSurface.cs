@@ -1246,13 +1246,13 @@ namespace SolsaTix.Objects
         }
 
         /// <summary>
-        /// Returns null unless the wrapper has an object and Type equals SurfaceType.TinSurface.
+        /// Returns null unless the wrapper has an object and Type equals SurfaceType.TinVolumeSurface.
         /// </summary>
         public ISurfaceTriangle TriangleAtPoint(IPoint point)
         {
             ISurfaceTriangle surfTri = null;
 
-            if (ObjectId != ObjectId.Null && Type == SurfaceType.TinSurface)
+            if (ObjectId != ObjectId.Null && Type == SurfaceType.TinVolumeSurface)
             {
                 CivilDb.TinSurface surf = AutoCAD.GetDBObject(ObjectId, OpenMode.ForRead, AutoCAD.Active.Database) as CivilDb.TinSurface;
                 CivilDb.TinSurfaceTriangle tri = surf.FindTriangleAtXY(point.X, point.Y);

@@ -272,8 +272,8 @@ namespace Autodesk.Civil.DatabaseServices
         }
     }
 
-    /// <summary>A TIN volume surface: the comparison surface's elevation less the base surface's.</summary>
-    public partial class TinVolumeSurface : Surface
+    /// <summary>A TIN volume surface: the comparison surface's elevation less the base surface's; a TIN surface of its own.</summary>
+    public partial class TinVolumeSurface : TinSurface
     {
         internal ObjectId baseSurfaceId, comparisonSurfaceId;
 
@@ -290,8 +290,6 @@ namespace Autodesk.Civil.DatabaseServices
             Create(surfaceName, baseSurfaceId, comparisonSurfaceId, ObjectId.Null);
 
         internal override TinMesh BuildMesh() => VolumeMesh.Build(baseSurfaceId, comparisonSurfaceId, out _, out _);
-
-        public TinSurfaceProperties GetTinProperties() => new TinSurfaceProperties(Mesh);
 
         public VolumeSurfaceProperties GetVolumeProperties() => new VolumeSurfaceProperties(Mesh, baseSurfaceId, comparisonSurfaceId);
 
