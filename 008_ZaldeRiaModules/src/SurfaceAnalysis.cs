@@ -242,6 +242,12 @@ namespace ZaldeRia.Modules
 						{
 							//analysis data adjustments
 							List<ISurfaceAnalysisData> analysisData = ReadAnalysisFile(analysisInputFilename);
+							// A file not recognized, or of another analysis type, leaves the surfaces as they are.
+							if (analysisData == null || analysisData.Any(d => d.Type != type))
+							{
+								AutoCAD.Active.WriteMessage($"{Environment.NewLine}{ErrorMessages.ErrorSurfaceAnalysisFileNotRecognized}");
+								return;
+							}
 
 							//style adjustments
 							//collect the styles of surfaces whose analysis display is off
@@ -295,9 +301,9 @@ namespace ZaldeRia.Modules
 									//use selected existing style that has display on
 									if (vm.SelectUseStyle)
 									{
-										// First throws if the chosen name is not among the offered
-										// styles, for example when no style had the display on.
-										styleToUse = sStyles.First(x => x.Name == vm.SelectedStyle);
+										// A chosen name that is not among the offered styles, for
+										// example when no style had the display on, leaves the style.
+										styleToUse = sStyles.FirstOrDefault(x => x.Name == vm.SelectedStyle);
 									}
 									//or leave style as is and turn the analysis display settings for this type of analysis on
 									if (vm.SelectModifyCurrentStyle)
@@ -325,8 +331,8 @@ namespace ZaldeRia.Modules
 
 							// Data is cleared before it is applied, so the file's entries replace
 							// the existing ones rather than being added to them. If
-							// ReadAnalysisFile returned null or an empty list, the surface is left
-							// with no analysis of this type.
+							// ReadAnalysisFile returned an empty list, the surface is left with no
+							// analysis of this type.
 							foreach (Surface s in surfaceList)
 							{
 								s.SurfaceAnalysis.ClearData(type);

@@ -342,6 +342,12 @@ namespace ZaldeRia.Modules
 
                             // Read the annotation file.
                             List<ISurfaceAnalysisData> analysisData = ReadAnalysisFile(fileName);
+                            // A file not recognized, or of another analysis type, leaves the surfaces as they are.
+                            if (analysisData == null || analysisData.Any(d => d.Type != type))
+                            {
+                                Active.WriteMessage(Environment.NewLine + ErrorMessages.ErrorSurfaceAnalysisFileNotRecognized);
+                                return;
+                            }
 
                             // Apply the file data to the selected surface(s).
                             foreach (SolsaTix.Objects.Surface surface in surfaces)

@@ -322,6 +322,11 @@ namespace ZaldeRia.Modules {
 
               // Read analysis file
               var data = ReadAnalysisFile(path);
+              // A file not recognized, or of another analysis type, leaves the surfaces as they are.
+              if (data == null || data.Any(d => d.Type != type)) {
+                AutoCAD.Active.WriteMessage(Environment.NewLine + ErrorMessages.ErrorSurfaceAnalysisFileNotRecognized);
+                return;
+              }
 
               // Apply imported analysis
               foreach (Surface surface in surfaces) {
