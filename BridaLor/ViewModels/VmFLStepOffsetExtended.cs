@@ -257,10 +257,12 @@ namespace BridaLor.ViewModels
 
         /// <summary>
         /// Sets are matched by Name. A new name is added, and an existing name is replaced in
-        /// place. Sets removed locally are not removed from the shared collection by this loop.
+        /// place. Sets removed locally are removed from the shared collection first.
         /// </summary>
         private void UpdateStyle()
         {
+            foreach (var removed in StylesCollections.ExtendedFeatureLineOffsetsCollection.ToList().Where(s => !_offsetCol.Any(x => x.Name == s.Name)))
+                StylesCollections.ExtendedFeatureLineOffsetsCollection.Remove(removed.Name);
             foreach (FLStepOffsetExtended_Offsets item in _offsetCol)
             {
                 if (!StylesCollections.ExtendedFeatureLineOffsetsCollection.Contains(item.Name))

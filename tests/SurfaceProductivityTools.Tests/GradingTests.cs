@@ -128,6 +128,12 @@ namespace SurfaceProductivityTools.Tests
             Assert.Equal(new[] { new Point3d(5, 8, 101.5), new Point3d(22, 8, 102.5), new Point3d(22, 25, 103.5) }, Points(lines[2]));
             Assert.Equal(new[] { "21", "25", "11" }, new[] { "style", "site", "layer" }.Select(a => (string)lines[0].Attribute(a)));
             Assert.Equal("20", (string)lines[1].Attribute("style"));
+
+            // a set removed in the dialog leaves the stored sets once the edits are applied
+            var vm = new BridaLor.ViewModels.VmFLStepOffsetExtended(settings.CurrentStyle) { SelectedStandardsFile = "Stairs" };
+            vm.CommandRemoveSettings.Execute(null);
+            vm.ApplyPendingEdits();
+            Assert.Equal(new[] { "Curb" }, CysaVia.StylesCollections.ExtendedFeatureLineOffsetsCollection.ToList().Select(s => s.Name));
         }
 
         [Fact]
